@@ -1,0 +1,6 @@
+namespace com.quavalia.fenmero {
+	public class PanoramaResponseModel : ResponseModel {
+		//全景列表
+		public PanoramaItemModel body;
+	}
+}

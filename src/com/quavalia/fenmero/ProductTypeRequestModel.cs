@@ -1,0 +1,7 @@
+namespace com.quavalia.fenmero {
+	/// <summary>
+	/// Carries no fields of its own; request parameters come from RequestModel.
+	/// </summary>
+	public class ProductTypeRequestModel : RequestModel {
+	}
+}
