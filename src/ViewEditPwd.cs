@@ -56,7 +56,7 @@ public class ViewEditPwd : ViewFrame.BaseView {
 		if (!regPwd.IsMatch (pwd)) {
 			if(pwd.Length<=6||pwd.Length>=16)
 			{
-				PopupsManager.ShowAlert(message:"密码有误,请重新输入",primaryButtonLabel:"知道了",onPrimaryButtonClick:()=>{
+				PopupsManager.ShowAlert(text:"密码有误,请重新输入",buttonText:"知道了",callback:()=>{
 					PopupsManager.Close();
 				});
 				return;
@@ -64,7 +64,7 @@ public class ViewEditPwd : ViewFrame.BaseView {
 		}
 		// This check runs before the network test, so a mismatch is reported even when offline.
 		if (!pwd.Equals(comfirmpwd)) {
-			PopupsManager.ShowAlert(message:"密码不一致,请重新输入",primaryButtonLabel:"知道了",onPrimaryButtonClick:()=>{
+			PopupsManager.ShowAlert(text:"密码不一致,请重新输入",buttonText:"知道了",callback:()=>{
 				PopupsManager.Close();
 			});
 			return;
@@ -72,7 +72,7 @@ public class ViewEditPwd : ViewFrame.BaseView {
 
 		if (!NetworkUtility.HasNetworkConnection)
 		{
-			PopupsManager.ShowAlert(message:"需要联网使用，请先连接网络！",primaryButtonLabel:"知道了",onPrimaryButtonClick:()=>{
+			PopupsManager.ShowAlert(text:"需要联网使用，请先连接网络！",buttonText:"知道了",callback:()=>{
 				PopupsManager.Close();
 			});
 			return;

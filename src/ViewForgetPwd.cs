@@ -80,7 +80,7 @@ public class ViewForgetPwd : ViewFrame.BaseView {
 		if (!regMobile.IsMatch(mobile)){
 			if(mobile.Length!=11)
 			{
-				PopupsManager.ShowAlert(message:"手机号码有误，请重新输入",primaryButtonLabel:"知道了",onPrimaryButtonClick:()=>{
+				PopupsManager.ShowAlert(text:"手机号码有误，请重新输入",buttonText:"知道了",callback:()=>{
 					PopupsManager.Close();
 				});
 				return;
@@ -111,7 +111,7 @@ public class ViewForgetPwd : ViewFrame.BaseView {
 		if (!regMobile.IsMatch(mobile)){
 			if(mobile.Length!=11)
 			{
-				PopupsManager.ShowAlert(message:"手机号码有误，请重新输入",primaryButtonLabel:"知道了",onPrimaryButtonClick:()=>{
+				PopupsManager.ShowAlert(text:"手机号码有误，请重新输入",buttonText:"知道了",callback:()=>{
 					PopupsManager.Close();
 				});
 				return;
@@ -121,14 +121,14 @@ public class ViewForgetPwd : ViewFrame.BaseView {
 		if (!regPwd.IsMatch (pwd)) {
 			if(pwd.Length<=6||pwd.Length>=16)
 			{
-				PopupsManager.ShowAlert(message:"密码有误,请重新输入",primaryButtonLabel:"知道了",onPrimaryButtonClick:()=>{
+				PopupsManager.ShowAlert(text:"密码有误,请重新输入",buttonText:"知道了",callback:()=>{
 					PopupsManager.Close();
 				});
 				return;
 			}
 		}
 		if (!pwd.Equals(comfirmpwd)) {
-			PopupsManager.ShowAlert(message:"密码不一致,请重新输入",primaryButtonLabel:"知道了",onPrimaryButtonClick:()=>{
+			PopupsManager.ShowAlert(text:"密码不一致,请重新输入",buttonText:"知道了",callback:()=>{
 				PopupsManager.Close();
 			});
 			return;
@@ -136,14 +136,14 @@ public class ViewForgetPwd : ViewFrame.BaseView {
 
 		if (!NetworkUtility.HasNetworkConnection)
 		{
-			PopupsManager.ShowAlert(message:"需要联网使用，请先连接网络！",primaryButtonLabel:"知道了",onPrimaryButtonClick:()=>{
+			PopupsManager.ShowAlert(text:"需要联网使用，请先连接网络！",buttonText:"知道了",callback:()=>{
 				PopupsManager.Close();
 			});
 			return;
 		}
 		//验证码
 		if (string.IsNullOrEmpty (verifyingCode)) {
-			PopupsManager.ShowAlert(message:"请输入验证码",primaryButtonLabel:"知道了",onPrimaryButtonClick:()=>{
+			PopupsManager.ShowAlert(text:"请输入验证码",buttonText:"知道了",callback:()=>{
 				PopupsManager.Close();
 			});
 			return;
@@ -156,7 +156,7 @@ public class ViewForgetPwd : ViewFrame.BaseView {
 			if (model != null && model.result) {
 				// Ends the countdown early so the button is active again once the reset succeeds.
 				StopVCodeTime ();
-				PopupsManager.ShowAlert(message:"修改成功" ,primaryButtonLabel:"前往登录",onPrimaryButtonClick:()=>{
+				PopupsManager.ShowAlert(text:"修改成功" ,buttonText:"前往登录",callback:()=>{
 					PopupsManager.Close();
 					OnComebackClick(null);
 				});

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using ViewFrame;
-using ViewFrame.Command;
 using com.quavalia.fenmero;
 
 /// <summary>

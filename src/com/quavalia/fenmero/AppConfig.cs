@@ -587,16 +587,22 @@ namespace com.quavalia.fenmero
 
         public static bool IsLogined { get; set; }
 
+        // The hosts above can be pointed elsewhere (e.g. at the replacement server) by environment variables.
+        static string Setting(string name, string coded)
+        {
+            return Environment.GetEnvironmentVariable(name) ?? coded;
+        }
+
         /// <summary>
         /// The order matters. Constants come first, then logging and camera defaults, then frame
         /// rate, input, managers, resolution, crash reporting, and last the update check.
         /// </summary>
         static AppConfig()
         {
-            MASTER_SERVER_IP = "203.0.113.10";
-            kInterfaceURL = "http://vr.example/app/simple/api/v1/vrinterfaces/getInterfacesList";
-            kInterfaceURLTest = "http://vr.example/app/simple/api/v1/vrinterfaces/getInterfacesList";
-            kUserAgreementUrl = "http://vr.example/app/html/common/agreement";
+            MASTER_SERVER_IP = Setting("APP_MASTER_SERVER_IP", "203.0.113.10");
+            kInterfaceURL = Setting("APP_INTERFACE_URL", "http://vr.example/app/simple/api/v1/vrinterfaces/getInterfacesList");
+            kInterfaceURLTest = Setting("APP_INTERFACE_URL_TEST", "http://vr.example/app/simple/api/v1/vrinterfaces/getInterfacesList");
+            kUserAgreementUrl = Setting("APP_USER_AGREEMENT_URL", "http://vr.example/app/html/common/agreement");
             kAndroidBuildCode = 112;
             kiOSBuildCode = 112;
             //////////////////////////////////////////////////////////////////////////////////////////

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Roomy;
 using System.IO;
 
 namespace com.quavalia.fenmero

@@ -3,9 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
-using SKCell.Internal;
 using System.Security.Cryptography;
-using com.spbase;
 using System.IO;
 using UnityEngine;
 

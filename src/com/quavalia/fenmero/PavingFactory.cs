@@ -38,6 +38,15 @@ namespace com.quavalia.fenmero
         }
 
         /// <summary>
+        /// 单张贴图设置. Only the main channel is set: the texture when there is one, the tiling
+        /// from the size (or Scale), the offset and the colour (black keeps the colour there is).
+        /// </summary>
+        public static void ChangedSingleTexutre(Material mat, TextureInfo mainTexInfo)
+        {
+            _SetMainInfo(mat, mainTexInfo);
+        }
+
+        /// <summary>
         /// 设置Main贴图参数
         /// </summary>
         /// <param name="mat"></param>

@@ -4,7 +4,6 @@ namespace com.quavalia.fenmero
     using System.Collections.Generic;
     using UnityEngine;
     using System.Collections;
-    using com.quavalia.fenmero.xprotect;
     using System.Text.RegularExpressions;
     using UnityEngine.UI;
 

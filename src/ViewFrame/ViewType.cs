@@ -1,0 +1,12 @@
+namespace ViewFrame
+{
+	/// <summary>
+	/// Window layer of a view: FixedWindowRoot, NormalWindowRoot or PopUpWindowRoot.
+	/// </summary>
+	public enum ViewType
+	{
+		Fixed,
+		Normal,
+		Popup,
+	}
+}

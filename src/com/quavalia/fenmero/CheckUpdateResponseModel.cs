@@ -1,0 +1,7 @@
+namespace com.quavalia.fenmero
+{
+	public class CheckUpdateResponseModel : ResponseModel
+	{
+		public CheckUpdateItemModel body;
+	}
+}

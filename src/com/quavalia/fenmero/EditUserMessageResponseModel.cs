@@ -1,0 +1,7 @@
+namespace com.quavalia.fenmero
+{
+	public class EditUserMessageResponseModel : ResponseModel
+	{
+		public EditUserMessageItemModel body;
+	}
+}

@@ -1,0 +1,7 @@
+namespace com.quavalia.fenmero
+{
+	public class EditUserPasswordResponseModel : ResponseModel
+	{
+		public EditUserPasswordItemModel body;
+	}
+}

@@ -1,0 +1,7 @@
+namespace com.quavalia.fenmero
+{
+	public class IdentifyingCodeResponseModel : ResponseModel
+	{
+		public IdentifyingCodeItemModel body;
+	}
+}

@@ -1,0 +1,7 @@
+namespace com.quavalia.fenmero
+{
+	public class RegisterResponseModel : ResponseModel
+	{
+		public UserItemModel body;
+	}
+}

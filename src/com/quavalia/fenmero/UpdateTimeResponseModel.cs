@@ -1,0 +1,7 @@
+namespace com.quavalia.fenmero
+{
+	public class UpdateTimeResponseModel : ResponseModel
+	{
+		public UpdateTimeItemModel body;
+	}
+}

@@ -1,0 +1,113 @@
+// Stand-in for Unity's MonoBehaviour, coroutines (Coroutine, WaitForSeconds, WaitForEndOfFrame, CustomYieldInstruction) and Invoke.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class MonoBehaviour : Behaviour
+    {
+        [NonSerialized] internal bool awoken, started, onEnableSent;
+        [NonSerialized] internal readonly List<Coroutine> coroutines = new List<Coroutine>();
+        [NonSerialized] internal readonly List<KeyValuePair<string, float>> invokes = new List<KeyValuePair<string, float>>();
+
+        public static void print(object message) { Debug.Log(message); }
+
+        // Runs the routine at once up to its first yield, as Unity does. An inactive object cannot start one.
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            if (routine == null) return null;
+            if (gameObject == null || !gameObject.activeInHierarchy)
+            {
+                Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+                return null;
+            }
+            var co = new Coroutine(this, routine);
+            coroutines.Add(co);
+            co.Step();
+            return co;
+        }
+        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
+        public void StopCoroutine(IEnumerator routine)
+        {
+            foreach (Coroutine co in coroutines.ToArray()) if (co.Root == routine) co.Stop();
+        }
+        public void StopAllCoroutines() { foreach (Coroutine co in coroutines.ToArray()) co.Stop(); }
+
+        // Finds the method by name on the next timer check after the delay (private methods too).
+        public void Invoke(string methodName, float time) { invokes.Add(new KeyValuePair<string, float>(methodName, Time.time + time)); }
+        public void CancelInvoke() { invokes.Clear(); }
+        public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.Key == methodName); }
+        public bool IsInvoking(string methodName) { return invokes.Exists(i => i.Key == methodName); }
+    }
+
+    public class YieldInstruction { }
+
+    public class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float seconds;
+        public WaitForSeconds(float seconds) { this.seconds = seconds; }
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current { get { return null; } }
+        public bool MoveNext() { return keepWaiting; }
+        public void Reset() { }
+    }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        readonly MonoBehaviour owner;
+        readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal readonly IEnumerator Root;
+        internal bool done;
+        float waitUntil;
+        int stepFrame;
+        bool endOfFrame;
+        Coroutine waitFor;
+        CustomYieldInstruction waitCustom;
+
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; Root = routine; stack.Push(routine); }
+
+        internal void Stop() { done = true; owner.coroutines.Remove(this); }
+
+        // Called by the frame loop: atEndOfFrame is true for the pass after LateUpdate.
+        internal bool Ready(bool atEndOfFrame)
+        {
+            if (done || endOfFrame != atEndOfFrame || (!endOfFrame && stepFrame == Time.frameCount)) return false;
+            if (waitFor != null && !waitFor.done) return false;
+            if (waitCustom != null && waitCustom.keepWaiting) return false;
+            return Time.time >= waitUntil;
+        }
+
+        internal void Step()
+        {
+            waitFor = null; waitCustom = null; endOfFrame = false; waitUntil = 0; stepFrame = Time.frameCount;
+            while (!done)
+            {
+                IEnumerator top = stack.Peek();
+                bool more;
+                try { more = top.MoveNext(); }
+                catch (Exception e) { Debug.LogException(e); Stop(); return; }
+                if (done) return;
+                if (!more)
+                {
+                    stack.Pop();
+                    if (stack.Count == 0) { Stop(); return; }
+                    continue;
+                }
+                object y = top.Current;
+                if (y is WaitForSeconds w) waitUntil = Time.time + w.seconds;
+                else if (y is WaitForEndOfFrame) endOfFrame = true;
+                else if (y is Coroutine c) waitFor = c;
+                else if (y is CustomYieldInstruction cy) waitCustom = cy;
+                else if (y is IEnumerator nested) { stack.Push(nested); continue; }
+                return;
+            }
+        }
+    }
+}
