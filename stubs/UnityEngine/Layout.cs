@@ -218,7 +218,7 @@ namespace UnityEngine
                 }
                 return m;
             }
-            if (typeof(Texture).IsAssignableFrom(type)) return Resources.Load(value, type) ?? throw new FileNotFoundException("no texture '" + value + "' in Resources");
+            if (typeof(Texture).IsAssignableFrom(type)) return Resources.Load<Texture2D>(value) ?? throw new FileNotFoundException("no texture '" + value + "' in Resources");
             if (type.IsValueType || type == typeof(Mesh))
             {
                 float[] n = Split(value.Trim().TrimStart('(').TrimEnd(')'), ',').Select(x => float.Parse(x, inv)).ToArray();
@@ -264,7 +264,7 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
         // A .layout gives its (first) top-level object as a template, or that object's component of the asked type;
         // .png/.jpg give a Texture2D. Each file is read once, so a path gives the same object every time.
-        public static Object Load(string path, Type systemTypeInstance)
+        static Object Load(string path, Type systemTypeInstance)
         {
             foreach (string ext in extensions)
             {

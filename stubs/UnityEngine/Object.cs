@@ -36,12 +36,6 @@ namespace UnityEngine
             if (obj is Transform) { Debug.LogError("Can't destroy Transform component of '" + obj.name + "'."); return; }
             StandIn.pendingDestroy.Add(obj);
         }
-        public static void DestroyImmediate(Object obj)
-        {
-            if (obj is null || obj.destroyed) return;
-            if (obj is Transform) { Debug.LogError("Can't destroy Transform component of '" + obj.name + "'."); return; }
-            StandIn.DestroyNow(obj);
-        }
         // There are no scene loads here, so every object already survives them.
         public static void DontDestroyOnLoad(Object target) { }
 
@@ -58,9 +52,8 @@ namespace UnityEngine
             }
         }
 
-        public static Object Instantiate(Object original) { return Instantiate(original, null); }
-        public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate(original, null); }
-        public static Object Instantiate(Object original, Transform parent)
+        public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
+        public static Object Instantiate(Object original)
         {
             if (original is null || original.destroyed) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject srcGo = original as GameObject ?? (original as Component)?.gameObject;
@@ -77,7 +70,6 @@ namespace UnityEngine
             finally { StandIn.templateBuilding--; }
             copy.name = srcGo.name + "(Clone)";
             foreach (var o in map.Values) if (o is GameObject g) { g.template = false; StandIn.Register(g); }
-            if (parent != null) copy.transform.SetParent(parent, false);
             StandIn.Activate(copy);
             return map[original];
         }

@@ -38,7 +38,7 @@ namespace UnityEngine
         }
         static float Div(float a, float b) { return b == 0 ? 0 : a / b; }
 
-        public Transform root { get { Transform t = this; while (t._parent != null) t = t._parent; return t; } }
+        internal Transform root { get { Transform t = this; while (t._parent != null) t = t._parent; return t; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         // Enumerates by index, as Unity does, so removing children while looping skips some.
