@@ -11,7 +11,7 @@ using System.Text;
 using System.Threading;
 using UnityEngine;
 
-static class Player
+static partial class Player
 {
     const float FrameTime = 1f / 60f;
     static readonly BlockingCollection<string> commands = new BlockingCollection<string>();
@@ -88,6 +88,9 @@ static class Player
                 break;
             case "show":
                 Show();
+                break;
+            case "scene":
+                ShowScene();
                 break;
             default:
                 Console.WriteLine("unknown command: " + words[0]);

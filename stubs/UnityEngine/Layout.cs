@@ -2,9 +2,10 @@
 //
 // Layout format: one object a line; a child is indented two spaces more than its parent.
 //   [-]Name [: {gameObjectFields} Component {fields} Component ...]
-// '-' makes the object inactive. A {...} block before any component sets the GameObject's tag and layer (a number or a
-// layer name). Component names are type names of the loaded assemblies (UnityEngine, Plugins, Assembly-CSharp): the plain
-// name, or the full name with its namespace. "Transform" sets the object's own Transform.
+// The name may hold spaces; it ends at " :". '-' makes the object inactive. A {...} block before any component sets
+// the GameObject's tag and layer (a number or a layer name). Component names are type names of the loaded assemblies
+// (UnityEngine, Plugins, Assembly-CSharp): the plain name, or the full name with its namespace. "Transform" sets the
+// object's own Transform.
 // Fields: {field=value; field=value}, any visibility, declared fields first, then settable properties; "a.b=v" sets field
 // b of the [Serializable] value held in field a. A value in double quotes is taken as it stands (for ';' or '}' in text).
 // Values follow the member's type: text; numbers; true/false; enum member names; (x,y[,z[,w]]) for vectors and colours
@@ -268,8 +269,8 @@ namespace UnityEngine
         {
             foreach (string ext in extensions)
             {
-                string file = Path.Combine(RootPath, path + ext);
-                if (!File.Exists(file)) continue;
+                string file = FindFile(RootPath, path + ext);
+                if (file == null) continue;
                 Object asset;
                 lock (cache)
                 {
@@ -295,6 +296,22 @@ namespace UnityEngine
                 }
             }
             return null;
+        }
+
+        // Resources paths ignore case, as in Unity.
+        static string FindFile(string dir, string relative)
+        {
+            string exact = Path.Combine(dir, relative);
+            if (File.Exists(exact)) return exact;
+            string[] parts = relative.Split('/', '\\');
+            for (int i = 0; i < parts.Length && dir != null; i++)
+            {
+                bool last = i == parts.Length - 1;
+                if (!Directory.Exists(dir)) return null;
+                dir = (last ? Directory.GetFiles(dir) : Directory.GetDirectories(dir))
+                    .FirstOrDefault(e => string.Equals(Path.GetFileName(e), parts[i], StringComparison.OrdinalIgnoreCase));
+            }
+            return dir;
         }
 
         // Assets stay cached, so later loads still give the same objects.

@@ -114,7 +114,7 @@ namespace UnityEngine
             if (typeof(Delegate).IsAssignableFrom(t)) return false;
             if (t.IsArray) return Copyable(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Copyable(t.GetGenericArguments()[0]);
-            return t.IsDefined(typeof(SerializableAttribute), false) && t.IsClass && !typeof(IEnumerable).IsAssignableFrom(t);
+            return t.IsDefined(typeof(SerializableAttribute), false) && t.IsClass && !t.IsAbstract && t != typeof(object) && !typeof(IEnumerable).IsAssignableFrom(t);
         }
         static object CopyValue(object v, Type declared, Dictionary<Object, Object> map)
         {
