@@ -78,7 +78,7 @@ public class ViewForgetPwd : ViewFrame.BaseView {
 		string mobile=mMobileInput.value;
 		System.Text.RegularExpressions.Regex regMobile = new System.Text.RegularExpressions.Regex(@"^((13[0-9])|(14[5|7])|(15([0-3]|[5-9]))|(18[0,5-9]))\d{8}$");
 		if (!regMobile.IsMatch(mobile)){
-			if(mobile.Length!=11)
+			if(!regMobile.IsMatch(mobile)||mobile.Length!=11)
 			{
 				PopupsManager.ShowAlert(text:"手机号码有误，请重新输入",buttonText:"知道了",callback:()=>{
 					PopupsManager.Close();
@@ -109,7 +109,7 @@ public class ViewForgetPwd : ViewFrame.BaseView {
 		string verifyingCode = mVCodeInput.value;
 		System.Text.RegularExpressions.Regex regMobile = new System.Text.RegularExpressions.Regex(@"^((13[0-9])|(14[5|7])|(15([0-3]|[5-9]))|(18[0,5-9]))\d{8}$");
 		if (!regMobile.IsMatch(mobile)){
-			if(mobile.Length!=11)
+			if(!regMobile.IsMatch(mobile)||mobile.Length!=11)
 			{
 				PopupsManager.ShowAlert(text:"手机号码有误，请重新输入",buttonText:"知道了",callback:()=>{
 					PopupsManager.Close();

@@ -99,7 +99,7 @@ public class ViewRegister : BaseView
     {
         string mobileStr = mMobileInput.value;
         Regex mobileRegex = new Regex(@"^((13[0-9])|(14[5|7])|(15([0-3]|[5-9]))|(18[0,5-9]))\d{8}$");
-        if (!(mobileRegex.IsMatch(mobileStr)) && mobileStr.Length != 11)
+        if (!(mobileRegex.IsMatch(mobileStr)) || mobileStr.Length != 11)
         {
             PopupsManager.ShowAlert("手机号码有误，请重新输入", "知道了", () =>
             {
@@ -144,7 +144,7 @@ public class ViewRegister : BaseView
         string vcode = mVCodeInput.value;
 
         Regex mobileRegex = new Regex(@"^((13[0-9])|(14[5|7])|(15([0-3]|[5-9]))|(18[0,5-9]))\d{8}$");
-        if (!(mobileRegex.IsMatch(mobile)) && mobile.Length != 11)
+        if (!(mobileRegex.IsMatch(mobile)) || mobile.Length != 11)
         {
             PopupsManager.ShowAlert("手机号码有误，请重新输入", "知道了", () =>
             {

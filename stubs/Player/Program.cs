@@ -83,6 +83,8 @@ static partial class Player
                     input.value = words.Length > 2 ? words[2] : "";
                     break;
                 }
+            case "drag": Drag(words); break;
+            case "pinch": Pinch(words); break;
             case "key":
                 StandIn.SetKeyDown((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
                 break;
@@ -140,7 +142,7 @@ static partial class Player
             if (!child.gameObject.activeInHierarchy) continue;
             var parts = new List<string>();
             UILabel label = child.GetComponent<UILabel>();
-            if (label != null) parts.Add("label \"" + label.text + "\"");
+            if (label != null) parts.Add("label \"" + label.text.Replace("\n", "\\n") + "\"");
             UIInput input = child.GetComponent<UIInput>();
             if (input != null) parts.Add("input \"" + input.value + "\"");
             UIToggle toggle = child.GetComponent<UIToggle>();
@@ -148,7 +150,9 @@ static partial class Player
             UISlider slider = child.GetComponent<UISlider>();
             if (slider != null) parts.Add("slider " + slider.value.ToString("0.00", CultureInfo.InvariantCulture));
             UITexture texture = child.GetComponent<UITexture>();
-            if (texture != null) parts.Add("texture " + (texture.mainTexture != null ? texture.mainTexture.name : "none"));
+            if (texture != null) parts.Add("texture " + TextureName(texture.mainTexture));
+            UIWidget widget = child.GetComponent<UIWidget>();
+            if (widget != null && widget.alpha < 1) parts.Add("alpha " + widget.alpha.ToString("0.00", CultureInfo.InvariantCulture));
             if (child.GetComponent<ViewFrame.ViewWidget>() != null || child.GetComponent<UIEventListener>() != null) parts.Add("button");
             Console.WriteLine(indent + child.name + (parts.Count > 0 ? ": " + string.Join(", ", parts) : ""));
             ShowTree(child, indent + "  ");

@@ -222,6 +222,9 @@ namespace UnityEngine
     public sealed class Camera : Behaviour
     {
         public float fieldOfView { get; set; } = 60;
+        // Orthographic (as NGUI's UI camera is): orthographicSize is half the view's height in world units.
+        public bool orthographic { get; set; }
+        public float orthographicSize { get; set; } = 5;
         const float nearClipPlane = 0.3f;
         public float depth { get; set; }
         public int cullingMask { get; set; } = -1;
@@ -246,23 +249,26 @@ namespace UnityEngine
         float TanHalf { get { return (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2); } }
         float Aspect { get { return pixelWidth / (float)pixelHeight; } }
 
-        // Perspective projection: screen x/y in pixels, z the distance along the view direction.
+        // Half the view's height at distance z along the view direction.
+        float HalfHeight(float z) { return orthographic ? orthographicSize : z * TanHalf; }
+
+        // Perspective or orthographic projection: screen x/y in pixels, z the distance along the view direction.
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             Vector3 v = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-            float sx = v.x / (v.z * TanHalf * Aspect), sy = v.y / (v.z * TanHalf);
+            float sx = v.x / (HalfHeight(v.z) * Aspect), sy = v.y / HalfHeight(v.z);
             return new Vector3((sx + 1) / 2 * pixelWidth, (sy + 1) / 2 * pixelHeight, v.z);
         }
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
             float sx = position.x / pixelWidth * 2 - 1, sy = position.y / pixelHeight * 2 - 1;
-            Vector3 v = new Vector3(sx * TanHalf * Aspect * position.z, sy * TanHalf * position.z, position.z);
+            Vector3 v = new Vector3(sx * HalfHeight(position.z) * Aspect, sy * HalfHeight(position.z), position.z);
             return transform.position + transform.rotation * v;
         }
         public Ray ScreenPointToRay(Vector3 position)
         {
             Vector3 near = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-            return new Ray(near, near - transform.position);
+            return new Ray(near, orthographic ? transform.forward : near - transform.position);
         }
         public void Render() { }
     }

@@ -84,6 +84,7 @@ namespace UnityEngine
                         Type type = FindType(typeName);
                         if (type == null) throw Error(n, "unknown component '" + typeName + "'");
                         target = type == typeof(Transform) ? go.transform : go.AddComponent(type);
+                        if (target is MonoBehaviour) NewSerializableFields(target);
                         i = j;
                     }
                 }
@@ -95,6 +96,21 @@ namespace UnityEngine
             }
             finally { StandIn.templateBuilding--; }
             return roots;
+        }
+
+        // Prefab data always holds the [Serializable] class values of a script's serialized fields (public or
+        // [SerializeField]), so these are never null in an object built from a layout.
+        static void NewSerializableFields(object target)
+        {
+            for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    Type ft = f.FieldType;
+                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsInitOnly && f.GetValue(target) == null
+                        && ft.IsClass && !ft.FullName.StartsWith("System.") && !ft.IsAbstract && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(ft)
+                        && !typeof(IEnumerable).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
+                        f.SetValue(target, Activator.CreateInstance(ft));
+                }
         }
 
         static FormatException Error(int line, string message) { return new FormatException("layout line " + (line + 1) + ": " + message); }

@@ -51,7 +51,8 @@ namespace UnityEngine
                     Matrix4x4 toLocal = col.transform.worldToLocalMatrix;
                     Vector3 lo = toLocal.MultiplyPoint3x4(origin), ld = toLocal.MultiplyVector(dir);
                     Bounds box = col.LocalBox;
-                    if (!Slab(lo, ld, box, out float t, out int axis)) continue;
+                    // As in Unity, a ray that starts inside a collider does not hit it.
+                    if (Inside(lo, box) || !Slab(lo, ld, box, out float t, out int axis)) continue;
                     Vector3 local = lo + ld * t;
                     Vector3 point = col.transform.TransformPoint(local);
                     float dist = (point - origin).magnitude;
@@ -70,6 +71,11 @@ namespace UnityEngine
                 }
             }
             return found;
+        }
+        static bool Inside(Vector3 p, Bounds b)
+        {
+            Vector3 min = b.min, max = b.max;
+            return p.x > min.x && p.x < max.x && p.y > min.y && p.y < max.y && p.z > min.z && p.z < max.z;
         }
         static float Frac(float a, float b) { return b == 0 ? 0 : Mathf.Clamp01(a / b); }
 

@@ -34,14 +34,18 @@ namespace Lean
                 {
                     Touch touch = Input.GetTouch(i);
                     now[touch.fingerId] = touch.position;
+                    if (touch.phase == TouchPhase.Began)
+                        lastPositions.Remove(touch.fingerId);
                 }
             }
             else if (Input.GetMouseButton(0))
             {
                 now[-1] = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
+                if (Input.GetMouseButtonDown(0))
+                    lastPositions.Remove(-1);
             }
 
-            // A finger that has just come down has not moved yet.
+            // A finger that has just come down (even with the id of a lifted one) has not moved yet.
             List<Vector2> current = new List<Vector2>();
             List<Vector2> last = new List<Vector2>();
             foreach (KeyValuePair<int, Vector2> finger in now)

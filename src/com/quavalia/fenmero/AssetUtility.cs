@@ -147,7 +147,7 @@ namespace com.quavalia.fenmero
             {
                 // The count is a float so the division below gives a fraction instead of integer
                 // division.
-                count += e.BytesReceived;
+                count = e.BytesReceived;
 
                 if (onProgress != null)
                 {
@@ -556,6 +556,10 @@ namespace com.quavalia.fenmero
             {
                 return;
             }
+            // The mask texture is the bundle's asset named by the pave code.
+            Texture2D asset = assetBundle.LoadAsset<Texture2D>(assetName);
+            callback(asset);
+            assetBundle.Unload(false);
         }
     }
 }

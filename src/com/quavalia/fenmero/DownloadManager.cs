@@ -45,8 +45,8 @@ namespace com.quavalia.fenmero
 
                     Resources.UnloadUnusedAssets();
                 };
-                currentTask.Start();
                 ProcessingTask.Add(currentTask);
+                currentTask.Start();
             }
         }
 

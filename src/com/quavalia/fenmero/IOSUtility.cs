@@ -7,10 +7,12 @@ namespace com.quavalia.fenmero
     {
         public static void OpenURL(string url)
         { 
+            Application.OpenURL(url);
         }
 
         public static void CallPhone(string phoneNumber)
         {
+            Application.OpenURL("tel://" + phoneNumber);
         }
 
         /// <summary>

@@ -1,10 +1,9 @@
 using System.IO;
-using UnityEngine;
 
 namespace com.quavalia.fenmero
 {
 	/// <summary>
-	/// The last login, kept as JSON in Application.persistentDataPath + "/LoginInfo.json". A user
+	/// The last login, kept as JSON in AppConfig.ClientDataDirectory + "LoginInfo.json". A user
 	/// login keeps the account and password; a visitor login keeps the id and sign it was given.
 	/// </summary>
 	public class LoginInfo
@@ -41,7 +40,7 @@ namespace com.quavalia.fenmero
 
 		private static string FilePath
 		{
-			get { return Application.persistentDataPath + "/LoginInfo.json"; }
+			get { return AppConfig.ClientDataDirectory + "LoginInfo.json"; }
 		}
 
 		public static bool ExsitLoginFile()

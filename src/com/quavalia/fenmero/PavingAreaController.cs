@@ -224,7 +224,7 @@ namespace com.quavalia.fenmero
                     if (temp >= _minScale && temp <= _maxScale)
                     {
                         ShaderUtility.SetGlobalScaleWithoutLerp(mat, temp);
-                        ShaderUtility.SetGlobalOffset(mat, currentOffset + new Vector2(deltaX, deltaY));
+                        ShaderUtility.SetGlobalOffset(mat, new Vector2(deltaX, deltaY));
                     }
                     }
                 }

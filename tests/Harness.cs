@@ -1,0 +1,238 @@
+// Runs the replacement server and the Player as processes, as their users run them (see README).
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+
+/// <summary>A process whose standard output lines are collected as they come.</summary>
+public abstract class ProcessRun : IDisposable
+{
+    protected readonly Process process;
+    readonly List<string> lines = new List<string>();
+    readonly StringBuilder errors = new StringBuilder();
+
+    /// <summary>Server.dll and Player.dll are copied beside the tests (Tests.csproj references both projects).</summary>
+    protected ProcessRun(string dll, IEnumerable<string> args, IDictionary<string, string> env)
+    {
+        var info = new ProcessStartInfo("dotnet")
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+            UseShellExecute = false,
+            StandardOutputEncoding = Encoding.UTF8,
+            StandardErrorEncoding = Encoding.UTF8,
+        };
+        info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, dll));
+        foreach (string a in args) info.ArgumentList.Add(a);
+        foreach (var e in env) info.Environment[e.Key] = e.Value;
+        process = new Process { StartInfo = info };
+        process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (lines) { lines.Add(e.Data); Monitor.PulseAll(lines); } };
+        process.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (errors) errors.AppendLine(e.Data); };
+        process.Start();
+        process.StandardInput.AutoFlush = true;
+        process.BeginOutputReadLine();
+        process.BeginErrorReadLine();
+    }
+
+    /// <summary>Every stdout line so far.</summary>
+    public string Output { get { lock (lines) return string.Join("\n", lines); } }
+    /// <summary>Everything printed on stderr so far (Debug.Log of the engine stand-in).</summary>
+    public string Errors { get { lock (errors) return errors.ToString(); } }
+    public int LineCount { get { lock (lines) return lines.Count; } }
+
+    /// <summary>Waits until a line from index `from` on matches; returns its index (throws on timeout).</summary>
+    public int WaitForLine(Func<string, bool> match, int from = 0, double seconds = 10)
+    {
+        DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+        lock (lines)
+        {
+            while (true)
+            {
+                for (int i = from; i < lines.Count; i++) if (match(lines[i])) return i;
+                TimeSpan left = end - DateTime.UtcNow;
+                bool exited = process.HasExited;
+                if (left <= TimeSpan.Zero || exited && !Monitor.Wait(lines, 500))
+                    throw new TimeoutException("no such line" + (exited ? " (the process ended)" : "") + "; output:\n" + string.Join("\n", lines) + "\nstderr:\n" + Errors);
+                if (!exited) Monitor.Wait(lines, left < TimeSpan.FromMilliseconds(500) ? left : TimeSpan.FromMilliseconds(500));
+            }
+        }
+    }
+
+    protected string Lines(int from, int to) { lock (lines) return string.Join("\n", lines.Skip(from).Take(to - from)); }
+
+    public virtual void Dispose()
+    {
+        try { if (!process.HasExited) { process.Kill(true); process.WaitForExit(5000); } } catch (InvalidOperationException) { }
+        process.Dispose();
+    }
+
+    /// <summary>A new folder under the temp folder.</summary>
+    protected static string NewTempFolder(string prefix)
+    {
+        string dir = Path.Combine(Path.GetTempPath(), prefix + Guid.NewGuid().ToString("N").Substring(0, 8));
+        Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    protected static void DeleteFolder(string dir)
+    {
+        if (dir != null) try { Directory.Delete(dir, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+    }
+}
+
+/// <summary>The replacement server on a free loopback port with its own data folder (a temp one by default).</summary>
+public sealed class ServerProcess : ProcessRun
+{
+    public string DataDir { get; }
+    public string BaseUrl { get; }
+    public string InterfacesUrl { get { return BaseUrl + "/app/simple/api/v1/vrinterfaces/getInterfacesList"; } }
+
+    ServerProcess(string dataDir, int port) : base("Server.dll", new[] { "--port", port.ToString(), "--data", dataDir }, new Dictionary<string, string>())
+    {
+        DataDir = dataDir;
+        int line = WaitForLine(l => l.StartsWith("Server listening on "));
+        BaseUrl = Regex.Match(Output.Split('\n')[line], @"http://127\.0\.0\.1:\d+").Value;
+    }
+
+    /// <summary>Starts the server. `prepare` may write files into the data folder first (they are kept over the shipped seed).</summary>
+    public static ServerProcess Start(string dataDir = null, Action<string> prepare = null, int port = 0)
+    {
+        string dir = dataDir ?? NewTempFolder("showroom-server-");
+        Directory.CreateDirectory(dir);
+        prepare?.Invoke(dir);
+        return new ServerProcess(dir, port) { ownedDir = dataDir == null ? dir : null };
+    }
+
+    string ownedDir;
+
+    /// <summary>Writes a file of the data folder (read by the server at each call, e.g. update_client.json).</summary>
+    public void WriteData(string relative, string text) { File.WriteAllText(Path.Combine(DataDir, relative), text); }
+
+    /// <summary>Posts a form to one of the server's calls (/api/NAME) and returns the JSON answer (any status).</summary>
+    public string Call(string name, params (string key, string value)[] form)
+    {
+        using var http = new HttpClient();
+        var content = new FormUrlEncodedContent(form.Select(f => new KeyValuePair<string, string>(f.key, f.value)));
+        return http.PostAsync(BaseUrl + "/api/" + name, content).Result.Content.ReadAsStringAsync().Result;
+    }
+
+    /// <summary>Registers an account straight through the server's calls (SMS code included), for jobs that need one.</summary>
+    public void CreateAccount(string mobile, string password)
+    {
+        Call("get_identifying_code", ("mobile", mobile), ("type", "register"));
+        string answer = Call("register", ("mobile", mobile), ("password", password), ("vcode", SmsCode(mobile, "register")));
+        if (!answer.Contains("\"code\":0")) throw new InvalidOperationException("register failed: " + answer);
+    }
+
+    /// <summary>The last SMS code printed for this mobile and type ("register" or "forget"), waiting for it.</summary>
+    public string SmsCode(string mobile, string type, double seconds = 10)
+    {
+        string prefix = "SMS code for " + mobile + " (" + type + "): ";
+        WaitForLine(l => l.StartsWith(prefix), 0, seconds);
+        string last = Output.Split('\n').Last(l => l.StartsWith(prefix));
+        return last.Substring(prefix.Length).Trim();
+    }
+
+    public override void Dispose()
+    {
+        base.Dispose();
+        DeleteFolder(ownedDir);
+    }
+}
+
+/// <summary>
+/// The Player pointed at a server (the app settings of README), with its own persistent data folder (a temp one by
+/// default; pass another Player's DataDir to start again on the same saved state). Commands go to its stdin.
+/// </summary>
+public sealed class PlayerProcess : ProcessRun
+{
+    public string DataDir { get; }
+
+    PlayerProcess(string dataDir, IEnumerable<string> args, IDictionary<string, string> env) : base("Player.dll", args, env) { DataDir = dataDir; }
+
+    public static PlayerProcess Start(ServerProcess server, string dataDir = null, string scene = null, IDictionary<string, string> env = null)
+    {
+        string dir = dataDir ?? NewTempFolder("showroom-app-");
+        Directory.CreateDirectory(dir);
+        var all = new Dictionary<string, string>
+        {
+            ["APP_INTERFACE_URL"] = server.InterfacesUrl,
+            ["APP_INTERFACE_URL_TEST"] = server.InterfacesUrl,
+            ["APP_MASTER_SERVER_IP"] = "127.0.0.1",
+            ["APP_USER_AGREEMENT_URL"] = server.BaseUrl + "/agreement",
+            ["UNITY_PERSISTENT_DATA_PATH"] = dir,
+        };
+        if (env != null) foreach (var e in env) all[e.Key] = e.Value;
+        var player = new PlayerProcess(dir, scene == null ? new string[0] : new[] { "--scene", scene }, all) { ownedDir = dataDir == null ? dir : null };
+        // A view created in a frame starts (hooks up its widgets) in the next one: let the first view start, as a user would.
+        return player.Do("wait 0.1");
+    }
+
+    string ownedDir;
+
+    /// <summary>Sends commands (click, type, wait, key, ...); they run in order, each after the previous one's wait.</summary>
+    public PlayerProcess Do(params string[] commands)
+    {
+        foreach (string c in commands) process.StandardInput.WriteLine(c);
+        return this;
+    }
+
+    /// <summary>Runs `show` after the commands sent so far and returns the screen it printed (up to "[end]").</summary>
+    public string Show(double seconds = 10)
+    {
+        int from = LineCount;
+        process.StandardInput.WriteLine("show");
+        int start = WaitForLine(l => l == "> show", from, seconds);
+        int end = WaitForLine(l => l == "[end]", start, seconds);
+        return Lines(start + 1, end);
+    }
+
+    /// <summary>Runs `scene` after the commands sent so far and returns the room it printed (up to "[scene end]").</summary>
+    public string Scene(double seconds = 10)
+    {
+        int from = LineCount;
+        process.StandardInput.WriteLine("scene");
+        int start = WaitForLine(l => l == "> scene", from, seconds);
+        int end = WaitForLine(l => l == "[scene end]", start, seconds);
+        return Lines(start + 1, end);
+    }
+
+    /// <summary>Shows the screen every 0.1 s of game time until it contains `text`; returns that screen (throws on timeout).</summary>
+    public string ShowUntil(string text, double seconds = 10) { return ShowUntil(s => s.Contains(text), "\"" + text + "\" shown", seconds); }
+
+    /// <summary>Likewise until the screen no longer contains `text` (e.g. a toast closed).</summary>
+    public string ShowUntilGone(string text, double seconds = 10) { return ShowUntil(s => !s.Contains(text), "\"" + text + "\" gone", seconds); }
+
+    public string ShowUntil(Func<string, bool> match, string what, double seconds = 10)
+    {
+        DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+        while (true)
+        {
+            string screen = Show(seconds);
+            if (match(screen)) return screen;
+            if (DateTime.UtcNow > end) throw new TimeoutException("not " + what + "; last screen:\n" + screen + "\nstderr:\n" + Errors);
+            Do("wait 0.1");
+        }
+    }
+
+    /// <summary>Sends quit, waits for the exit and returns all stdout.</summary>
+    public string Quit(double seconds = 10)
+    {
+        process.StandardInput.WriteLine("quit");
+        if (!process.WaitForExit((int)(seconds * 1000))) throw new TimeoutException("the Player did not quit:\n" + Output);
+        process.WaitForExit();
+        return Output;
+    }
+
+    public override void Dispose()
+    {
+        base.Dispose();
+        DeleteFolder(ownedDir);
+    }
+}

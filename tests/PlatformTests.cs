@@ -1,0 +1,315 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using com.quavalia.fenmero;
+using Lean;
+using UnityEngine;
+using Xunit;
+
+// Camera, touch, tile gestures, paving methods, reflections and platform helpers (issue 8), in process on the
+// engine stand-in; the fingers are given to the engine's Input as the Player's drag and pinch give them.
+public class PlatformTests : IDisposable
+{
+    const float Dt = 1f / 60f;
+    readonly TextWriter console = Console.Out;
+    readonly StringWriter printed = new StringWriter();
+    readonly string dataDir = Path.Combine(Path.GetTempPath(), "showroom-platform-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+
+    // The app's start (AppConfig's static constructor) runs offline here, so it calls no host.
+    static PlatformTests()
+    {
+        Environment.SetEnvironmentVariable("UNITY_INTERNET_REACHABILITY", "NotReachable");
+        StandIn.Reset();
+        RuntimeHelpers.RunClassConstructor(typeof(AppConfig).TypeHandle);
+        Environment.SetEnvironmentVariable("UNITY_INTERNET_REACHABILITY", null);
+    }
+
+    public PlatformTests()
+    {
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataDir);
+        StandIn.Reset();
+        Console.SetOut(printed);
+        AppConfig.IsAutoRotateCamera = AppConfig.IsEnableTileOffset = AppConfig.IsEnableTileRotation = AppConfig.IsEnableMoveAreaShow = false;
+        AppConfig.CurrentAreaTransform = null;
+    }
+
+    public void Dispose()
+    {
+        Console.SetOut(console);
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
+        Environment.SetEnvironmentVariable("UNITY_PLATFORM", null);
+        StandIn.Reset();
+        try { Directory.Delete(dataDir, true); } catch (IOException) { }
+    }
+
+    static void Frames(float seconds) { for (int i = 0; i < Math.Round(seconds / Dt); i++) StandIn.RunFrame(Dt); }
+
+    // Each top-level object of the layout into the scene, plus the Lean Touch object AppConfig makes at start.
+    static Transform Build(string layout)
+    {
+        new GameObject("LeanTouch").AddComponent<LeanTouch>();
+        Transform first = null;
+        foreach (GameObject t in StandIn.ParseLayout(layout))
+        {
+            GameObject go = UnityEngine.Object.Instantiate(t);
+            go.name = t.name;
+            first = first ?? go.transform;
+        }
+        return first;
+    }
+
+    // As the Player's drag and pinch: down, moved, lifted, one frame each (the mouse follows one finger).
+    static void Fingers(TouchPhase phase, bool mouse, params Vector2[] at)
+    {
+        StandIn.SetTouches(at.Select((p, i) => new Touch { fingerId = i, position = p, phase = phase }).ToArray());
+        StandIn.SetMousePosition(at[0]);
+        if (mouse) StandIn.SetMouseButton(0, phase != TouchPhase.Ended);
+        StandIn.RunFrame(Dt);
+    }
+    static void Drag(float dx, float dy)
+    {
+        Vector2 a = new Vector2(Screen.width / 2f, Screen.height / 2f), b = a + new Vector2(dx, dy);
+        Fingers(TouchPhase.Began, true, a); Fingers(TouchPhase.Moved, true, b); Fingers(TouchPhase.Ended, true, b);
+        StandIn.SetTouches();
+    }
+    static void Pinch(float scale)
+    {
+        Vector2 c = new Vector2(Screen.width / 2f, Screen.height / 2f), h = new Vector2(100, 0), m = h * scale;
+        Fingers(TouchPhase.Began, false, c - h, c + h); Fingers(TouchPhase.Moved, false, c - m, c + m); Fingers(TouchPhase.Ended, false, c - m, c + m);
+        StandIn.SetTouches();
+    }
+
+    static float Yaw(Transform t) { return t.rotation.eulerAngles.y; }
+
+    const string Cameras = "Room\n  Main Camera : {tag=MainCamera} Camera PanoramaCameraController\n"
+        + "  360 Camera : {tag=360Camera} Camera PanoramaCameraController\n  Area : Transform {localPosition=(10,0,0)}\n";
+
+    [Fact]
+    public void DragOrbitsPinchZoomsIdleTurnsAndThe360CameraFollows()
+    {
+        Transform room = Build(Cameras), main = room.Find("Main Camera"), sky = room.Find("360 Camera");
+        Frames(0.1f);
+        Drag(100, 0);                       // 100 px -> 10 drag units -> 20 degrees to the left
+        Frames(3);
+        Assert.InRange(Yaw(main), 339.5f, 340.5f);
+        Assert.True(Quaternion.Angle(main.rotation, sky.rotation) < 0.01f);
+        Pinch(1.5f);                        // 0.5 more spread -> 15 degrees less field of view
+        Assert.Equal(45f, main.GetComponent<Camera>().fieldOfView, 3);
+        AppConfig.IsAutoRotateCamera = true;
+        Frames(2.5f);
+        Assert.InRange(Yaw(main), 339.5f, 340.5f);   // not yet 3 s since the pinch
+        Frames(3);
+        Assert.InRange(Yaw(main), 341f, 350f);
+        Assert.True(Quaternion.Angle(main.rotation, sky.rotation) < 0.01f);
+    }
+
+    [Fact]
+    public void PitchStaysWithin90DegreesAndTheFieldOfViewWithin35To90()
+    {
+        Transform main = Build(Cameras).Find("Main Camera");
+        Camera camera = main.GetComponent<Camera>();
+        Frames(0.1f);
+        Drag(0, 5000);
+        Frames(4);
+        Assert.InRange(main.rotation.eulerAngles.x, 89f, 90.01f);
+        Pinch(4);
+        Assert.Equal(35f, camera.fieldOfView, 3);
+        for (int i = 0; i < 4; i++) Pinch(0.1f);
+        Assert.Equal(90f, camera.fieldOfView, 3);
+    }
+
+    [Fact]
+    public void ASelectedAreaTurnsTheMainCameraAndThe360CameraTakesItsDirection()
+    {
+        Transform room = Build(Cameras);
+        Frames(0.1f);
+        AppConfig.CurrentAreaTransform = room.Find("Area");
+        AppConfig.IsEnableMoveAreaShow = true;
+        Frames(8);
+        Assert.InRange(Yaw(room.Find("Main Camera")), 88f, 92f);
+        Assert.InRange(Yaw(room.Find("360 Camera")), 88f, 92f);
+    }
+
+    [Fact]
+    public void TouchManagerReadsOneFingerTwoFingersTheWheelAndTheUiLayer()
+    {
+        Transform room = Build("Room\n  Main Camera : {tag=MainCamera} Camera\n  Box : Transform {localPosition=(0,0,5)} BoxCollider\n"
+            + "UI : {layer=UI} Transform {localPosition=(0,0,-100)}\n  Camera : {layer=UI} Camera {cullingMask=32} UICamera\n"
+            + "  Button : {layer=UI} Transform {localPosition=(0,0,5)} BoxCollider\n");
+        StandIn.SetMousePosition(new Vector2(960, 540));
+        StandIn.SetMouseButton(0, true);    // input given for the next frame is read during it
+        Assert.True(TouchManager.IsSingleTouchBegan && TouchManager.IsOverUI);
+        Assert.Equal("Button", TouchManager.TouchedUIObject.name);
+        Assert.Equal("Box", TouchManager.GetRaycastHit(Camera.main).Value.transform.name);
+        StandIn.RunFrame(Dt);
+        StandIn.SetMousePosition(new Vector2(1010, 540));
+        StandIn.RunFrame(Dt);
+        Assert.True(TouchManager.IsSingleTouchMoved);
+        Assert.Equal(new Vector2(5, 0), TouchManager.SoloDragDelta);
+        StandIn.SetMouseButton(0, false);
+        Assert.True(TouchManager.IsSingleTouchEnded && !TouchManager.HasScale);
+        room.Find("Box").gameObject.SetActive(false);
+        Assert.Null(TouchManager.GetRaycastHit(Camera.main));
+        StandIn.SetTouches(new Touch { fingerId = 0, position = new Vector2(860, 540) }, new Touch { fingerId = 1, position = new Vector2(1060, 540) });
+        StandIn.RunFrame(Dt);
+        StandIn.SetTouches(new Touch { fingerId = 0, position = new Vector2(810, 540), phase = TouchPhase.Moved }, new Touch { fingerId = 1, position = new Vector2(1110, 540), phase = TouchPhase.Moved });
+        StandIn.RunFrame(Dt);
+        Assert.True(TouchManager.HasScale);
+        Assert.Equal(0.5f, TouchManager.PinchScale, 4);
+        StandIn.SetAxis("Mouse ScrollWheel", -0.2f);
+        Assert.Equal(-0.2f, TouchManager.PinchScale, 4);
+    }
+
+    const string Tiles = "Room\n  Main Camera : {tag=MainCamera} Transform {localPosition=(0,2,0); localRotation=(90,0,0)} Camera\n"
+        + "  Floor : MeshFilter {m_Mesh=(0,0,0,4,0.02,4)} Renderer {sharedMaterial=floor@AC/AR} MeshCollider PavingAreaScheme PavingAreaController\n";
+
+    [Fact]
+    public void OnASupportedAreaDragMovesPinchScalesAndTapTurnsTheTilesAndResetRestoresThem()
+    {
+        Transform floor = Build(Tiles).Find("Floor");
+        var area = floor.GetComponent<PavingAreaController>();
+        Material Mat() { return floor.GetComponent<Renderer>().sharedMaterial; }
+        Frames(0.1f);
+        area.SupportOffsetAndScale();
+        AppConfig.IsEnableTileOffset = true;
+        Drag(100, 0);                       // the pattern follows the finger: offset = last uv - this uv
+        Vector2 offset = ShaderUtility.GetGlobalOffset(Mat());
+        Assert.InRange(offset.x, -0.06f, -0.05f);
+        Assert.Equal(0, offset.y, 5);
+        Assert.Equal(offset, ShaderUtility.GetRedOffset(Mat()));
+        Pinch(1.5f);                        // pinch scale 0.5 -> tiling 1 - 0.05, offset moved by the same part (in uv)
+        Assert.Equal(0.95f, ShaderUtility.GetGlobalScaleWithoutLerp(Mat()), 4);
+        Assert.Equal(offset.x - 0.05f * offset.x * 0.95f, ShaderUtility.GetGlobalOffset(Mat()).x, 4);
+        area.OnlySupportRotation();
+        AppConfig.IsEnableTileOffset = false;
+        AppConfig.IsEnableTileRotation = true;
+        Drag(0, 0);                         // a tap turns every layer by 45 degrees
+        Assert.Equal(45f, ShaderUtility.GetGlobalRotation(Mat()));
+        Assert.Equal(Mathf.Sin(Mathf.PI / 4), Mat().GetFloat("_RedRotationSin"), 4);
+        floor.GetComponent<PavingAreaScheme>().Reset();
+        Assert.Equal(Vector2.zero, ShaderUtility.GetGlobalOffset(Mat()));
+        Assert.Equal(0f, ShaderUtility.GetGlobalRotation(Mat()));
+    }
+
+    [Fact]
+    public void AnAreaWithoutSupportIgnoresGesturesAndTheSelectedAreaFlashesFourTimes()
+    {
+        Transform floor = Build(Tiles).Find("Floor");
+        Material mat = floor.GetComponent<Renderer>().sharedMaterial;
+        Frames(0.1f);
+        floor.GetComponent<PavingAreaController>().OnlySupportScale();
+        AppConfig.IsEnableTileOffset = true;
+        Drag(100, 0);
+        Assert.Equal(Vector2.zero, ShaderUtility.GetGlobalOffset(mat));
+        AppConfig.CurrentAreaTransform = floor;
+        AppConfig.IsEnableMoveAreaShow = true;
+        StandIn.RunFrame(Dt);
+        Assert.Equal((Color)new Color32(237, 61, 67, 255), ShaderUtility.GetHighlightColor(mat));
+        Frames(25 * Dt);
+        Assert.Equal(Color.white, ShaderUtility.GetHighlightColor(mat));
+        Frames(110 * Dt);
+        Assert.False(AppConfig.IsEnableMoveAreaShow);
+        Assert.Null(AppConfig.CurrentAreaTransform);
+        Assert.Equal(Color.white, ShaderUtility.GetHighlightColor(mat));
+    }
+
+    static Texture2D Image(int w, int h) { return new Texture2D(w, h, TextureFormat.RGBA32, false); }
+
+    // Runs frames until done (the engine's web requests answer on other threads).
+    static void FramesUntil(Func<bool> done)
+    {
+        for (int i = 0; i < 1000 && !done(); i++) { StandIn.RunFrame(Dt); System.Threading.Thread.Sleep(5); }
+        Assert.True(done());
+    }
+
+    [Fact]
+    public void TheMaskOfAPavingTypeComesFromItsBundleInTheServersPavingMaskFolder()
+    {
+        string png = Convert.ToBase64String(Image(4, 2).EncodeToPNG());
+        using ServerProcess server = ServerProcess.Start(prepare: d =>
+        {
+            Directory.CreateDirectory(Path.Combine(d, "files", "paving_mask"));
+            File.WriteAllText(Path.Combine(d, "files", "paving_mask", "mask-a.bundle"), "qd-01 : Texture2D {data=" + png + "}\n");
+        });
+        // The endpoint list as the app saved it on an earlier run: it names this server's calls.
+        using (var http = new System.Net.Http.HttpClient())
+            File.WriteAllText(AppConfig.ServerDataDirectory + "InterfacesResponseModel.json",
+                http.PostAsync(server.InterfacesUrl, new System.Net.Http.FormUrlEncodedContent(new Dictionary<string, string>())).Result.Content.ReadAsStringAsync().Result);
+        ModelInfo.Clear();
+        Texture2D mask = null;
+        bool done = false;
+        new PavingTypeItemModel { asset_name = "mask-a.bundle", pave_code = "QD-01" }.GetMaskTexture(t => { mask = t; done = true; });
+        FramesUntil(() => done);
+        Assert.Equal((4, 2), (mask.width, mask.height));
+        Assert.True(File.Exists(AppConfig.PaveMaskAssetDirectory + "mask-a.bundle"));
+        done = false;
+        new PavingTypeItemModel { asset_name = "mask-a.bundle", pave_code = "QD-02" }.GetMaskTexture(t => { mask = t; done = true; });
+        FramesUntil(() => done);
+        Assert.Null(mask);
+    }
+
+    [Fact]
+    public void DoorAppliesTheMaskAndTheRedGreenBlueAndGapLayersAndQdTheMainAndMaskTiling()
+    {
+        Material mat = new Material(Shader.Find("AC/AR"));
+        Texture2D main = Image(8, 4), mask = Image(4, 4), gap = Image(1, 1), red = Image(2, 2), green = Image(2, 4);
+        PavingFactory.Door(mat, new TextureInfo(mask, new Vector2(800, 800)), new TextureInfo(gap, new Vector2(100, 100)),
+            new TextureInfo(main, new Vector2(800, 400)), new TextureInfo(red, new Vector2(400, 400)), new TextureInfo(green, new Vector2(200, 400)), null);
+        Assert.Same(main, mat.GetTexture("_MainTex"));
+        Assert.Same(mask, ShaderUtility.GetMaskTexture(mat));
+        Assert.Equal(Vector2.one, ShaderUtility.GetMaskScale(mat));
+        Assert.Same(red, ShaderUtility.GetRedTexture(mat));
+        Assert.Equal(new Vector2(2, 2), ShaderUtility.GetRedScale(mat));
+        Assert.Equal(new Vector2(2, 4), ShaderUtility.GetGreenScale(mat));   // portrait in a landscape main: swapped
+        Assert.Equal(90f, mat.GetFloat("_GreenRotation"));
+        Assert.Same(gap, ShaderUtility.GetBlackTexture(mat));
+        Assert.Equal(new Vector2(8, 8), ShaderUtility.GetBlackScale(mat));
+        Assert.Null(ShaderUtility.GetBlueTexture(mat));
+
+        mat = new Material(Shader.Find("AC/AR"));
+        PavingFactory.QD(mat, new TextureInfo(main, Color.white, 400, 800));
+        Assert.Equal(new Vector2(2, 1), ShaderUtility.GetMaskScale(mat));
+        Assert.Equal(90f, mat.GetFloat("_MaskRotation"));                   // a portrait main turns the mask
+        Assert.Equal(new Vector2(2, 1), mat.GetTextureScale("_MainTex"));
+    }
+
+    [Fact]
+    public void ARotationBetweenQuartersBlendsTheTilingByItsFractionInAnyCulture()
+    {
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        try
+        {
+            Material mat = new Material(Shader.Find("AC/AR"));
+            PavingFactory.ChangedSingleTexutre(mat, new TextureInfo(null, new Vector2(400, 200), Vector2.zero, Vector2.zero, 99));
+            Assert.Equal(2.2f, mat.GetTextureScale("_MainTex").x, 4);       // 99 degrees: a tenth of the way to swapped
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            PavingFactory.ChangedSingleTexutre(mat, new TextureInfo(null, new Vector2(400, 200), Vector2.zero, Vector2.zero, 135));
+            Assert.Equal(new Vector2(3, 3), mat.GetTextureScale("_MainTex"));
+        }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+    }
+
+    const string Room = "KT01\n  KT01\n    DDZ\n      DDZ-01 : MeshFilter {m_Mesh=(1,0.02,1)} Renderer {sharedMaterial=floor}\n"
+        + "  Camera.Target\n    Skybox\n      floor\n        floor-01 : UITexture {alpha=0.5}\n      wall\n        wall-01 : UITexture\n"
+        + "      box\n        box-01 : UITexture\n      glass\n      Floor2\n        f : UITexture\n  Main Camera : Camera\n";
+
+    [Fact]
+    public void TheOpenRoomsReflectionAreasAreListedWithTheirStrengthWhichCanBeChanged()
+    {
+        var scene = new RoomSceneItemModel { code = "KT01" };
+        Assert.True(scene.InitScene(UnityEngine.Object.Instantiate(StandIn.ParseLayout(Room)[0])));
+        AppConfig.CurrentRoomSceneInstance = scene;
+        List<RoomSceneReflectionAreaItem> areas = null;
+        SkyBoxAreaUtility.GetSkyBoxReflectAreaList(l => areas = l);
+        Assert.Equal(new[] { "FLOOR floor", "WALL wall" }, areas.Select(a => a.type + " " + a.transform.name));
+        SkyBoxAreaUtility.ChangeReflectionAreaColorAlpha(areas[0].transform, 0.2f);
+        List<RoomSceneReflectionItemModel> items = null;
+        SkyBoxAreaUtility.GetSkyBoxReflectItemModelList(l => items = l);
+        Assert.Equal(new[] { "FLOOR 地面 0.2", "WALL 墙面 1" }, items.Select(i => i.type + " " + i.name + " " + i.alpha.ToString(System.Globalization.CultureInfo.InvariantCulture)));
+        AppConfig.CurrentRoomSceneInstance = null;
+        SkyBoxAreaUtility.GetSkyBoxReflectItemModelList(l => items = l);
+        Assert.Null(items);
+    }
+}
