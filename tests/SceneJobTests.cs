@@ -1,0 +1,356 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
+using System.Threading;
+using com.quavalia.fenmero;
+using UnityEngine;
+using Xunit;
+
+// The home screen and room jobs (issue 4), each run from the Player against the replacement server.
+public class SceneJobTests : IDisposable
+{
+    const string Mobile = "13900000040";
+    readonly ServerProcess server = ServerProcess.Start();
+    readonly List<PlayerProcess> players = new List<PlayerProcess>();
+    readonly List<string> dirs = new List<string>();
+
+    public SceneJobTests() { server.CreateAccount(Mobile, "abc1234"); }
+
+    public void Dispose()
+    {
+        foreach (PlayerProcess player in players) player.Dispose();
+        server.Dispose();
+        foreach (string dir in dirs) try { Directory.Delete(dir, true); } catch (IOException) { }
+    }
+
+    // The Player started with a saved login (a user's, or a visitor's), on the home screen with its pictures loaded.
+    PlayerProcess Home(bool visitor = false)
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "showroom-scenes-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+        Directory.CreateDirectory(dir);
+        dirs.Add(dir);
+        File.WriteAllText(Path.Combine(dir, "LoginInfo.json"), visitor
+            ? "{\"Id\":null,\"Account\":null,\"Password\":null,\"KeepPassword\":false,\"Sign\":\"scene-tests\",\"CurUserType\":\"visitor\"}"
+            : "{\"Id\":\"1\",\"Account\":\"" + Mobile + "\",\"Password\":\"abc1234\",\"KeepPassword\":true,\"Sign\":null,\"CurUserType\":\"user\"}");
+        PlayerProcess player = PlayerProcess.Start(server, dir);
+        players.Add(player);
+        player.ShowUntil(s => Regex.Matches(s, "texture 4x4").Count == 4, "home with its four pictures", 20);
+        return player;
+    }
+
+    static string RoomFile(PlayerProcess player, string name) { return Path.Combine(player.DataDir, "Asset/Room", name); }
+
+    static void UntilOnDisk(string file)
+    {
+        for (int i = 0; i < 200 && !File.Exists(file); i++) Thread.Sleep(50);
+        Assert.True(File.Exists(file), file);
+    }
+
+    // The living room (the last scene item) downloaded and opened from home.
+    PlayerProcess InLivingRoom()
+    {
+        PlayerProcess player = Home();
+        player.Do("click PrefabSenceItem");
+        UntilOnDisk(RoomFile(player, "kt01.bundle"));
+        player.ShowUntil("Name: label \"现代客厅\"");
+        player.Do("click PrefabSenceItem");
+        player.ShowUntil("Label: label \"去卧室\"", 20);
+        return player;
+    }
+
+    static float HotspotX(string scene, string name)
+    {
+        return float.Parse(Regex.Match(scene, "hotspot " + name + @" at \((-?\d+),").Groups[1].Value);
+    }
+
+    [Fact]
+    public void HomeListsTheStylesAndScenesAndAStyleClickShowsOnlyItsScenes()
+    {
+        PlayerProcess player = Home();
+        string screen = player.Show();
+        foreach (string name in new[] { "现代简约", "新中式", "中式卧室", "现代客厅" }) Assert.Contains("Name: label \"" + name + "\"", screen);
+        Assert.DoesNotContain("toggle on", screen);
+        player.Do("click PrefabHouseTypeItem");
+        screen = player.ShowUntil("toggle on");
+        Assert.Contains("Name: label \"中式卧室\"", screen);
+        Assert.DoesNotContain("现代客厅", screen);
+    }
+
+    [Fact]
+    public void AClickDownloadsASceneAndTheNextOpensItInPlaceOfHome()
+    {
+        PlayerProcess player = Home();
+        string file = RoomFile(player, "kt01.bundle");
+        Assert.False(File.Exists(file));
+        player.Do("click PrefabSenceItem");
+        Assert.Matches("Name: label \"\\d+%\"", player.Show());
+        UntilOnDisk(file);
+        player.ShowUntil("Name: label \"现代客厅\"");
+
+        player.Do("click PrefabSenceItem");
+        string screen = player.Show();
+        Assert.Contains("Content: label \"加载场景,请耐心等候...\"", screen);
+        Assert.Contains("  BlackBg", screen);
+        screen = player.ShowUntil("[ViewMain(Clone)]", 20);
+        Assert.DoesNotContain("[ViewHome", screen);
+        Assert.DoesNotContain("[Loading]", screen);
+        string scene = player.Scene();
+        Assert.StartsWith("[scene]\nKT01(Clone)\n  KT01\n", scene);
+        Assert.Contains("Ceiling: material kt01-ceiling (AC/Diffuse), texture none, colour (1.00, 1.00, 1.00, 1.00)", scene);
+        Assert.Contains("DDZ-01: material kt01-floor (AC/AR)", scene);
+        Assert.Contains("GDSG-01-A: material gdsg-01-body (AC/Lightmapped/Diffuse)", scene);
+        Assert.Contains("Main Camera: camera fov 60, rotation (0.0, 0.0, 0.0)", scene);
+    }
+
+    [Fact]
+    public void AVisitorClickingASceneIsAskedToRegister()
+    {
+        PlayerProcess player = Home(visitor: true);
+        player.Do("click PrefabSenceItem");
+        string screen = player.ShowUntil("[ConfirmWithoutTitle]");
+        Assert.Contains("Yes: label \"前往注册\"", screen);
+        player.Do("click Yes");
+        Assert.DoesNotContain("[ConfirmWithoutTitle]", player.ShowUntil("[ViewRegister(Clone)]"));
+        Assert.False(Directory.Exists(Path.Combine(player.DataDir, "Asset/Room")) && Directory.GetFiles(Path.Combine(player.DataDir, "Asset/Room")).Length > 0);
+    }
+
+    [Fact]
+    public void TheRoomViewPlacesHotspotsThatFollowTheCameraAndItsButtonsSwitchTheLayoutAndGoHome()
+    {
+        PlayerProcess player = InLivingRoom();
+        string screen = player.Show();
+        Assert.DoesNotContain("LeftContainer", screen);
+        Assert.DoesNotContain("电视柜", screen);
+        Assert.Contains("FunctionContainer: alpha 0.00", screen);
+
+        player.Do("click BtnDecoration");
+        screen = player.ShowUntil("HotParent\n");
+        Assert.Contains("Title: label \"电视柜\"", screen);
+        Assert.Contains("PrefabFurnitureDragItem: button\n      Label: label \"电视柜\"", screen);
+        string before = player.Scene();
+        Assert.Equal(960, HotspotX(before, "电视柜"));
+        Assert.True(HotspotX(before, "去卧室") < 960);
+
+        player.Do("click BtnFunction", "wait 2");
+        screen = player.Show();
+        Assert.Contains("LeftContainer: alpha 0.00", screen);
+        Assert.Contains("LeftBottomContainer: alpha 0.00", screen);
+        Assert.DoesNotContain("FunctionContainer: alpha", screen);
+        string after = player.Scene();
+        Assert.True(HotspotX(after, "电视柜") < 900, after);
+        Assert.True(HotspotX(after, "去卧室") < HotspotX(before, "去卧室"));
+
+        player.Do("click BtnAllFunction", "wait 0.5");
+        screen = player.Show();
+        Assert.Contains("FunctionContainer: alpha 0.00", screen);
+        Assert.DoesNotContain("LeftContainer: alpha", screen);
+        player.Do("click BtnDecoration");
+        Assert.DoesNotContain("HotParent", player.ShowUntilGone("LeftContainer"));
+
+        player.Do("click BtnHome");
+        screen = player.ShowUntil("[ViewHome(Clone)]");
+        Assert.DoesNotContain("[ViewMain", screen);
+        Assert.Equal("[scene]", player.Scene());
+    }
+
+    [Fact]
+    public void ANavigationHotspotOpensTheOtherRoomThroughTheTransition()
+    {
+        PlayerProcess player = InLivingRoom();
+        player.Do("click PrefabNavDragItem");
+        string screen = player.Show();
+        Assert.Matches(@"\[ViewHotspotOver\(Clone\)\]\n  Capture: texture \d+x\d+\n  SceneName: label ""中式卧室""", screen);
+        screen = player.ShowUntil("Label: label \"去客厅\"", 20);
+        Assert.DoesNotContain("[ViewHotspotOver", screen);
+        Assert.DoesNotContain("去卧室", screen);
+        Assert.True(File.Exists(RoomFile(player, "ws01.bundle")));
+        string scene = player.Scene();
+        Assert.StartsWith("[scene]\nWS01(Clone)\n", scene);
+        Assert.DoesNotContain("KT01", scene);
+    }
+}
+
+// The same settings the Player gets, for the in-process tests: set before the app's start (AppConfig's static
+// constructor) reads them, so the app never calls its coded hosts; the port is a free one taken here.
+static class SceneTestSettings
+{
+    internal static int Port;
+
+    [ModuleInitializer]
+    internal static void PointTheAppAtALocalServer()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        Port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        string url = "http://127.0.0.1:" + Port + "/app/simple/api/v1/vrinterfaces/getInterfacesList";
+        Environment.SetEnvironmentVariable("APP_INTERFACE_URL", url);
+        Environment.SetEnvironmentVariable("APP_INTERFACE_URL_TEST", url);
+        Environment.SetEnvironmentVariable("APP_MASTER_SERVER_IP", "127.0.0.1");
+    }
+}
+
+// Rules the room jobs rest on, in process on the engine stand-in.
+public class SceneRuleTests : IDisposable
+{
+    const float Dt = 1f / 60f;
+    readonly string dataDir = Path.Combine(Path.GetTempPath(), "showroom-scene-rules-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+
+    public SceneRuleTests()
+    {
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataDir);
+        StandIn.Reset();
+        AppConfig.CurrentRoomSceneInstance = null;
+    }
+
+    public void Dispose()
+    {
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
+        StandIn.Reset();
+        try { Directory.Delete(dataDir, true); } catch (IOException) { }
+    }
+
+    static void FramesUntil(Func<bool> done, double seconds = 20)
+    {
+        DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+        while (!done() && DateTime.UtcNow < end) { StandIn.RunFrame(Dt); Thread.Sleep(5); }
+        Assert.True(done());
+    }
+
+    static void Frames(int n) { for (int i = 0; i < n; i++) { StandIn.RunFrame(Dt); Thread.Sleep(5); } }
+
+    static GameObject Build(string layout) { return UnityEngine.Object.Instantiate(StandIn.ParseLayout(layout)[0]); }
+
+    static string[] NineLists = { "offcial_resource_dir", "scene_style_List", "scene_space_list", "scene_list", "get_new_model_list",
+        "model_type_list", "get_hotspot_scene", "get_model_group", "get_material_group" };
+
+    [Fact]
+    public void SyncWithASavedLoginFetchesTheNineListsAgainAndCallsBackOnce()
+    {
+        using ServerProcess server = ServerProcess.Start(port: SceneTestSettings.Port);
+        server.CreateAccount("13900000041", "abc1234");
+        LoginInfo.Save(new LoginInfo("1", "13900000041", "abc1234", true, UserType.USER));
+        Directory.CreateDirectory(AppConfig.ServerDataDirectory);
+        File.WriteAllText(AppConfig.ServerDataDirectory + "StyleTypeResponseModel.json", "{\"body\":[]}");
+        int from = server.LineCount, calls = 0;
+        ModelManager.OnSync(() => calls++);
+        FramesUntil(() => calls > 0);
+        Frames(30);
+        Assert.Equal(1, calls);
+        string log = string.Join("\n", server.Output.Split('\n').Skip(from));
+        foreach (string name in NineLists) Assert.Contains("POST /api/" + name + " -> 200", log);
+        Assert.Contains("新中式", File.ReadAllText(AppConfig.ServerDataDirectory + "StyleTypeResponseModel.json"));
+    }
+
+    [Fact]
+    public void SyncWithNoSavedAccountCallsBackAtOnce()
+    {
+        int calls = 0;
+        ModelManager.OnSync(() => calls++);
+        FramesUntil(() => calls > 0, 5);
+        Frames(30);
+        Assert.Equal(1, calls);
+        Assert.False(File.Exists(AppConfig.ServerDataDirectory + "RoomSceneResponseModel.json"));
+    }
+
+    // The progress of a download is the fraction of the file received: it never passes 1 (the client reports
+    // the bytes received so far at each step).
+    [Fact]
+    public void DownloadProgressIsTheFractionOfTheFileReceived()
+    {
+        byte[] data = new byte[3 << 20];
+        new System.Random(4).NextBytes(data);
+        using ServerProcess server = ServerProcess.Start(prepare: dir =>
+        {
+            Directory.CreateDirectory(Path.Combine(dir, "files/scene_asset"));
+            File.WriteAllBytes(Path.Combine(dir, "files/scene_asset/big.bundle"), data);
+        });
+        var progress = new ConcurrentQueue<float>();
+        bool finished = false;
+        Directory.CreateDirectory(dataDir);
+        AssetUtility.DownloadDataAsync(dataDir + "/", server.BaseUrl + "/files/scene_asset/big.bundle", progress.Enqueue, () => finished = true);
+        for (int i = 0; i < 400 && !finished; i++) Thread.Sleep(50);
+        Assert.True(finished);
+        Assert.True(progress.Count > 2);
+        Assert.Equal(1f, progress.Max());
+        Assert.Equal(data.Length, new FileInfo(Path.Combine(dataDir, "big.bundle")).Length);
+    }
+
+    [Fact]
+    public void AnEmptyFileLeftByADownloadIsNotADownloadedScene()
+    {
+        var model = new RoomSceneItemModel { asset_name = "r1.bundle" };
+        string file = AppConfig.RoomAssetDirectory + "r1.bundle";
+        File.WriteAllBytes(file, new byte[0]);
+        Assert.False(model.IsDownloaded());
+        Assert.False(File.Exists(file));
+        File.WriteAllText(file, "R1");
+        Assert.True(model.IsDownloaded());
+    }
+
+    // Opening fixes the room's cameras, drops its audio listeners, gives meshes colliders and lists the areas of
+    // whole furniture but those the room hides.
+    [Fact]
+    public void OpeningARoomSetsItsCamerasAndListsTheAreasItDoesNotHide()
+    {
+        Singleton<PavingManager>.Instance.FurnitureTypeList.Clear();
+        GameObject room = Build(@"
+R1 : HideWholeFurnitureScheme {HideAreaTypeList=[GYG]}
+  R1
+    GDSG
+      GDSG-01 : MeshFilter {m_Mesh=(1,1,1)} Renderer {sharedMaterial=a}
+    GYG
+      GYG-01 : MeshFilter {m_Mesh=(1,1,1)} Renderer {sharedMaterial=b}
+  Camera.Target
+    Skybox
+  Main Camera : Camera {depth=3; clearFlags=Skybox} AudioListener
+  360 Camera : Camera");
+        Assert.True(new RoomSceneItemModel { code = "R1", scene_name = "R" }.InitScene(room));
+        Frames(1);
+        Assert.Equal(new[] { "GDSG" }, Singleton<PavingManager>.Instance.FurnitureTypeList);
+        Assert.Same(AppConfig.RoomRoot, room.transform.parent);
+        Camera main = room.transform.Find("Main Camera").GetComponent<Camera>(), sky = room.transform.Find("360 Camera").GetComponent<Camera>();
+        Assert.Equal(("MainCamera", -1f, 1, CameraClearFlags.SolidColor), (main.tag, main.depth, main.cullingMask, main.clearFlags));
+        Assert.Equal(("360Camera", 0f, 1 << 8), (sky.tag, sky.depth, sky.cullingMask));
+        Assert.Null(main.GetComponent<AudioListener>());
+        Assert.NotNull(room.transform.Find("R1/GDSG/GDSG-01").GetComponent<MeshCollider>());
+        Singleton<PavingManager>.Instance.FurnitureTypeList.Clear();
+        Singleton<PavingManager>.Instance.FurnitureModeDic.Clear();
+    }
+
+    // A hotspot's marker sits over its point on screen, and is hidden once the point is more than the field of
+    // view away from where the room camera looks.
+    [Fact]
+    public void AHotspotMarkerSitsOverItsPointAndHidesOutsideTheView()
+    {
+        var ui = new GameObject("UI Camera");
+        Camera uiCamera = ui.AddComponent<Camera>();
+        uiCamera.orthographic = true;
+        uiCamera.orthographicSize = Screen.height / 2f;
+        ui.AddComponent<UICamera>();
+        var main = new GameObject("Main Camera") { tag = "MainCamera" };
+        main.AddComponent<Camera>();
+        HotspotManager hotspots = Singleton<HotspotManager>.Instance;
+        Frames(1);
+        Transform ahead = new GameObject("ahead").transform, aside = new GameObject("aside").transform;
+        hotspots.AddToDict(new HotspotItemModel { world_position_x = "0", world_position_y = "1", world_position_z = "4" }, ahead);
+        hotspots.AddToDict(new HotspotItemModel { world_position_x = "4", world_position_y = "0", world_position_z = "1" }, aside);
+        Frames(1);
+        Vector3 screen = uiCamera.WorldToScreenPoint(ahead.position);
+        Vector3 expected = main.GetComponent<Camera>().WorldToScreenPoint(new Vector3(0, 1, 4));
+        Assert.Equal((expected.x, expected.y), ((float)Math.Round(screen.x, 3), (float)Math.Round(screen.y, 3)));
+        Assert.True(ahead.gameObject.activeSelf);
+        Assert.False(aside.gameObject.activeSelf);
+        main.transform.rotation = Quaternion.Euler(0, 90, 0);
+        Frames(1);
+        Assert.False(ahead.gameObject.activeSelf);
+        Assert.True(aside.gameObject.activeSelf);
+        hotspots.Clear();
+    }
+}
