@@ -40,9 +40,9 @@ public class ViewRoot : MonoBehaviour
                 }
                 else
                 {
-                    // On a failed login the app goes to the login view only when no login file
-                    // exists. If the file exists, no view is opened here.
-                    if (!LoginInfo.ExsitLoginFile())
+                    // On a failed login the saved login file is there (CanAutoLogin read it), so
+                    // the alert shows and the login view opens.
+                    if (LoginInfo.ExsitLoginFile())
                     {
                         DebugLog.Log("没有企业信息");
                         PopupsManager.ShowAlert("没有企业信息", "知道了", () =>
@@ -66,7 +66,7 @@ public class ViewRoot : MonoBehaviour
                 }
                 else
                 {
-                    if (!LoginInfo.ExsitLoginFile())
+                    if (LoginInfo.ExsitLoginFile())
                     {
                         DebugLog.Log("没有企业信息");
                         PopupsManager.ShowAlert("没有企业信息", "知道了", () =>

@@ -109,7 +109,7 @@ public class AccountJobTests : IDisposable
         Assert.Contains("Content: label \"密码不一致,请重新输入\"", player.ShowUntil("[AlertWithoutTitle]"));
         player.Do("click Yes", "type ComfirmPasswordInput abc1234", "type VCodeInput " + (code == "000000" ? "111111" : "000000"), "click BtnReg");
         server.WaitForLine(l => l.Contains("/api/register -> 403"));
-        screen = player.Show();
+        screen = player.ShowUntilGone("[Loading]");
         Assert.Contains("[ViewRegister(Clone)]", screen);
         Assert.DoesNotContain("Content:", screen);
 
@@ -134,36 +134,52 @@ public class AccountJobTests : IDisposable
         string code = server.SmsCode("13900000004", "forget");
         player.Do("type VCodeInput " + code, "type PasswordInput xyz98765", "type ComfirmPasswordInput xyz98765", "click BtnCommit");
         player.ShowUntil("Content: label \"修改成功\"");
-        player.Do("click Yes", "type UserInput 13900000004", "type PwdInput abc1234", "click LoginBtn");
-        string screen = player.ShowUntil("登录失败!");
-        Assert.DoesNotContain("[ViewForgetPwd", screen);
-        player.ShowUntilGone("登录失败!");
-        player.Do("type PwdInput xyz98765", "click LoginBtn");
+        player.Do("click Yes");
+        Assert.DoesNotContain("[ViewForgetPwd", player.ShowUntilGone("[AlertWithoutTitle]"));
+        Assert.Contains("\"code\":401", server.Call("login", ("mobile", "13900000004"), ("password", "abc1234")));
+        player.Do("type UserInput 13900000004", "type PwdInput xyz98765", "click LoginBtn");
         Assert.Contains("[ViewHome(Clone)]", player.ShowUntil("登录成功!"));
     }
 
     [Fact]
     public void UserCenterShowsTheAccountEditsThePasswordAndLogsOut()
     {
-        PlayerProcess player = LoggedIn("13900000005", "abc1234");
-        player.Do("click BtnUserCenter");
-        string screen = player.ShowUntil("[ViewUserCenter(Clone)]");
+        PlayerProcess first = LoggedIn("13900000005", "abc1234");
+        first.Do("click BtnUserCenter");
+        string screen = first.ShowUntil("[ViewUserCenter(Clone)]");
         Assert.Contains("MobileLabel: label \"13900000005\"", screen);
         Assert.Contains("VersionLabel: label \"v 1.0.0\"", screen);
+        foreach (string password in new[] { "new12345", "new67890" })
+        {
+            first.Do("click EditPwdContainer", "type PasswordInput " + password, "type ComfirmPasswordInput " + password, "click BtnCommit");
+            Assert.DoesNotContain("[ViewEditPwd", first.ShowUntil("Content: label \"修改完成！\""));
+            first.ShowUntilGone("修改完成！");
+        }
+        first.Quit();
 
-        player.Do("click EditPwdContainer", "type PasswordInput new12345", "type ComfirmPasswordInput new12345", "click BtnCommit");
-        Assert.DoesNotContain("[ViewEditPwd", player.ShowUntil("Content: label \"修改完成！\""));
-        player.ShowUntilGone("修改完成！");
-
-        player.Do("click BtnLogout");
-        screen = player.ShowUntil("[ViewLogin(Clone)]");
+        // The next start logs in with the last password by itself.
+        int from = server.LineCount;
+        PlayerProcess second = Start(first.DataDir);
+        second.ShowUntil("[ViewHome(Clone)]");
+        server.WaitForLine(l => l.EndsWith("/api/login -> 200"), from);
+        Assert.DoesNotContain("/api/login -> 401", server.Output);
+        second.Do("click BtnUserCenter", "click BtnLogout");
+        screen = second.ShowUntil("[ViewLogin(Clone)]");
         Assert.DoesNotContain("[ViewHome", screen);
         Assert.DoesNotContain("[ViewUserCenter", screen);
-        player.Do("type UserInput 13900000005", "type PwdInput abc1234", "click LoginBtn");
-        player.ShowUntil("登录失败!");
-        player.ShowUntilGone("登录失败!");
-        player.Do("type PwdInput new12345", "click LoginBtn");
-        player.ShowUntil("登录成功!");
+    }
+
+    [Fact]
+    public void StartWithASavedLoginThatNoLongerWorksAlertsAndOpensTheLoginView()
+    {
+        PlayerProcess first = LoggedIn("13900000007", "abc1234");
+        first.Quit();
+        server.Call("get_identifying_code", ("mobile", "13900000007"), ("type", "forget"));
+        server.Call("edit_user_password", ("mobile", "13900000007"), ("password", "elsewhere1"), ("vcode", server.SmsCode("13900000007", "forget")));
+        PlayerProcess second = Start(first.DataDir);
+        Assert.Contains("Content: label \"没有企业信息\"", second.ShowUntil("[AlertWithoutTitle]"));
+        second.Do("click Yes");
+        Assert.DoesNotContain("[ViewHome", second.ShowUntil("[ViewLogin(Clone)]"));
     }
 
     [Fact]
@@ -221,5 +237,27 @@ public class AccountJobTests : IDisposable
         Assert.Contains("Title: label \"发现新版本\"", screen);
         player.Do("click Yes");
         player.WaitForLine(l => l == "OpenURL " + server.BaseUrl + "/files/download/");
+    }
+
+    [Fact]
+    public void AccountsOutlastARestartAndEachSmsCodeServesItsOwnTypeOnce()
+    {
+        server.CreateAccount("13900000008", "abc1234");
+        server.Stop();
+        using ServerProcess again = ServerProcess.Start(server.DataDir);
+        Assert.Contains("\"code\":0", again.Call("login", ("mobile", "13900000008"), ("password", "abc1234")));
+        Assert.Contains("\"code\":409", again.Call("get_identifying_code", ("mobile", "13900000008"), ("type", "register")));
+
+        again.Call("get_identifying_code", ("mobile", "13900000009"), ("type", "register"));
+        string code = again.SmsCode("13900000009", "register");
+        Assert.Contains("\"code\":404", again.Call("get_identifying_code", ("mobile", "13900000009"), ("type", "forget")));
+        Assert.Contains("\"code\":0", again.Call("register", ("mobile", "13900000009"), ("password", "abc1234"), ("vcode", code)));
+
+        again.Call("get_identifying_code", ("mobile", "13900000008"), ("type", "forget"));
+        code = again.SmsCode("13900000008", "forget");
+        var reset = new[] { ("mobile", "13900000008"), ("password", "xyz98765"), ("vcode", code) };
+        Assert.Contains("\"code\":0", again.Call("edit_user_password", reset));
+        Assert.Contains("\"code\":403", again.Call("edit_user_password", reset));
+        Assert.Contains("\"code\":401", again.Call("edit_user_message", ("token", "unknown"), ("password", "abc1234")));
     }
 }

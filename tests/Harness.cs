@@ -66,6 +66,12 @@ public abstract class ProcessRun : IDisposable
 
     protected string Lines(int from, int to) { lock (lines) return string.Join("\n", lines.Skip(from).Take(to - from)); }
 
+    /// <summary>Ends the process (its folders stay until Dispose).</summary>
+    public void Stop()
+    {
+        if (!process.HasExited) { process.Kill(true); process.WaitForExit(5000); }
+    }
+
     public virtual void Dispose()
     {
         try { if (!process.HasExited) { process.Kill(true); process.WaitForExit(5000); } } catch (InvalidOperationException) { }

@@ -312,4 +312,136 @@ public class PlatformTests : IDisposable
         SkyBoxAreaUtility.GetSkyBoxReflectItemModelList(l => items = l);
         Assert.Null(items);
     }
+
+    // The UI root the Player's first scene has, for popups and views.
+    static void UiRoot()
+    {
+        Global.UIRoot = UnityEngine.Object.Instantiate(StandIn.ParseLayout("UI Root : UIRoot\n  FixedWindowRoot\n  NormalWindowRoot\n  PopUpWindowRoot\n")[0]).transform;
+    }
+
+    static string Label(string path) { return Global.PopUpWindowRoot.Find(path).GetComponent<UILabel>().text; }
+
+    [Fact]
+    public void EscapeTogglesFullScreenOnWindows()
+    {
+        Assert.NotNull(AppManager.Instance);
+        StandIn.SetKeyDown(KeyCode.Escape);
+        StandIn.RunFrame(Dt);
+        Assert.Equal((1920, 1080, true), (Screen.width, Screen.height, Screen.fullScreen));
+        StandIn.SetKeyDown(KeyCode.Escape);
+        StandIn.RunFrame(Dt);
+        Assert.Equal((1706, 960, false), (Screen.width, Screen.height, Screen.fullScreen));
+    }
+
+    // Application.platform is the engine's UNITY_PLATFORM setting, read again by StandIn.Reset.
+    void Platform(string name)
+    {
+        Environment.SetEnvironmentVariable("UNITY_PLATFORM", name);
+        StandIn.Reset();
+        UiRoot();
+        printed.GetStringBuilder().Clear();
+    }
+
+    [Fact]
+    public void NativeCallsGoToEachPlatformsSide()
+    {
+        Platform("WindowsPlayer");
+        NativeManager.OpenURL("http://127.0.0.1/a");
+        NativeManager.DialPhone("400");
+        NativeManager.CallPhone("400");
+        Assert.Equal(("咨询电话", "400"), (Label("Alert/Title"), Label("Alert/Content")));
+        UICamera.Notify(Global.PopUpWindowRoot.Find("Alert/Yes").gameObject, "OnClick", null);
+        NativeManager.SaveToGallery(Image(4, 2));
+        Assert.Equal("图片已保存到相册", Label("ToastWithoutImage/Content"));
+        Assert.Equal("OpenURL http://127.0.0.1/a\n", printed.ToString().Replace("\r", ""));
+
+        Platform("Android");
+        NativeManager.OpenURL("http://127.0.0.1/a");
+        NativeManager.DialPhone("400");
+        NativeManager.CallPhone("401");
+        Assert.Equal("401", Label("ConfirmWithoutTitle/Content"));
+        UICamera.Notify(Global.PopUpWindowRoot.Find("ConfirmWithoutTitle/Yes").gameObject, "OnClick", null);
+        NativeManager.SaveToGallery(Image(4, 2));
+        Assert.Equal("Android: OpenURL http://127.0.0.1/a\nAndroid: DialPhone 400\nAndroid: CallPhone 401\nAndroid: SaveToGallery 4x2\n", printed.ToString().Replace("\r", ""));
+
+        Platform("IPhonePlayer");
+        NativeManager.OpenURL("http://127.0.0.1/a");
+        NativeManager.CallPhone("402");
+        UICamera.Notify(Global.PopUpWindowRoot.Find("ConfirmWithoutTitle/Yes").gameObject, "OnClick", null);
+        NativeManager.SaveToGallery(Image(4, 2));
+        Assert.Equal("OpenURL http://127.0.0.1/a\nOpenURL tel://402\n", printed.ToString().Replace("\r", ""));
+        Texture2D saved = Image(2, 2);
+        Assert.True(saved.LoadImage(File.ReadAllBytes(AppConfig.ScreenshotDirectory + "MaiZhuanBao.jpg")));
+        Assert.Equal((4, 2), (saved.width, saved.height));
+    }
+
+    [Fact]
+    public void TheFpsViewShowsTheFrameRateAndTheLoadingSpinnerTurns()
+    {
+        UiRoot();
+        ViewFrame.ViewManager.Instance.CreateView(ViewFrame.ViewID.ViewID_FPS);
+        PopupsManager.ShowLoading();
+        Frames(0.5f);
+        string fps = Global.NormalWindowRoot.Find("ViewFPS(Clone)/FPS").GetComponent<UILabel>().text;
+        Assert.StartsWith("FPS: ", fps);
+        Assert.InRange(float.Parse(fps.Substring(5), System.Globalization.CultureInfo.InvariantCulture), 59f, 61f);
+        Assert.InRange(Global.PopUpWindowRoot.Find("Loading/Spinner").localEulerAngles.z, 159f, 161f);   // 400 degrees a second, clockwise
+    }
+}
+
+// The camera and the back key run from the Player against the replacement server, as a user runs them.
+public class PlatformJobTests : IDisposable
+{
+    readonly ServerProcess server = ServerProcess.Start();
+    PlayerProcess player;
+
+    public void Dispose()
+    {
+        player?.Dispose();
+        server.Dispose();
+    }
+
+    // The `scene` command's camera lines, once they satisfy the condition.
+    string Cameras(Func<string, bool> match)
+    {
+        for (int i = 0; i < 100; i++)
+        {
+            int from = player.LineCount;
+            player.Do("scene");
+            int start = player.WaitForLine(l => l == "> scene", from);
+            player.WaitForLine(l => l == "[scene end]", start);
+            string cameras = string.Join("\n", player.Output.Split('\n').Skip(start).TakeWhile(l => l != "[scene end]").Where(l => l.Contains("camera fov")).Select(l => l.Trim()));
+            if (match(cameras)) return cameras;
+            player.Do("wait 0.2");
+        }
+        throw new TimeoutException("cameras not as expected:\n" + player.Output);
+    }
+
+    [Fact]
+    public void InTheOpenRoomDragTurnsPinchZoomsTheFunctionModeTurnsByItselfAndBothCamerasAgree()
+    {
+        server.CreateAccount("13900000081", "abc1234");
+        player = PlayerProcess.Start(server);
+        player.Do("type UserInput 13900000081", "type PwdInput abc1234", "click LoginBtn");
+        player.ShowUntil("现代客厅");
+        player.Do("click PrefabSenceItem", "wait 3", "click PrefabSenceItem");
+        Cameras(c => c.Contains("Main Camera: camera fov 60, rotation (0.0, 0.0, 0.0)"));
+        player.Do("drag 100 0", "pinch 1.5", "wait 2");
+        Assert.Equal("Main Camera: camera fov 45, rotation (0.0, 340.0, 0.0)\n360 Camera: camera fov 45, rotation (0.0, 340.0, 0.0)",
+            Cameras(c => c.Contains("fov 45")));
+        player.Do("click BtnFunction", "wait 5");
+        string turned = Cameras(c => !c.Contains("340.0"));
+        var yaw = System.Text.RegularExpressions.Regex.Match(turned, @"^Main Camera: camera fov 45, rotation \(0\.0, (\d+\.\d), 0\.0\)\n360 Camera: camera fov 45, rotation \(0\.0, \1, 0\.0\)$");
+        Assert.True(yaw.Success, turned);
+        Assert.InRange(float.Parse(yaw.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture), 341f, 359f);   // about 3 degrees a second
+    }
+
+    [Fact]
+    public void OnAndroidTheBackKeyGoesToTheDevicesHome()
+    {
+        player = PlayerProcess.Start(server, env: new Dictionary<string, string> { ["UNITY_PLATFORM"] = "Android" });
+        player.ShowUntil("[ViewLogin(Clone)]");
+        player.Do("key Escape");
+        player.WaitForLine(l => l == "Android: OnBackHome");
+    }
 }

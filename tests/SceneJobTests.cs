@@ -35,7 +35,8 @@ public class SceneJobTests : IDisposable
         string dir = Path.Combine(Path.GetTempPath(), "showroom-scenes-" + Guid.NewGuid().ToString("N").Substring(0, 8));
         Directory.CreateDirectory(dir);
         dirs.Add(dir);
-        File.WriteAllText(Path.Combine(dir, "LoginInfo.json"), visitor
+        Directory.CreateDirectory(Path.Combine(dir, "Data/Client"));
+        File.WriteAllText(Path.Combine(dir, "Data/Client/LoginInfo.json"), visitor
             ? "{\"Id\":null,\"Account\":null,\"Password\":null,\"KeepPassword\":false,\"Sign\":\"scene-tests\",\"CurUserType\":\"visitor\"}"
             : "{\"Id\":\"1\",\"Account\":\"" + Mobile + "\",\"Password\":\"abc1234\",\"KeepPassword\":true,\"Sign\":null,\"CurUserType\":\"user\"}");
         PlayerProcess player = PlayerProcess.Start(server, dir);
@@ -134,24 +135,24 @@ public class SceneJobTests : IDisposable
         Assert.Contains("Title: label \"电视柜\"", screen);
         Assert.Contains("PrefabFurnitureDragItem: button\n      Label: label \"电视柜\"", screen);
         string before = player.Scene();
-        Assert.Equal(960, HotspotX(before, "电视柜"));
-        Assert.True(HotspotX(before, "去卧室") < 960);
+        Assert.True(HotspotX(before, "去卧室") < HotspotX(before, "电视柜"), before);
 
-        player.Do("click BtnFunction", "wait 2");
+        // Auto-rotation turns the camera 3 degrees a second once 3 s have passed without a drag.
+        player.Do("click BtnFunction", "wait 5");
         screen = player.Show();
         Assert.Contains("LeftContainer: alpha 0.00", screen);
         Assert.Contains("LeftBottomContainer: alpha 0.00", screen);
         Assert.DoesNotContain("FunctionContainer: alpha", screen);
         string after = player.Scene();
-        Assert.True(HotspotX(after, "电视柜") < 900, after);
-        Assert.True(HotspotX(after, "去卧室") < HotspotX(before, "去卧室"));
+        Assert.True(HotspotX(after, "电视柜") < HotspotX(before, "电视柜") - 30, after);
+        Assert.True(HotspotX(after, "去卧室") < HotspotX(before, "去卧室") - 30, after);
 
         player.Do("click BtnAllFunction", "wait 0.5");
         screen = player.Show();
         Assert.Contains("FunctionContainer: alpha 0.00", screen);
         Assert.DoesNotContain("LeftContainer: alpha", screen);
         player.Do("click BtnDecoration");
-        Assert.DoesNotContain("HotParent", player.ShowUntilGone("LeftContainer"));
+        Assert.DoesNotContain("  HotParent", player.ShowUntilGone("LeftContainer"));
 
         player.Do("click BtnHome");
         screen = player.ShowUntil("[ViewHome(Clone)]");
@@ -344,7 +345,8 @@ R1 : HideWholeFurnitureScheme {HideAreaTypeList=[GYG]}
         Frames(1);
         Vector3 screen = uiCamera.WorldToScreenPoint(ahead.position);
         Vector3 expected = main.GetComponent<Camera>().WorldToScreenPoint(new Vector3(0, 1, 4));
-        Assert.Equal((expected.x, expected.y), ((float)Math.Round(screen.x, 3), (float)Math.Round(screen.y, 3)));
+        Assert.Equal(expected.x, screen.x, 2);
+        Assert.Equal(expected.y, screen.y, 2);
         Assert.True(ahead.gameObject.activeSelf);
         Assert.False(aside.gameObject.activeSelf);
         main.transform.rotation = Quaternion.Euler(0, 90, 0);

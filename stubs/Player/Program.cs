@@ -101,10 +101,14 @@ static partial class Player
         return true;
     }
 
-    // An active object by name, or by a path a/b/name that ends its hierarchy path; the last one created wins.
+    // An active object by name, or by a path a/b/name that ends its hierarchy path; the last one created wins, or with
+    // NAME#N the N-th one created (e.g. the second of a list's items of the same name).
     static GameObject Find(string name)
     {
-        GameObject found = StandIn.SceneObjects.LastOrDefault(g => g.activeInHierarchy && (g.name == name || PathOf(g).EndsWith("/" + name)));
+        int hash = name.LastIndexOf('#'), n = 0;
+        if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n)) name = name.Substring(0, hash);
+        GameObject[] all = StandIn.SceneObjects.Where(g => g.activeInHierarchy && (g.name == name || PathOf(g).EndsWith("/" + name))).ToArray();
+        GameObject found = n > 0 ? all.ElementAtOrDefault(n - 1) : all.LastOrDefault();
         if (found == null) throw new ArgumentException("no active object " + name);
         return found;
     }

@@ -6,7 +6,7 @@ using UnityEngine;
 
 static partial class Player
 {
-    // The room's active objects with their materials' textures and colours, its cameras, and the hotspot
+    // The room's active objects with their materials' textures and colours (units with their places), its cameras, and the hotspot
     // markers over it with their screen positions.
     static void ShowScene()
     {
@@ -48,6 +48,12 @@ static partial class Player
             {
                 Vector3 e = child.eulerAngles;
                 parts.Add("camera fov " + Number(camera.fieldOfView, "0.#") + ", rotation (" + Number(e.x, "0.0") + ", " + Number(e.y, "0.0") + ", " + Number(e.z, "0.0") + ")");
+            }
+            // A unit cabinet also tells where it stands (units are laid out again by the compose panel).
+            if (child.GetComponent<com.quavalia.fenmero.FurnitureRecordScheme>() != null)
+            {
+                Vector3 p = child.position;
+                parts.Add("at (" + Number(p.x, "0.00") + ", " + Number(p.y, "0.00") + ", " + Number(p.z, "0.00") + ")");
             }
             Console.WriteLine(indent + child.name + (parts.Count > 0 ? ": " + string.Join(", ", parts) : ""));
             ShowRoom(child, indent + "  ");

@@ -27,7 +27,8 @@ public class UICamera : MonoBehaviour
         list.Remove(this);
     }
 
-    // Whether a collider seen by a UI camera is under this screen position.
+    // Whether a collider seen by a UI camera is under this screen position. As in NGUI, a collider whose widgets
+    // (its own and those above it) are fully transparent is looked through.
     public static bool Raycast(Vector3 inPos)
     {
         foreach (UICamera cam in list)
@@ -39,10 +40,37 @@ public class UICamera : MonoBehaviour
                 continue;
             Ray ray = c.ScreenPointToRay(inPos);
             RaycastHit hit;
-            if (Physics.Raycast(ray, out hit, float.PositiveInfinity, c.cullingMask))
-                return true;
+            var passed = new List<Collider>();
+            try
+            {
+                while (Physics.Raycast(ray, out hit, float.PositiveInfinity, c.cullingMask))
+                {
+                    if (FinalAlpha(hit.collider.transform) >= 0.001f)
+                        return true;
+                    hit.collider.enabled = false;
+                    passed.Add(hit.collider);
+                }
+            }
+            finally
+            {
+                foreach (Collider col in passed)
+                    col.enabled = true;
+            }
         }
         return false;
+    }
+
+    // The product of the alphas of the widgets on the object and above it.
+    static float FinalAlpha(Transform t)
+    {
+        float alpha = 1f;
+        for (; t != null; t = t.parent)
+        {
+            UIWidget widget = t.GetComponent<UIWidget>();
+            if (widget != null)
+                alpha *= widget.alpha;
+        }
+        return alpha;
     }
 
     // Sends the message to an active object, as NGUI's event processing does (the Player clicks with it).

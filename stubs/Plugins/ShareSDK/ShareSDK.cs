@@ -22,7 +22,7 @@ namespace cn.sharesdk.unity3d
         public int ShareContent(PlatformType platform, ShareContent content)
         {
             reqID++;
-            Debug.Log("ShareSDK share to " + platform + ": " + MiniJSON.jsonEncode(content.shareParams));
+            System.Console.WriteLine("ShareSDK share to " + platform + ": " + MiniJSON.jsonEncode(content.shareParams));
             if (shareHandler != null)
                 shareHandler(reqID, ResponseState.Success, platform, content.shareParams);
             return reqID;

@@ -721,6 +721,7 @@ namespace com.quavalia.fenmero
                     {
                         foreach (FurnitureOperateScheme item in infos.List)
                         {
+                            pidList.Add(item.FurnitureItemModel.id);
                         }
                     }
 
@@ -890,9 +891,15 @@ namespace com.quavalia.fenmero
 
               ModelInfo.EditUserMessage(pwd ,  kvp=> {
 
+                    if (kvp.Key)
+                    {
+                        LoginInfo info = LoginInfo.Read();
+                        info.Password = pwd;
+                        LoginInfo.Save(info);
+                    }
                     callback(kvp.Value.body);
 
-            },false);
+            },true);
 
         }
 

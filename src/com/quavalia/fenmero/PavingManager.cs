@@ -455,7 +455,7 @@ namespace com.quavalia.fenmero
                 foreach (var tf in transformList)
                 {
                     //排除部分铺装网
-                    if (tf.name.StartsWith("Handleknob-"))
+                    if (tf.name.StartsWith("HandleKnob-"))
                     {
                         continue;
                     }

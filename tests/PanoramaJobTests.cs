@@ -1,0 +1,276 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
+using System.Threading;
+using com.quavalia.fenmero;
+using LitJson;
+using UnityEngine;
+using Xunit;
+
+// Panoramas (issue 7): made in the room from the Player, uploaded to the replacement server and shared; the
+// panorama's cached images and ShareManager's calls that no view makes, in process.
+public class PanoramaJobTests : IDisposable
+{
+    const string Mobile = "13900000070";
+    const string Room = "files/panorama/1/101";
+    readonly ServerProcess server = ServerProcess.Start();
+    readonly List<IDisposable> runs = new List<IDisposable>();
+    readonly List<string> dirs = new List<string>();
+    readonly TextWriter console = Console.Out;
+    readonly StringWriter printed = new StringWriter();
+
+    // The app's start (AppConfig's static constructor) runs offline here, so the in-process tests call no host.
+    static PanoramaJobTests()
+    {
+        Environment.SetEnvironmentVariable("UNITY_INTERNET_REACHABILITY", "NotReachable");
+        StandIn.Reset();
+        RuntimeHelpers.RunClassConstructor(typeof(AppConfig).TypeHandle);
+        Environment.SetEnvironmentVariable("UNITY_INTERNET_REACHABILITY", null);
+    }
+
+    public PanoramaJobTests() { server.CreateAccount(Mobile, "abc1234"); }
+
+    public void Dispose()
+    {
+        Console.SetOut(console);
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
+        StandIn.Reset();
+        foreach (IDisposable run in runs) run.Dispose();
+        server.Dispose();
+        foreach (string dir in dirs) try { Directory.Delete(dir, true); } catch (IOException) { }
+    }
+
+    string TempDir()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "showroom-panorama-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+        Directory.CreateDirectory(dir);
+        dirs.Add(dir);
+        return dir;
+    }
+
+    // The Player of a user who kept the password, with the living room (scene 101) opened from home.
+    PlayerProcess InLivingRoom(string platform = null)
+    {
+        string dir = TempDir();
+        Directory.CreateDirectory(Path.Combine(dir, "Data/Client"));
+        File.WriteAllText(Path.Combine(dir, "Data/Client/LoginInfo.json"),
+            "{\"Id\":\"1\",\"Account\":\"" + Mobile + "\",\"Password\":\"abc1234\",\"KeepPassword\":true,\"Sign\":null,\"CurUserType\":\"user\"}");
+        PlayerProcess player = PlayerProcess.Start(server, dir, env: platform == null ? null : new Dictionary<string, string> { ["UNITY_PLATFORM"] = platform });
+        runs.Add(player);
+        player.ShowUntil("Name: label \"现代客厅\"", 20);
+        player.Do("click PrefabSenceItem");
+        player.ShowUntil("Name: label \"现代客厅\"", 20);
+        player.Do("click PrefabSenceItem");
+        player.ShowUntil("BtnShare", 20);
+        return player;
+    }
+
+    // BtnShare, then the name dialog once the check answered.
+    static string OpenShare(PlayerProcess player)
+    {
+        player.Do("click BtnShare");
+        return player.ShowUntil(s => s.Contains("CreatePanoramaContainer") || s.Contains("[ConfirmWithoutTitle]"), "the name dialog or the confirm");
+    }
+
+    static void Until(Func<bool> done, string what)
+    {
+        for (int i = 0; i < 400 && !done(); i++) Thread.Sleep(25);
+        Assert.True(done(), what);
+    }
+
+    static Texture2D Jpg(string file)
+    {
+        var tex = new Texture2D(2, 2, TextureFormat.RGB24, false);
+        Assert.True(tex.LoadImage(File.ReadAllBytes(file)), file);
+        return tex;
+    }
+
+    static readonly string[] Images = { "thumbnail", "front", "back", "left", "right", "up", "down" };
+
+    [Fact]
+    public void APanoramaIsNamedMadeFromTheRoomsCameraUploadedAndOffersTheShareButtons()
+    {
+        PlayerProcess player = InLivingRoom();
+        player.Do("click BtnShare");
+        Assert.Contains("Content: label \"加载数据，请稍后...\"", player.Show());
+        string screen = player.ShowUntil("CreatePanoramaContainer");
+        Assert.Contains("Name_Input: input \"木工有约全景分享: 现代简约现代客厅\"", screen);
+        Assert.DoesNotContain("[Loading]", screen);
+
+        player.Do("type Name_Input", "click Sure_Button");
+        screen = player.Show();
+        Assert.Contains("Content: label \"全景名称为空!\"", screen);
+        Assert.Contains("CreatePanoramaContainer", screen);
+
+        player.Do("wait 2.5", "type Name_Input 客厅全景", "click Sure_Button");
+        screen = player.Show();
+        Assert.Contains("Capture_Texture: texture 1706x960", screen);
+        float first = float.Parse(Regex.Match(screen, @"PanoramaProgress: slider ([\d.]+)").Groups[1].Value, CultureInfo.InvariantCulture);
+        Assert.InRange(first, 0.1f, 0.9f);
+        screen = player.Show();
+        Assert.True(float.Parse(Regex.Match(screen, @"PanoramaProgress: slider ([\d.]+)").Groups[1].Value, CultureInfo.InvariantCulture) > first, screen);
+        screen = player.ShowUntil("QQ_Button", 20);
+        Assert.Contains("ShareContainer\n    ShareClose_Button: button\n    Buttons_Grid\n      WeChat_Button: button\n      WeChatMoment_Button: button", screen);
+        Assert.DoesNotContain("SaveContainer", screen);
+
+        // The server keeps the seven JPGs (faces 1024 square, thumbnail 512 wide) and the name; the app caches them too.
+        foreach (string image in Images)
+        {
+            Texture2D stored = Jpg(Path.Combine(server.DataDir, Room, image + ".jpg"));
+            Assert.Equal(image == "thumbnail" ? (512, 288) : (1024, 1024), (stored.width, stored.height));
+        }
+        Assert.Contains("\"name\": \"客厅全景\"", File.ReadAllText(Path.Combine(server.DataDir, "panoramas.json")));
+        Until(() => Directory.Exists(Path.Combine(player.DataDir, "Panorama/101")) && Images.All(i => File.Exists(Path.Combine(player.DataDir, "Panorama/101", i + ".jpg"))), "the seven cached images");
+    }
+
+    [Fact]
+    public void TheShareButtonsSendTheLinkWithTitleAndThumbnailToWeChatMomentsAndQQ()
+    {
+        PlayerProcess player = InLivingRoom("Android");
+        OpenShare(player);
+        player.Do("click Sure_Button");
+        player.ShowUntil("QQ_Button", 20);
+        int from = player.LineCount;
+        player.Do("click WeChat_Button", "click WeChatMoment_Button", "click QQ_Button");
+        string thumbnail = "\"imageUrl\":\"" + server.BaseUrl + "/" + Room + "/thumbnail.jpg\"", link = server.BaseUrl + "/share/1/101";
+        foreach (string platform in new[] { "WeChat", "WeChatMoments", "QQ" })
+        {
+            string line = player.Output.Split('\n')[player.WaitForLine(l => l.StartsWith("ShareSDK share to " + platform + ": "), from)];
+            Assert.Contains(thumbnail, line);
+            Assert.Contains("\"text\":\"木工有约全景分享: 现代简约现代客厅\"", line);
+            Assert.Contains(platform == "QQ" ? "\"title\":\"VR全景\"" : "\"title\":\"木工有约虚拟间全景\"", line);
+            Assert.Contains((platform == "QQ" ? "\"titleUrl\":\"" : "\"url\":\"") + link + "\"", line);
+        }
+        Assert.Equal(3, Regex.Matches(player.Errors, "share result :").Count);
+    }
+
+    [Fact]
+    public void AnotherPanoramaOfTheSameRoomIsConfirmedFirstAndReplacesTheFirst()
+    {
+        PlayerProcess player = InLivingRoom();
+        OpenShare(player);
+        player.Do("click Sure_Button");
+        player.ShowUntil("QQ_Button", 20);
+        player.Do("click ShareClose_Button");
+        Assert.DoesNotContain("[ViewShare", player.ShowUntilGone("ShareContainer"));
+
+        string screen = OpenShare(player);
+        Assert.Contains("Content: label \"当前设备已经创建过全景，需要重新生成全景。\"", screen);
+        Assert.Contains("Yes: label \"是\", button\n  No: label \"取消\", button", screen);
+        player.Do("click No");
+        Assert.DoesNotContain("[ViewShare", player.ShowUntilGone("[ConfirmWithoutTitle]"));
+
+        OpenShare(player);
+        player.Do("click Yes");
+        screen = player.ShowUntil("CreatePanoramaContainer");
+        Assert.DoesNotContain("[ConfirmWithoutTitle]", screen);
+        player.Do("type Name_Input 客厅新全景", "click Sure_Button");
+        player.ShowUntil("QQ_Button", 20);
+
+        string stored = File.ReadAllText(Path.Combine(server.DataDir, "panoramas.json"));
+        Assert.Contains("\"name\": \"客厅新全景\"", stored);
+        Assert.Single(Regex.Matches(stored, "\"scene_id\""));
+        // The app reads the new panorama back and keeps it per scene.
+        string saved = Path.Combine(player.DataDir, "Data/Server/Panorama/PanoramaResponseModel_101.json");
+        Until(() => File.Exists(saved) && File.ReadAllText(saved).Contains("客厅新全景"), "the read-back of the second panorama");
+    }
+
+    // A panorama as panorama_add stores it (seven 8x8 JPGs), read into the app's model.
+    PanoramaItemModel Stored()
+    {
+        var tex = new Texture2D(8, 8, TextureFormat.RGB24, false);
+        string image = Constants.sBase64Prefix + Convert.ToBase64String(tex.EncodeToJPG(100));
+        var form = new List<(string, string)> { ("user_id", "1"), ("scene_id", "101"), ("name", "客厅全景"), ("model_ids", "") };
+        form.AddRange(Images.Select(i => (i, image)));
+        return JsonMapper.ToObject<PanoramaAddResponseModel>(server.Call("panorama_add", form.ToArray())).body;
+    }
+
+    void InProcess()
+    {
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", TempDir());
+        StandIn.Reset();
+        Console.SetOut(printed);
+        var ui = new GameObject("UI Root");
+        foreach (string root in new[] { "FixedWindowRoot", "NormalWindowRoot", "PopUpWindowRoot" }) new GameObject(root).transform.SetParent(ui.transform, false);
+        Global.UIRoot = ui.transform;
+    }
+
+    static void FramesUntil(Func<bool> done, string what)
+    {
+        for (int i = 0; i < 600 && !done(); i++) { StandIn.RunFrame(1f / 60f); Thread.Sleep(5); }
+        Assert.True(done(), what);
+    }
+
+    [Fact]
+    public void OpenBringsTheSevenImagesIntoTheCacheOverSevenStepsAndCloseRemovesThem()
+    {
+        PanoramaItemModel panorama = Stored();
+        InProcess();
+        Assert.False(panorama.IsDownloaded());
+        var steps = new List<float>();
+        panorama.Open(steps.Add);
+        FramesUntil(() => steps.Count == 7, "seven progress steps");
+        Assert.Equal(Enumerable.Range(1, 7).Select(i => i / 7f), steps);
+        Assert.True(panorama.IsDownloaded());
+        Texture2D front = panorama.LoadAssetFromCache(PanoramaImageType.front);
+        Assert.Equal((8, 8, TextureWrapMode.Clamp), (front.width, front.height, front.wrapMode));
+        Texture2D thumbnail = null;
+        panorama.GetThumbnail(t => thumbnail = t);
+        FramesUntil(() => thumbnail != null, "the thumbnail");
+        Assert.True(panorama.IsDownloaded());
+
+        steps.Clear();
+        panorama.Close(steps.Add);
+        Assert.Equal(new[] { 1f }, steps);
+        Assert.False(panorama.IsDownloaded());
+        Assert.Null(panorama.LoadAssetFromCache(PanoramaImageType.front));
+    }
+
+    [Fact]
+    public void LocalAndNetworkImagesGoToEachPlatformAsImageShares()
+    {
+        InProcess();
+        ShareManager share = Singleton<ShareManager>.Instance;
+        share.ShareLocalImageToWeChatFriend("/pics/a.jpg");
+        share.ShareLocalImageToWeChatMoment("/pics/b.jpg");
+        share.ShareLocalImageToQQ("/pics/c.jpg");
+        share.ShareUrlImageToWeChatFriend("http://127.0.0.1/d.jpg");
+        share.ShareUrlImageToWeChatMoment("http://127.0.0.1/e.jpg");
+        share.ShareUrlImageToQQ("http://127.0.0.1/f.jpg");
+        string[] lines = printed.ToString().Split('\n').Where(l => l.StartsWith("ShareSDK")).ToArray();
+        string[] expected = { "WeChat: imagePath /pics/a.jpg", "WeChatMoments: imagePath /pics/b.jpg", "QQ: imagePath /pics/c.jpg",
+            "WeChat: imageUrl http://127.0.0.1/d.jpg", "WeChatMoments: imageUrl http://127.0.0.1/e.jpg", "QQ: imageUrl http://127.0.0.1/f.jpg" };
+        Assert.Equal(expected.Length, lines.Length);
+        for (int i = 0; i < lines.Length; i++)
+        {
+            string[] e = expected[i].Split(' ');
+            Assert.StartsWith("ShareSDK share to " + e[0] + " {", lines[i].Replace(": {", " {"));
+            Assert.Contains("\"" + e[1] + "\":\"" + e[2] + "\"", lines[i]);
+            Assert.Contains("\"type\":2", lines[i]);
+        }
+    }
+
+    [Fact]
+    public void OnWindowsThePanoramaGoesToTheAlbumAsAJpgInTheDesktopFolder()
+    {
+        InProcess();
+        string home = TempDir(), before = Environment.GetEnvironmentVariable("HOME");
+        Directory.CreateDirectory(Path.Combine(home, "Desktop"));
+        Environment.SetEnvironmentVariable("HOME", home);
+        try
+        {
+            new PanoramaItemModel { name = "客厅全景" }.ShareToAlbum(new Texture2D(6, 4, TextureFormat.RGB24, false));
+        }
+        finally { Environment.SetEnvironmentVariable("HOME", before); }
+        // The code joins the desktop folder, the product folder and the file with '\' (Windows paths).
+        string[] files = Directory.GetFiles(home).Where(f => Path.GetFileName(f).StartsWith("Desktop\\Showroom\\客厅全景_")).ToArray();
+        Assert.Single(files);
+        Assert.Matches(@"客厅全景_\d{14}\.jpg$", files[0]);
+        Assert.Equal((6, 4), (Jpg(files[0]).width, Jpg(files[0]).height));
+        Assert.Equal("方案已保存到“桌面->Showroom”文件夹", Global.UIRoot.Find("PopUpWindowRoot").GetComponentInChildren<UILabel>().text);
+    }
+}
