@@ -243,13 +243,13 @@ public class FurntureCompose : BaseView
     }
 
     /// <summary>
-    /// isActive is passed negated, so true gathers every child record, active or not.
+    /// isActive true gathers only the child records that are shown.
     /// </summary>
     private void GetFurnitureAllUnitFurniture(bool isActive, Action<List<FurnitureRecordScheme>> callback) 
     {
         if (mCurParentFurnitureTransform != null)
         {
-            List <FurnitureRecordScheme> furnitureRecordSchemeList = GetFurnitureRecordSchemeList(!isActive);
+            List <FurnitureRecordScheme> furnitureRecordSchemeList = GetFurnitureRecordSchemeList(isActive);
             //这里为了计算数量和序号 因为有套组家具
             if (furnitureRecordSchemeList != null)
             {

@@ -315,15 +315,13 @@ public class GMCabinetContainer : MonoBehaviour
                     string c = string.Empty;
                     if (item.code.StartsWith("GMK-"))
                     {
-                        // Removes every "K" in the code, not only the prefix letter: "GMK-100"
-                        // becomes "GM-100", but a "K" later in the code is removed as well and
-                        // then matches no "GM-" code.
-                        c = item.code.Replace("K", string.Empty);
+                        // Only the prefix changes: "GMK-100" becomes "GM-100".
+                        c = "GM-" + item.code.Substring(4);
                     }
                     else if (item.code.StartsWith("GMB-"))
                     {
-                        // Same rule for "B": "GMB-100" becomes "GM-100".
-                        c = item.code.Replace("B", string.Empty);
+                        // Same rule for "B": "GMB-01-B" becomes "GM-01-B".
+                        c = "GM-" + item.code.Substring(4);
                     }
                     // Codes without a GM, GMK or GMB prefix give an empty string and are skipped.
                     if (!string.IsNullOrEmpty(c))

@@ -139,13 +139,14 @@ public class PanoramaJobTests : IDisposable
         string thumbnail = "\"imageUrl\":\"" + server.BaseUrl + "/" + Room + "/thumbnail.jpg\"", link = server.BaseUrl + "/share/1/101";
         foreach (string platform in new[] { "WeChat", "WeChatMoments", "QQ" })
         {
-            string line = player.Output.Split('\n')[player.WaitForLine(l => l.StartsWith("ShareSDK share to " + platform + ": "), from)];
+            player.WaitForLine(l => l.StartsWith("ShareSDK share to " + platform + ": "), from);
+            string line = Regex.Match(player.Output, "^ShareSDK share to " + platform + ": .*$", RegexOptions.Multiline).Value;
             Assert.Contains(thumbnail, line);
             Assert.Contains("\"text\":\"木工有约全景分享: 现代简约现代客厅\"", line);
             Assert.Contains(platform == "QQ" ? "\"title\":\"VR全景\"" : "\"title\":\"木工有约虚拟间全景\"", line);
             Assert.Contains((platform == "QQ" ? "\"titleUrl\":\"" : "\"url\":\"") + link + "\"", line);
         }
-        Assert.Equal(3, Regex.Matches(player.Errors, "share result :").Count);
+        Until(() => Regex.Matches(player.Errors, "share result :").Count == 3, "three share results");
     }
 
     [Fact]
@@ -176,7 +177,7 @@ public class PanoramaJobTests : IDisposable
         Assert.Single(Regex.Matches(stored, "\"scene_id\""));
         // The app reads the new panorama back and keeps it per scene.
         string saved = Path.Combine(player.DataDir, "Data/Server/Panorama/PanoramaResponseModel_101.json");
-        Until(() => File.Exists(saved) && File.ReadAllText(saved).Contains("客厅新全景"), "the read-back of the second panorama");
+        Until(() => File.Exists(saved) && JsonMapper.ToObject<PanoramaResponseModel>(File.ReadAllText(saved)).body.name == "客厅新全景", "the read-back of the second panorama");
     }
 
     // A panorama as panorama_add stores it (seven 8x8 JPGs), read into the app's model.
@@ -242,13 +243,13 @@ public class PanoramaJobTests : IDisposable
         share.ShareUrlImageToWeChatMoment("http://127.0.0.1/e.jpg");
         share.ShareUrlImageToQQ("http://127.0.0.1/f.jpg");
         string[] lines = printed.ToString().Split('\n').Where(l => l.StartsWith("ShareSDK")).ToArray();
-        string[] expected = { "WeChat: imagePath /pics/a.jpg", "WeChatMoments: imagePath /pics/b.jpg", "QQ: imagePath /pics/c.jpg",
-            "WeChat: imageUrl http://127.0.0.1/d.jpg", "WeChatMoments: imageUrl http://127.0.0.1/e.jpg", "QQ: imageUrl http://127.0.0.1/f.jpg" };
+        string[] expected = { "WeChat imagePath /pics/a.jpg", "WeChatMoments imagePath /pics/b.jpg", "QQ imagePath /pics/c.jpg",
+            "WeChat imageUrl http://127.0.0.1/d.jpg", "WeChatMoments imageUrl http://127.0.0.1/e.jpg", "QQ imageUrl http://127.0.0.1/f.jpg" };
         Assert.Equal(expected.Length, lines.Length);
         for (int i = 0; i < lines.Length; i++)
         {
             string[] e = expected[i].Split(' ');
-            Assert.StartsWith("ShareSDK share to " + e[0] + " {", lines[i].Replace(": {", " {"));
+            Assert.StartsWith("ShareSDK share to " + e[0] + ": {", lines[i]);
             Assert.Contains("\"" + e[1] + "\":\"" + e[2] + "\"", lines[i]);
             Assert.Contains("\"type\":2", lines[i]);
         }

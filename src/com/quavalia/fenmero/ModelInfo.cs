@@ -525,7 +525,7 @@ namespace com.quavalia.fenmero
 								{
 									callback(kvp);
 								}
-							}, false);
+							}, true);
                         }
                         else
                         {

@@ -1,0 +1,155 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Xunit;
+
+// The cabinet jobs (issue 6) on the living room's TV cabinet (units A, B, C; A and B with doors), each run from the
+// Player against the replacement server: unit parts, door panels, compose order and unit visibility.
+public class CabinetJobTests : IDisposable
+{
+    const string Mobile = "13900000060";
+    const string Settings = "ViewFurnitureSettingSelect(Clone)/ViewContainer/";
+    const string Doors = "ViewGMBSettingSelect(Clone)/ViewContainer/";
+    const string Compose = "ViewFurntureComposeSettings(Clone)/ViewContainer/";
+    readonly ServerProcess server = ServerProcess.Start();
+    readonly string dir = Path.Combine(Path.GetTempPath(), "showroom-cabinets-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+    PlayerProcess player;
+
+    public CabinetJobTests() { server.CreateAccount(Mobile, "abc1234"); }
+
+    public void Dispose()
+    {
+        player?.Dispose();
+        server.Dispose();
+        try { Directory.Delete(dir, true); } catch (IOException) { }
+    }
+
+    // A logged-in user downloads and opens the living room, shows the hotspots and clicks the TV cabinet's.
+    PlayerProcess AtTheCabinet()
+    {
+        Directory.CreateDirectory(Path.Combine(dir, "Data/Client"));
+        File.WriteAllText(Path.Combine(dir, "Data/Client/LoginInfo.json"),
+            "{\"Id\":\"1\",\"Account\":\"" + Mobile + "\",\"Password\":\"abc1234\",\"KeepPassword\":true,\"Sign\":null,\"CurUserType\":\"user\"}");
+        player = PlayerProcess.Start(server, dir);
+        player.ShowUntil("Name: label \"现代客厅\"", 20);
+        player.Do("click PrefabSenceItem");
+        UntilOnDisk("Asset/Room/kt01.bundle");
+        player.ShowUntil("Name: label \"现代客厅\"");
+        player.Do("click PrefabSenceItem");
+        player.ShowUntil("Label: label \"去卧室\"", 20);
+        player.Do("click BtnDecoration", "click PrefabFurnitureDragItem");
+        player.ShowUntil(Shown("ViewFurnitureSettingSelect"), "the cabinet settings");
+        return player;
+    }
+
+    void UntilOnDisk(string file)
+    {
+        string path = Path.Combine(dir, file);
+        for (int i = 0; i < 200 && !File.Exists(path); i++) Thread.Sleep(50);
+        Assert.True(File.Exists(path), path);
+    }
+
+    // Whether the view's container is faded in (a hidden view shows "ViewContainer: alpha 0.00").
+    static Func<string, bool> Shown(string view, bool shown = true)
+    {
+        return screen => Regex.IsMatch(screen, @"\[" + view + @"\(Clone\)\]\n  ViewContainer\n") == shown;
+    }
+
+    static string Unit(string scene, string code) { return Regex.Match(scene, "\n      " + Regex.Escape(code) + ": [^\n]*").Value.Trim(); }
+
+    // The texts of the labels named `label` in the part of the screen from `from` to the next `to`, in order.
+    static string Labels(string screen, string from, string to, string label = "Name")
+    {
+        int start = screen.IndexOf(from, StringComparison.Ordinal);
+        string part = screen.Substring(start, screen.IndexOf(to, start, StringComparison.Ordinal) - start);
+        return string.Join(", ", Regex.Matches(part, " " + label + ": label \"([^\"]*)\"").Select(m => m.Groups[1].Value));
+    }
+
+    [Fact]
+    public void AUnitAndTheHandlesAreSwappedAndTexturedOnCommitAndCancelCloses()
+    {
+        AtTheCabinet().Do("click " + Settings + "BtnCancel");
+        player.ShowUntil(Shown("ViewFurnitureSettingSelect", false), "the settings closed");
+        player.Do("click PrefabFurnitureDragItem");
+        string screen = player.ShowUntil(s => Shown("ViewFurnitureSettingSelect")(s) && s.Contains("单元柜 A"), "the units");
+        Assert.Equal("拉手, 单元柜", Labels(screen, "[ViewFurnitureSettingSelect", "CabinetContainer", "Label"));
+
+        // The handles' tab comes first: brass for them. Then the drawer unit in place of unit A, downloaded at the first click.
+        player.Do("click 0/TextureContainer/PrefabTextureItem#1", "click PrefabTabUnit#2", "wait 0.2", "click 1/UnitCabinetContainer/PrefabFurnitureItem#3");
+        UntilOnDisk("Asset/Furniture/gdsg-01-a-2.bundle");
+        player.ShowUntilGone("%\"");
+        player.Do("click 1/UnitCabinetContainer/PrefabFurnitureItem#3", "click 1/TextureContainer/PrefabTextureItem#2", "click " + Settings + "BtnCommit");
+        player.ShowUntil(Shown("ViewFurnitureSettingSelect", false), "the settings closed");
+
+        string scene = player.Scene();
+        Assert.Equal("", Unit(scene, "GDSG-01-A"));
+        Assert.Equal("GDSG-01-A(2): material gdsg-01-a(2) (AC/Lightmapped/Diffuse), texture 4x4, colour (1.00, 1.00, 1.00, 1.00), at (-0.60, 0.30, 2.80)", Unit(scene, "GDSG-01-A(2)"));
+        Assert.Matches(@"\n      gdsg\n        gdsg-01-a\(2\)\n", scene);
+        Assert.Equal(2, Regex.Matches(scene, @"HandleKnob-01\(2\): material handleknob-01\(2\) \(AC/Lightmapped/Diffuse\), texture 4x4").Count);
+    }
+
+    [Fact]
+    public void TheDoorPanelsOfEachUnitAreReplacedOrTexturedAndTheSettingsComeBack()
+    {
+        AtTheCabinet().Do("click " + Settings + "BtnGM");
+        string screen = player.ShowUntil("LabelCabinet: label \"现代电视柜 的柜门设置\"");
+        Assert.Equal("A 柜门, B 柜门", Labels(screen, "[ViewGMBSettingSelect", "CabinetContainer", "Label"));
+        Assert.Equal("原装柜门, 格栅柜门", Labels(screen, "[ViewGMBSettingSelect", "GMTextureContainer"));
+
+        // Unit A gets the grille door (downloaded at the first click) with an oak panel; unit B's own door a walnut panel.
+        player.Do("click 0/GMContainer/PrefabGMFurnitureItem#2");
+        UntilOnDisk("Asset/Furniture/gm-01-2.bundle");
+        player.ShowUntilGone("%\"");
+        player.Do("click 0/GMContainer/PrefabGMFurnitureItem#2", "click 0/GMTextureContainer/GMBTextureContainer/PrefabGMTextureItem#1",
+            "click " + Doors + "TabContanier/PrefabTabUnit#2", "wait 0.2", "click 1/GMTextureContainer/GMBTextureContainer/PrefabGMTextureItem#2",
+            "click " + Doors + "BtnCommit");
+        player.ShowUntil(s => Shown("ViewGMBSettingSelect", false)(s) && Shown("ViewFurnitureSettingSelect")(s), "back to the settings");
+
+        string scene = player.Scene();
+        Assert.DoesNotContain("GMB-01:", scene);
+        Assert.DoesNotContain("GMK-01:", scene);
+        Assert.Contains("GMB-01(2): material gmb-01(2) (AC/Lightmapped/Diffuse), texture 4x4", scene);
+        Assert.Contains("GMK-01(2): material gmk-01(2) (AC/Lightmapped/Diffuse), texture none", scene);
+        Assert.Contains("GMB-01-B: material gdsg-01-door-b (AC/Lightmapped/Diffuse), texture 4x4", scene);
+    }
+
+    [Fact]
+    public void ComposeLaysTheNumberedUnitsOutInOrderAndHidesTheRestButAsksForAsManyAsThePieceHolds()
+    {
+        AtTheCabinet().Do("click " + Settings + "BtnCompose");
+        string screen = player.ShowUntil(s => Shown("ViewFurntureComposeSettings")(s) && s.Contains("单元柜 C"), "the compose panel");
+        Assert.Equal("单元柜 A, 单元柜 B, 单元柜 C", Labels(screen, "CheckedFurnitureContainer", "BtnCommit"));
+
+        // C and A let go of their numbers: one unit left where the TV cabinet holds two.
+        player.Do("click PrefabUnitFurnitureItem#3", "click PrefabUnitFurnitureItem#1", "click " + Compose + "BtnCommit");
+        Assert.Contains("Content: label \"请再选择 1个 家具柜,谢谢！\"", player.ShowUntil("[ToastWithoutImage]"));
+
+        // B is numbered again first, then A: B goes left of A.
+        player.Do("click PrefabUnitFurnitureItem#2", "click PrefabUnitFurnitureItem#2", "click PrefabUnitFurnitureItem#1", "wait 0.1");
+        Assert.Equal("单元柜 B, 单元柜 A", Labels(player.Show(), "CheckedFurnitureContainer", "BtnCommit"));
+        player.Do("click " + Compose + "BtnCommit");
+        player.ShowUntil(s => Shown("ViewFurntureComposeSettings", false)(s) && Shown("ViewFurnitureSettingSelect")(s), "back to the settings");
+
+        string scene = player.Scene();
+        Assert.EndsWith("at (-0.60, 0.30, 2.80)", Unit(scene, "GDSG-01-B"));
+        Assert.EndsWith("at (0.00, 0.30, 2.80)", Unit(scene, "GDSG-01-A"));
+        Assert.Equal("", Unit(scene, "GDSG-01-C"));
+    }
+
+    [Fact]
+    public void UntickingAUnitHidesItInTheRoomAtOnce()
+    {
+        AtTheCabinet().Do("click " + Settings + "BtnVisiable");
+        string screen = player.ShowUntil("FurnitureName: label \"单元柜 C\"");
+        Assert.Equal("单元柜 A, 单元柜 B, 单元柜 C", Labels(screen, "[ViewFurntureVisiable", "BtnCommit", "FurnitureName"));
+        Assert.NotEqual("", Unit(player.Scene(), "GDSG-01-C"));
+
+        player.Do("click PrefabVisibleFurnitureItem#3");
+        string scene = player.Scene();
+        Assert.Equal("", Unit(scene, "GDSG-01-C"));
+        Assert.NotEqual("", Unit(scene, "GDSG-01-B"));
+        Assert.Contains("PrefabVisibleFurnitureItem: toggle off", player.Show());
+    }
+}
