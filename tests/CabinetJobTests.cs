@@ -73,7 +73,7 @@ public class CabinetJobTests : IDisposable
         AtTheCabinet().Do("click " + Settings + "BtnCancel");
         player.ShowUntil(Shown("ViewFurnitureSettingSelect", false), "the settings closed");
         player.Do("click PrefabFurnitureDragItem");
-        string screen = player.ShowUntil(s => Shown("ViewFurnitureSettingSelect")(s) && s.Contains("单元柜 A"), "the units");
+        string screen = player.ShowUntil(s => Shown("ViewFurnitureSettingSelect")(s) && s.Contains("铜拉手"), "the handles");
         Assert.Equal("拉手, 单元柜", Labels(screen, "[ViewFurnitureSettingSelect", "CabinetContainer", "Label"));
 
         // The handles' tab comes first: brass for them. Then the drawer unit in place of unit A, downloaded at the first click.
@@ -139,7 +139,7 @@ public class CabinetJobTests : IDisposable
     }
 
     [Fact]
-    public void UntickingAUnitHidesItInTheRoomAtOnce()
+    public void UntickingAUnitHidesItInTheRoomAtOnceAndComposeLeavesItOut()
     {
         AtTheCabinet().Do("click " + Settings + "BtnVisiable");
         string screen = player.ShowUntil("FurnitureName: label \"单元柜 C\"");
@@ -151,5 +151,10 @@ public class CabinetJobTests : IDisposable
         Assert.Equal("", Unit(scene, "GDSG-01-C"));
         Assert.NotEqual("", Unit(scene, "GDSG-01-B"));
         Assert.Contains("PrefabVisibleFurnitureItem: toggle off", player.Show());
+
+        // Back in the settings, the compose panel numbers only the units still shown.
+        player.Do("click ViewFurntureVisiable(Clone)/ViewContainer/BtnCommit", "wait 0.5", "click " + Settings + "BtnCompose");
+        screen = player.ShowUntil(s => Shown("ViewFurntureComposeSettings")(s) && s.Contains("单元柜 B"), "the compose panel");
+        Assert.Equal("单元柜 A, 单元柜 B", Labels(screen, "CheckedFurnitureContainer", "BtnCommit"));
     }
 }

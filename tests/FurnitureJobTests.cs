@@ -49,13 +49,14 @@ public class FurnitureJobTests : IDisposable
         Assert.True(File.Exists(path), path);
     }
 
-    // The room (the mesh root's subtree) once it contains `text`.
-    string RoomUntil(string text)
+    // The room (the mesh root's subtree) once it contains `text` (`count` times).
+    string RoomUntil(string text, int count = 1)
     {
         for (int i = 0; i < 100; i++)
         {
             string scene = player.Scene();
-            if (scene.Contains(text)) return scene.Substring(0, scene.IndexOf("  Camera.Target"));
+            string room = scene.Substring(0, scene.IndexOf("  Camera.Target"));
+            if (Regex.Matches(room, Regex.Escape(text)).Count == count) return room;
             player.Do("wait 0.1");
         }
         throw new TimeoutException(text + " not in the room:\n" + player.Scene());
@@ -90,10 +91,9 @@ public class FurnitureJobTests : IDisposable
         UntilOnDisk("Asset/Furniture/gdsg-01-2.bundle");
         player.ShowUntilGone("DownloadLabel");
         player.Do("click PrefabFurnitureItem", "wait 0.5", "click PrefabTextureItem", "click " + Whole + "BtnSoft", "click " + Whole + "BtnCommit");
-        string room = RoomUntil("GDSG-01(2)");
+        string room = RoomUntil("GDSG-01-B: material gdsg-01-b (AC/Lightmapped/Diffuse), texture 4x4");
         Assert.DoesNotMatch("\n    GDSG\n", room);
         Assert.Contains("GDSG-01-A: material gdsg-01-a (AC/Lightmapped/Diffuse), texture 4x4", room);
-        Assert.Contains("GDSG-01-B: material gdsg-01-b (AC/Lightmapped/Diffuse), texture 4x4", room);
         Assert.Equal(2, Regex.Matches(room, "HandleKnob-01: material handleknob-01 \\(AC/Lightmapped/Diffuse\\), texture none").Count);
         Assert.DoesNotContain("Softoutfit-01", room);
         Assert.DoesNotContain("gdsg-01(2)", player.Scene());
@@ -105,15 +105,20 @@ public class FurnitureJobTests : IDisposable
     {
         InLivingRoom();
         ClickHotspot(-600, "地板");
-        string screen = player.Show();
+        string screen = player.ShowUntil("Picture: texture 16x16");
         Assert.Contains("Name: label \"原木地板\"", screen);
-        Assert.Contains("Picture: texture 8x8", screen);
+        Assert.Equal(2, Regex.Matches(screen, "PrefabTextureItem").Count);
         player.Do("click PrefabFurnitureItem");
         UntilOnDisk("Asset/Furniture/ddz-01-2.bundle");
         player.Do("wait 0.5", "click PrefabFurnitureItem", "wait 0.5", "click PrefabTextureItem", "click " + Local + "BtnCommit");
-        string room = RoomUntil("DDZ-01(2)");
-        Assert.Contains("    DDZ\n      DDZ-01(2): material ddz-01(2) (AC/Lightmapped/Diffuse), texture 16x16, colour (1.00, 1.00, 1.00, 1.00)\n    QQZ", room);
+        string room = RoomUntil("    DDZ\n      DDZ-01(2): material ddz-01(2) (AC/Lightmapped/Diffuse), texture 16x16, colour (1.00, 1.00, 1.00, 1.00)\n    QQZ");
         player.ShowUntil("[ViewLocalFurnitureSettingSelect(Clone)]\n  ViewContainer: alpha 0.00");
+        // Picked again with no swatch: the new copy takes the place of the earlier one.
+        player.Do("click PrefabFurnitureDragItem");
+        player.ShowUntil("PrefabFurnitureItem: toggle on, button\n              Picture: texture 4x4\n              Name: label \"原木地板\"");
+        player.Do("click PrefabFurnitureItem", "wait 0.5", "click " + Local + "BtnCommit");
+        room = RoomUntil("DDZ-01(2): material ddz-01(2) (AC/Lightmapped/Diffuse), texture none");
+        Assert.Single(Regex.Matches(room, "DDZ-01"));
 
         ClickHotspot(1200, "推拉门");
         const string Handles = "1/CabinetContainer/CabinetTable/PrefabFurnitureItem";
@@ -121,9 +126,9 @@ public class FurnitureJobTests : IDisposable
         UntilOnDisk("Asset/Furniture/handleknob-01-2.bundle");
         player.Do("wait 0.5", "click " + Handles, "wait 0.5", "click 1/TextureContainer/TextureTable/PrefabTextureItem",
             "click 0/TextureContainer/TextureTable/PrefabTextureItem", "click " + Local + "BtnCommit");
-        room = RoomUntil("HandleKnob-01(2)");
+        room = RoomUntil("HandleKnob-01(2): material handleknob-01(2) (AC/Lightmapped/Diffuse), texture 4x4", 2);
         string door = room.Substring(room.IndexOf("\n    LMZ\n"));
-        Assert.Equal(2, Regex.Matches(door, "LMZ-0[12]: material kt01-door \\(AC/Lightmapped/Diffuse\\), texture 16x16\\b.*\n          HandleKnob-01\\(2\\): material handleknob-01\\(2\\) \\(AC/Lightmapped/Diffuse\\), texture 4x4").Count);
+        Assert.Equal(2, Regex.Matches(door, "LMZ-0[12]: material kt01-door \\(AC/Lightmapped/Diffuse\\), texture 16x16\\b.*\n          HandleKnob-01\\(2\\): ").Count);
         Assert.DoesNotContain("HandleKnob-01:", door);
     }
 
@@ -139,12 +144,13 @@ public class FurnitureJobTests : IDisposable
         player.Do("click 1/CabinetContainer/CabinetTable/PrefabFurnitureItem");
         UntilOnDisk("Asset/Furniture/handleknob-01-2.bundle");
         player.Do("wait 0.5", "click 1/CabinetContainer/CabinetTable/PrefabFurnitureItem", "wait 0.5",
-            "click 0/TextureContainer/TextureTable/PrefabTextureItem", "click " + Local + "BtnCommit");
-        string door = RoomUntil("texture 16x16");
+            "click 0/TextureContainer/TextureTable/PrefabTextureItem", "click " + Local + "BtnCommit", "wait 0.5", "click BtnMaterials");
+        // The handle scheme is recorded (its card listed) once every handle has reported back.
+        player.ShowUntil("Name: label \"铜拉手\"");
+        string door = RoomUntil("texture 16x16", 2);
         door = door.Substring(door.IndexOf("\n    LMZ\n"));
         Assert.Equal(2, Regex.Matches(door, "HandleKnob-01: material kt01-door-handle \\(AC/Lightmapped/Diffuse\\), texture none").Count);
         Assert.DoesNotContain("HandleKnob-0", door.Replace("HandleKnob-01: material kt01-door-handle", ""));
-        player.ShowUntil("[ViewLocalFurnitureSettingSelect(Clone)]\n  ViewContainer: alpha 0.00");
     }
 
     [Fact]
@@ -161,7 +167,7 @@ public class FurnitureJobTests : IDisposable
         player.Do("click PrefabFurnitureItem");
         UntilOnDisk("Asset/Furniture/ddz-01-2.bundle");
         player.Do("wait 0.5", "click PrefabFurnitureItem", "wait 0.5", "click PrefabTextureItem", "click " + Local + "BtnCommit");
-        RoomUntil("DDZ-01(2)");
+        RoomUntil("DDZ-01(2): material ddz-01(2) (AC/Lightmapped/Diffuse), texture 16x16");
         player.Do("click BtnMaterials");
         screen = player.ShowUntil("TextureMaterial: texture 16x16");
         Assert.Contains("  MaterialsListContainer\n    MaterialsTable\n      PrefabMaterialItem\n        FurnitureTexture: texture 4x4\n          Name: label \"橡木地板\"\n"

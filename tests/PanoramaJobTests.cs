@@ -95,6 +95,14 @@ public class PanoramaJobTests : IDisposable
     public void APanoramaIsNamedMadeFromTheRoomsCameraUploadedAndOffersTheShareButtons()
     {
         PlayerProcess player = InLivingRoom();
+        // The TV cabinet replaced by the long one (furniture 1002) first: its id goes with the panorama.
+        player.Do("click BtnDecoration");
+        player.ShowUntil("PrefabFurnitureTypeItem");
+        player.Do("click PrefabFurnitureTypeItem");
+        player.ShowUntil("DownloadLabel");
+        player.Do("click PrefabFurnitureItem#2");
+        player.ShowUntilGone("DownloadLabel", 20);
+        player.Do("click PrefabFurnitureItem#2", "wait 0.5", "click ViewWholeFurnitureSelect(Clone)/ViewContainer/BtnCommit", "wait 1");
         player.Do("click BtnShare");
         Assert.Contains("Content: label \"加载数据，请稍后...\"", player.Show());
         string screen = player.ShowUntil("CreatePanoramaContainer");
@@ -120,10 +128,12 @@ public class PanoramaJobTests : IDisposable
         // The server keeps the seven JPGs (faces 1024 square, thumbnail 512 wide) and the name; the app caches them too.
         foreach (string image in Images)
         {
-            Texture2D stored = Jpg(Path.Combine(server.DataDir, Room, image + ".jpg"));
-            Assert.Equal(image == "thumbnail" ? (512, 288) : (1024, 1024), (stored.width, stored.height));
+            Texture2D jpg = Jpg(Path.Combine(server.DataDir, Room, image + ".jpg"));
+            Assert.Equal(image == "thumbnail" ? (512, 288) : (1024, 1024), (jpg.width, jpg.height));
         }
-        Assert.Contains("\"name\": \"客厅全景\"", File.ReadAllText(Path.Combine(server.DataDir, "panoramas.json")));
+        string stored = File.ReadAllText(Path.Combine(server.DataDir, "panoramas.json"));
+        Assert.Contains("\"name\": \"客厅全景\"", stored);
+        Assert.Contains("\"product_ids\": \"1002\"", stored);
         Until(() => Directory.Exists(Path.Combine(player.DataDir, "Panorama/101")) && Images.All(i => File.Exists(Path.Combine(player.DataDir, "Panorama/101", i + ".jpg"))), "the seven cached images");
     }
 

@@ -1144,6 +1144,15 @@ namespace com.quavalia.fenmero
                             }
                         }
 
+                        // The copy placed by an earlier swap of this part goes, so only the new one shows.
+                        foreach (Transform childItem in GameUtility.GetChildCollection<Transform>(originTransform.parent))
+                        {
+                            if (Regex.Replace(childItem.name, @"\([^\(]*\)", string.Empty) == originTransform.name && childItem != originTransform)
+                            {
+                                GameUtility.SaveDestory(childItem);
+                            }
+                        }
+
                         tempGo.transform.parent = originTransform.transform.parent;
                         if (pavingAreaType == PavingAreaType.HANDLE_KNOB)
                         {
