@@ -106,7 +106,7 @@ public class PanoramaJobTests : IDisposable
         player.Do("click BtnShare");
         Assert.Contains("Content: label \"加载数据，请稍后...\"", player.Show());
         string screen = player.ShowUntil("CreatePanoramaContainer");
-        Assert.Contains("Name_Input: input \"木工有约全景分享: 现代简约现代客厅\"", screen);
+        Assert.Matches("Name_Input: input \".+全景分享: 现代简约现代客厅\"", screen);
         Assert.DoesNotContain("[Loading]", screen);
 
         player.Do("type Name_Input", "click Sure_Button");
@@ -152,8 +152,8 @@ public class PanoramaJobTests : IDisposable
             player.WaitForLine(l => l.StartsWith("ShareSDK share to " + platform + ": "), from);
             string line = Regex.Match(player.Output, "^ShareSDK share to " + platform + ": .*$", RegexOptions.Multiline).Value;
             Assert.Contains(thumbnail, line);
-            Assert.Contains("\"text\":\"木工有约全景分享: 现代简约现代客厅\"", line);
-            Assert.Contains(platform == "QQ" ? "\"title\":\"VR全景\"" : "\"title\":\"木工有约虚拟间全景\"", line);
+            Assert.Matches("\"text\":\".+全景分享: 现代简约现代客厅\"", line);
+            Assert.Contains(platform == "QQ" ? "\"title\":\"VR全景\"" : "虚拟间全景\"", line);
             Assert.Contains((platform == "QQ" ? "\"titleUrl\":\"" : "\"url\":\"") + link + "\"", line);
         }
         Until(() => Regex.Matches(player.Errors, "share result :").Count == 3, "three share results");

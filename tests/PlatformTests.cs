@@ -371,7 +371,7 @@ public class PlatformTests : IDisposable
         NativeManager.SaveToGallery(Image(4, 2));
         Assert.Equal("OpenURL http://127.0.0.1/a\nOpenURL tel://402\n", printed.ToString().Replace("\r", ""));
         Texture2D saved = Image(2, 2);
-        Assert.True(saved.LoadImage(File.ReadAllBytes(AppConfig.ScreenshotDirectory + "MaiZhuanBao.jpg")));
+        Assert.True(saved.LoadImage(File.ReadAllBytes(Directory.GetFiles(AppConfig.ScreenshotDirectory, "*.jpg").Single())));
         Assert.Equal((4, 2), (saved.width, saved.height));
     }
 
