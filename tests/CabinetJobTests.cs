@@ -1,8 +1,6 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using System.Threading;
 using Xunit;
 
 // The cabinet jobs (issue 6) on the living room's TV cabinet (units A, B, C; A and B with doors), each run from the
@@ -14,7 +12,6 @@ public class CabinetJobTests : IDisposable
     const string Doors = "ViewGMBSettingSelect(Clone)/ViewContainer/";
     const string Compose = "ViewFurntureComposeSettings(Clone)/ViewContainer/";
     readonly ServerProcess server = ServerProcess.Start();
-    readonly string dir = Path.Combine(Path.GetTempPath(), "showroom-cabinets-" + Guid.NewGuid().ToString("N").Substring(0, 8));
     PlayerProcess player;
 
     public CabinetJobTests() { server.CreateAccount(Mobile, "abc1234"); }
@@ -23,32 +20,15 @@ public class CabinetJobTests : IDisposable
     {
         player?.Dispose();
         server.Dispose();
-        try { Directory.Delete(dir, true); } catch (IOException) { }
     }
 
     // A logged-in user downloads and opens the living room, shows the hotspots and clicks the TV cabinet's.
     PlayerProcess AtTheCabinet()
     {
-        Directory.CreateDirectory(Path.Combine(dir, "Data/Client"));
-        File.WriteAllText(Path.Combine(dir, "Data/Client/LoginInfo.json"),
-            "{\"Id\":\"1\",\"Account\":\"" + Mobile + "\",\"Password\":\"abc1234\",\"KeepPassword\":true,\"Sign\":null,\"CurUserType\":\"user\"}");
-        player = PlayerProcess.Start(server, dir);
-        player.ShowUntil("Name: label \"现代客厅\"", 20);
-        player.Do("click PrefabSenceItem");
-        UntilOnDisk("Asset/Room/kt01.bundle");
-        player.ShowUntil("Name: label \"现代客厅\"");
-        player.Do("click PrefabSenceItem");
-        player.ShowUntil("Label: label \"去卧室\"", 20);
+        player = PlayerProcess.Start(server, prepare: dir => PlayerProcess.SaveUserLogin(dir, Mobile, "abc1234")).OpenLivingRoom();
         player.Do("click BtnDecoration", "click PrefabFurnitureDragItem");
         player.ShowUntil(Shown("ViewFurnitureSettingSelect"), "the cabinet settings");
         return player;
-    }
-
-    void UntilOnDisk(string file)
-    {
-        string path = Path.Combine(dir, file);
-        for (int i = 0; i < 200 && !File.Exists(path); i++) Thread.Sleep(50);
-        Assert.True(File.Exists(path), path);
     }
 
     // Whether the view's container is faded in (a hidden view shows "ViewContainer: alpha 0.00").
@@ -78,12 +58,13 @@ public class CabinetJobTests : IDisposable
 
         // The handles' tab comes first: brass for them. Then the drawer unit in place of unit A, downloaded at the first click.
         player.Do("click 0/TextureContainer/PrefabTextureItem#1", "click PrefabTabUnit#2", "wait 0.2", "click 1/UnitCabinetContainer/PrefabFurnitureItem#3");
-        UntilOnDisk("Asset/Furniture/gdsg-01-a-2.bundle");
+        player.UntilOnDisk("Asset/Furniture/gdsg-01-a-2.bundle");
         player.ShowUntilGone("%\"");
         player.Do("click 1/UnitCabinetContainer/PrefabFurnitureItem#3", "click 1/TextureContainer/PrefabTextureItem#2", "click " + Settings + "BtnCommit");
         player.ShowUntil(Shown("ViewFurnitureSettingSelect", false), "the settings closed");
 
-        string scene = player.Scene();
+        // The settings close once the first tab's parts report back: the room once the new unit and both handles are textured.
+        string scene = player.SceneUntil(s => Regex.Matches(s, @"(GDSG-01-A|HandleKnob-01)\(2\): [^\n]*texture 4x4").Count == 3, "the new unit and handles textured");
         Assert.Equal("", Unit(scene, "GDSG-01-A"));
         Assert.Equal("GDSG-01-A(2): material gdsg-01-a(2) (AC/Lightmapped/Diffuse), texture 4x4, colour (1.00, 1.00, 1.00, 1.00), at (-0.60, 0.30, 2.80)", Unit(scene, "GDSG-01-A(2)"));
         Assert.Matches(@"\n      gdsg\n        gdsg-01-a\(2\)\n", scene);
@@ -100,14 +81,15 @@ public class CabinetJobTests : IDisposable
 
         // Unit A gets the grille door (downloaded at the first click) with an oak panel; unit B's own door a walnut panel.
         player.Do("click 0/GMContainer/PrefabGMFurnitureItem#2");
-        UntilOnDisk("Asset/Furniture/gm-01-2.bundle");
+        player.UntilOnDisk("Asset/Furniture/gm-01-2.bundle");
         player.ShowUntilGone("%\"");
         player.Do("click 0/GMContainer/PrefabGMFurnitureItem#2", "click 0/GMTextureContainer/GMBTextureContainer/PrefabGMTextureItem#1",
             "click " + Doors + "TabContanier/PrefabTabUnit#2", "wait 0.2", "click 1/GMTextureContainer/GMBTextureContainer/PrefabGMTextureItem#2",
             "click " + Doors + "BtnCommit");
         player.ShowUntil(s => Shown("ViewGMBSettingSelect", false)(s) && Shown("ViewFurnitureSettingSelect")(s), "back to the settings");
 
-        string scene = player.Scene();
+        // The door settings close once the first unit's doors report back: the room once both units' panels are textured.
+        string scene = player.SceneUntil(s => Regex.Matches(s, @"GMB-01(\(2\)|-B): [^\n]*texture 4x4").Count == 2, "both units' door panels textured");
         Assert.DoesNotContain("GMB-01:", scene);
         Assert.DoesNotContain("GMK-01:", scene);
         Assert.Contains("GMB-01(2): material gmb-01(2) (AC/Lightmapped/Diffuse), texture 4x4", scene);

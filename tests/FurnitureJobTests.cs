@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using System.Threading;
 using com.quavalia.fenmero;
 using UnityEngine;
 using Xunit;
@@ -15,13 +14,11 @@ public class FurnitureJobTests : IDisposable
     const string Whole = "ViewWholeFurnitureSelect(Clone)/ViewContainer/", Local = "ViewLocalFurnitureSettingSelect(Clone)/ViewContainer/";
     ServerProcess server;
     PlayerProcess player;
-    string dir;
 
     public void Dispose()
     {
         player?.Dispose();
         server?.Dispose();
-        if (dir != null) try { Directory.Delete(dir, true); } catch (IOException) { }
     }
 
     // Logged in (saved login), the living room downloaded and opened, decoration on (type menu and hotspots).
@@ -29,38 +26,17 @@ public class FurnitureJobTests : IDisposable
     {
         server = ServerProcess.Start(prepare: prepare);
         server.CreateAccount(Mobile, "abc1234");
-        dir = Path.Combine(Path.GetTempPath(), "showroom-furniture-" + Guid.NewGuid().ToString("N").Substring(0, 8));
-        Directory.CreateDirectory(Path.Combine(dir, "Data/Client"));
-        File.WriteAllText(Path.Combine(dir, "Data/Client/LoginInfo.json"), "{\"Id\":\"1\",\"Account\":\"" + Mobile + "\",\"Password\":\"abc1234\",\"KeepPassword\":true,\"Sign\":null,\"CurUserType\":\"user\"}");
-        player = PlayerProcess.Start(server, dir);
-        player.ShowUntil("Name: label \"现代客厅\"", 20);
-        player.Do("click PrefabSenceItem");
-        UntilOnDisk("Asset/Room/kt01.bundle");
-        player.ShowUntil("Name: label \"现代客厅\"");
-        player.Do("click PrefabSenceItem");
-        player.ShowUntil("Label: label \"去卧室\"", 20);
+        player = PlayerProcess.Start(server, prepare: dir => PlayerProcess.SaveUserLogin(dir, Mobile, "abc1234")).OpenLivingRoom();
         player.Do("click BtnDecoration", "wait 0.2");
-    }
-
-    void UntilOnDisk(string file)
-    {
-        string path = Path.Combine(player.DataDir, file);
-        for (int i = 0; i < 200 && !File.Exists(path); i++) Thread.Sleep(50);
-        Assert.True(File.Exists(path), path);
     }
 
     // The room (the mesh root's subtree) once it contains `text` (`count` times).
     string RoomUntil(string text, int count = 1)
     {
-        for (int i = 0; i < 100; i++)
-        {
-            string scene = player.Scene();
-            string room = scene.Substring(0, scene.IndexOf("  Camera.Target"));
-            if (Regex.Matches(room, Regex.Escape(text)).Count == count) return room;
-            player.Do("wait 0.1");
-        }
-        throw new TimeoutException(text + " not in the room:\n" + player.Scene());
+        return Room(player.SceneUntil(scene => Regex.Matches(Room(scene), Regex.Escape(text)).Count == count, text + " in the room"));
     }
+
+    static string Room(string scene) { return scene.Substring(0, scene.IndexOf("  Camera.Target")); }
 
     // Turns the camera by a drag until the only hotspot in view is `name`, and clicks it.
     void ClickHotspot(int dragX, string name)
@@ -88,7 +64,7 @@ public class FurnitureJobTests : IDisposable
         player.Do("click PrefabFurnitureTypeItem");
         player.ShowUntil("现代电视柜（长款）");
         player.Do("click PrefabFurnitureItem");
-        UntilOnDisk("Asset/Furniture/gdsg-01-2.bundle");
+        player.UntilOnDisk("Asset/Furniture/gdsg-01-2.bundle");
         player.ShowUntilGone("DownloadLabel");
         player.Do("click PrefabFurnitureItem", "wait 0.5", "click PrefabTextureItem", "click " + Whole + "BtnSoft", "click " + Whole + "BtnCommit");
         string room = RoomUntil("GDSG-01-B: material gdsg-01-b (AC/Lightmapped/Diffuse), texture 4x4");
@@ -109,7 +85,7 @@ public class FurnitureJobTests : IDisposable
         Assert.Contains("Name: label \"原木地板\"", screen);
         Assert.Equal(2, Regex.Matches(screen, "PrefabTextureItem").Count);
         player.Do("click PrefabFurnitureItem");
-        UntilOnDisk("Asset/Furniture/ddz-01-2.bundle");
+        player.UntilOnDisk("Asset/Furniture/ddz-01-2.bundle");
         player.Do("wait 0.5", "click PrefabFurnitureItem", "wait 0.5", "click PrefabTextureItem", "click " + Local + "BtnCommit");
         string room = RoomUntil("    DDZ\n      DDZ-01(2): material ddz-01(2) (AC/Lightmapped/Diffuse), texture 16x16, colour (1.00, 1.00, 1.00, 1.00)\n    QQZ");
         player.ShowUntil("[ViewLocalFurnitureSettingSelect(Clone)]\n  ViewContainer: alpha 0.00");
@@ -123,7 +99,7 @@ public class FurnitureJobTests : IDisposable
         ClickHotspot(1200, "推拉门");
         const string Handles = "1/CabinetContainer/CabinetTable/PrefabFurnitureItem";
         player.Do("click " + Handles);
-        UntilOnDisk("Asset/Furniture/handleknob-01-2.bundle");
+        player.UntilOnDisk("Asset/Furniture/handleknob-01-2.bundle");
         player.Do("wait 0.5", "click " + Handles, "wait 0.5", "click 1/TextureContainer/TextureTable/PrefabTextureItem",
             "click 0/TextureContainer/TextureTable/PrefabTextureItem", "click " + Local + "BtnCommit");
         room = RoomUntil("HandleKnob-01(2): material handleknob-01(2) (AC/Lightmapped/Diffuse), texture 4x4", 2);
@@ -142,7 +118,7 @@ public class FurnitureJobTests : IDisposable
         });
         ClickHotspot(600, "推拉门");
         player.Do("click 1/CabinetContainer/CabinetTable/PrefabFurnitureItem");
-        UntilOnDisk("Asset/Furniture/handleknob-01-2.bundle");
+        player.UntilOnDisk("Asset/Furniture/handleknob-01-2.bundle");
         player.Do("wait 0.5", "click 1/CabinetContainer/CabinetTable/PrefabFurnitureItem", "wait 0.5",
             "click 0/TextureContainer/TextureTable/PrefabTextureItem", "click " + Local + "BtnCommit", "wait 0.5", "click BtnMaterials");
         // The handle scheme is recorded (its card listed) once every handle has reported back.
@@ -165,7 +141,7 @@ public class FurnitureJobTests : IDisposable
 
         ClickHotspot(-600, "地板");
         player.Do("click PrefabFurnitureItem");
-        UntilOnDisk("Asset/Furniture/ddz-01-2.bundle");
+        player.UntilOnDisk("Asset/Furniture/ddz-01-2.bundle");
         player.Do("wait 0.5", "click PrefabFurnitureItem", "wait 0.5", "click PrefabTextureItem", "click " + Local + "BtnCommit");
         RoomUntil("DDZ-01(2): material ddz-01(2) (AC/Lightmapped/Diffuse), texture 16x16");
         player.Do("click BtnMaterials");

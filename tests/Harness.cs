@@ -1,13 +1,46 @@
-// Runs the replacement server and the Player as processes, as their users run them (see README).
+// Runs the replacement server and the Player as processes, as their users run them (see README), and the engine
+// stand-in in the tests' own process; the waits, temp folders and saved logins the tests share.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
+using Xunit;
+
+/// <summary>Folders of a test's own under the temp folder.</summary>
+public static class TempFolders
+{
+    /// <summary>A new folder under the temp folder.</summary>
+    public static string Create(string prefix)
+    {
+        string dir = Path.Combine(Path.GetTempPath(), prefix + Guid.NewGuid().ToString("N").Substring(0, 8));
+        Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    /// <summary>Removes the folder and all in it (nothing for null; what cannot be removed stays).</summary>
+    public static void Delete(string dir)
+    {
+        if (dir != null) try { Directory.Delete(dir, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+    }
+}
+
+/// <summary>Waits on the test's thread for work done elsewhere (a process, a download thread).</summary>
+public static class Wait
+{
+    /// <summary>Checks `done` every 25 ms until it holds or `seconds` have passed; then asserts it (failing with `what`).</summary>
+    public static void Until(Func<bool> done, string what, double seconds = 10)
+    {
+        DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+        while (!done() && DateTime.UtcNow < end) Thread.Sleep(25);
+        Assert.True(done(), what);
+    }
+}
 
 /// <summary>A process whose standard output lines are collected as they come.</summary>
 public abstract class ProcessRun : IDisposable
@@ -77,19 +110,6 @@ public abstract class ProcessRun : IDisposable
         try { if (!process.HasExited) { process.Kill(true); process.WaitForExit(5000); } } catch (InvalidOperationException) { }
         process.Dispose();
     }
-
-    /// <summary>A new folder under the temp folder.</summary>
-    protected static string NewTempFolder(string prefix)
-    {
-        string dir = Path.Combine(Path.GetTempPath(), prefix + Guid.NewGuid().ToString("N").Substring(0, 8));
-        Directory.CreateDirectory(dir);
-        return dir;
-    }
-
-    protected static void DeleteFolder(string dir)
-    {
-        if (dir != null) try { Directory.Delete(dir, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
-    }
 }
 
 /// <summary>The replacement server on a free loopback port with its own data folder (a temp one by default).</summary>
@@ -109,7 +129,7 @@ public sealed class ServerProcess : ProcessRun
     /// <summary>Starts the server. `prepare` may write files into the data folder first (they are kept over the shipped seed).</summary>
     public static ServerProcess Start(string dataDir = null, Action<string> prepare = null, int port = 0)
     {
-        string dir = dataDir ?? NewTempFolder("showroom-server-");
+        string dir = dataDir ?? TempFolders.Create("showroom-server-");
         Directory.CreateDirectory(dir);
         prepare?.Invoke(dir);
         return new ServerProcess(dir, port) { ownedDir = dataDir == null ? dir : null };
@@ -148,7 +168,7 @@ public sealed class ServerProcess : ProcessRun
     public override void Dispose()
     {
         base.Dispose();
-        DeleteFolder(ownedDir);
+        TempFolders.Delete(ownedDir);
     }
 }
 
@@ -162,10 +182,13 @@ public sealed class PlayerProcess : ProcessRun
 
     PlayerProcess(string dataDir, IEnumerable<string> args, IDictionary<string, string> env) : base("Player.dll", args, env) { DataDir = dataDir; }
 
-    public static PlayerProcess Start(ServerProcess server, string dataDir = null, string scene = null, IDictionary<string, string> env = null)
+    /// <summary>Starts the Player. `prepare` may write files into the data folder first (e.g. SaveUserLogin).</summary>
+    public static PlayerProcess Start(ServerProcess server, string dataDir = null, string scene = null, IDictionary<string, string> env = null,
+        Action<string> prepare = null)
     {
-        string dir = dataDir ?? NewTempFolder("showroom-app-");
+        string dir = dataDir ?? TempFolders.Create("showroom-app-");
         Directory.CreateDirectory(dir);
+        prepare?.Invoke(dir);
         var all = new Dictionary<string, string>
         {
             ["APP_INTERFACE_URL"] = server.InterfacesUrl,
@@ -182,6 +205,49 @@ public sealed class PlayerProcess : ProcessRun
 
     string ownedDir;
 
+    /// <summary>
+    /// Writes the login the app saves when a user keeps the password (the server's first account, id 1) into a Player
+    /// data folder: a Player started on it logs in by itself and opens home.
+    /// </summary>
+    public static void SaveUserLogin(string dataDir, string mobile, string password)
+    {
+        SaveLogin(dataDir, "{\"Id\":\"1\",\"Account\":\"" + mobile + "\",\"Password\":\"" + password + "\",\"KeepPassword\":true,\"Sign\":null,\"CurUserType\":\"user\"}");
+    }
+
+    /// <summary>Likewise the login the app saves for a visitor (a trial login) with its sign.</summary>
+    public static void SaveVisitorLogin(string dataDir, string sign)
+    {
+        SaveLogin(dataDir, "{\"Id\":null,\"Account\":null,\"Password\":null,\"KeepPassword\":false,\"Sign\":\"" + sign + "\",\"CurUserType\":\"visitor\"}");
+    }
+
+    static void SaveLogin(string dataDir, string loginJson)
+    {
+        Directory.CreateDirectory(Path.Combine(dataDir, "Data/Client"));
+        File.WriteAllText(Path.Combine(dataDir, "Data/Client/LoginInfo.json"), loginJson);
+    }
+
+    /// <summary>
+    /// From home: downloads the living room (the last scene item) at a first click, opens it at a second one once the
+    /// bundle is on disk (a click opens a downloaded room whatever its label shows) and waits for the room view (its
+    /// hotspot to the bedroom shown).
+    /// </summary>
+    public PlayerProcess OpenLivingRoom()
+    {
+        ShowUntil("Name: label \"现代客厅\"", 20);
+        Do("click PrefabSenceItem");
+        UntilOnDisk("Asset/Room/kt01.bundle");
+        Do("click PrefabSenceItem");
+        ShowUntil("Label: label \"去卧室\"", 20);
+        return this;
+    }
+
+    /// <summary>Waits until a file (a path in the data folder, or a whole path) is written, e.g. at a download's end; asserts it.</summary>
+    public void UntilOnDisk(string file, double seconds = 10)
+    {
+        string path = Path.Combine(DataDir, file);
+        Wait.Until(() => File.Exists(path) && new FileInfo(path).Length > 0, path, seconds);
+    }
+
     /// <summary>Sends commands (click, type, wait, key, ...); they run in order, each after the previous one's wait.</summary>
     public PlayerProcess Do(params string[] commands)
     {
@@ -190,22 +256,17 @@ public sealed class PlayerProcess : ProcessRun
     }
 
     /// <summary>Runs `show` after the commands sent so far and returns the screen it printed (up to "[end]").</summary>
-    public string Show(double seconds = 10)
-    {
-        int from = LineCount;
-        process.StandardInput.WriteLine("show");
-        int start = WaitForLine(l => l == "> show", from, seconds);
-        int end = WaitForLine(l => l == "[end]", start, seconds);
-        return Lines(start + 1, end);
-    }
+    public string Show(double seconds = 10) { return Printed("show", "[end]", seconds); }
 
     /// <summary>Runs `scene` after the commands sent so far and returns the room it printed (up to "[scene end]").</summary>
-    public string Scene(double seconds = 10)
+    public string Scene(double seconds = 10) { return Printed("scene", "[scene end]", seconds); }
+
+    string Printed(string command, string endLine, double seconds)
     {
         int from = LineCount;
-        process.StandardInput.WriteLine("scene");
-        int start = WaitForLine(l => l == "> scene", from, seconds);
-        int end = WaitForLine(l => l == "[scene end]", start, seconds);
+        process.StandardInput.WriteLine(command);
+        int start = WaitForLine(l => l == "> " + command, from, seconds);
+        int end = WaitForLine(l => l == endLine, start, seconds);
         return Lines(start + 1, end);
     }
 
@@ -215,14 +276,19 @@ public sealed class PlayerProcess : ProcessRun
     /// <summary>Likewise until the screen no longer contains `text` (e.g. a toast closed).</summary>
     public string ShowUntilGone(string text, double seconds = 10) { return ShowUntil(s => !s.Contains(text), "\"" + text + "\" gone", seconds); }
 
-    public string ShowUntil(Func<string, bool> match, string what, double seconds = 10)
+    public string ShowUntil(Func<string, bool> match, string what, double seconds = 10) { return PrintedUntil(() => Show(seconds), "screen", match, what, seconds); }
+
+    /// <summary>Likewise with the room the `scene` command prints.</summary>
+    public string SceneUntil(Func<string, bool> match, string what, double seconds = 20) { return PrintedUntil(() => Scene(seconds), "scene", match, what, seconds); }
+
+    string PrintedUntil(Func<string> print, string printed, Func<string, bool> match, string what, double seconds)
     {
         DateTime end = DateTime.UtcNow.AddSeconds(seconds);
         while (true)
         {
-            string screen = Show(seconds);
-            if (match(screen)) return screen;
-            if (DateTime.UtcNow > end) throw new TimeoutException("not " + what + "; last screen:\n" + screen + "\nstderr:\n" + Errors);
+            string text = print();
+            if (match(text)) return text;
+            if (DateTime.UtcNow > end) throw new TimeoutException("not " + what + "; last " + printed + ":\n" + text + "\nstderr:\n" + Errors);
             Do("wait 0.1");
         }
     }
@@ -239,6 +305,41 @@ public sealed class PlayerProcess : ProcessRun
     public override void Dispose()
     {
         base.Dispose();
-        DeleteFolder(ownedDir);
+        TempFolders.Delete(ownedDir);
+    }
+}
+
+/// <summary>The engine stand-in run in the tests' own process, for the rules the jobs rest on.</summary>
+public static class InProcessEngine
+{
+    const float FrameTime = 1f / 60f;
+
+    /// <summary>Runs the app's start (AppConfig's static constructor) offline, so that it calls no host (from a test class's static constructor).</summary>
+    public static void StartTheAppOffline()
+    {
+        Environment.SetEnvironmentVariable("UNITY_INTERNET_REACHABILITY", "NotReachable");
+        UnityEngine.StandIn.Reset();
+        RuntimeHelpers.RunClassConstructor(typeof(com.quavalia.fenmero.AppConfig).TypeHandle);
+        Environment.SetEnvironmentVariable("UNITY_INTERNET_REACHABILITY", null);
+    }
+
+    /// <summary>Runs `count` frames of 1/60 s, 5 ms apart so that the engine's web requests (other threads) go on.</summary>
+    public static void Frames(int count)
+    {
+        for (int i = 0; i < count; i++) { UnityEngine.StandIn.RunFrame(FrameTime); Thread.Sleep(5); }
+    }
+
+    /// <summary>Runs frames as Frames does until `done` holds or `seconds` have passed; then asserts it (failing with `what`).</summary>
+    public static void FramesUntil(Func<bool> done, string what = null, double seconds = 20)
+    {
+        DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+        while (!done() && DateTime.UtcNow < end) { UnityEngine.StandIn.RunFrame(FrameTime); Thread.Sleep(5); }
+        Assert.True(done(), what);
+    }
+
+    /// <summary>The UI root the Player's first scene has, with its fixed, normal and popup window roots, as Global.UIRoot.</summary>
+    public static void CreateUiRoot()
+    {
+        Global.UIRoot = UnityEngine.Object.Instantiate(UnityEngine.StandIn.ParseLayout("UI Root : UIRoot\n  FixedWindowRoot\n  NormalWindowRoot\n  PopUpWindowRoot\n")[0]).transform;
     }
 }

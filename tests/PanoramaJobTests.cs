@@ -3,13 +3,12 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
-using System.Threading;
 using com.quavalia.fenmero;
 using LitJson;
 using UnityEngine;
 using Xunit;
+using static InProcessEngine;
 
 // Panoramas (issue 7): made in the room from the Player, uploaded to the replacement server and shared; the
 // panorama's cached images and ShareManager's calls that no view makes, in process.
@@ -24,13 +23,7 @@ public class PanoramaJobTests : IDisposable
     readonly StringWriter printed = new StringWriter();
 
     // The app's start (AppConfig's static constructor) runs offline here, so the in-process tests call no host.
-    static PanoramaJobTests()
-    {
-        Environment.SetEnvironmentVariable("UNITY_INTERNET_REACHABILITY", "NotReachable");
-        StandIn.Reset();
-        RuntimeHelpers.RunClassConstructor(typeof(AppConfig).TypeHandle);
-        Environment.SetEnvironmentVariable("UNITY_INTERNET_REACHABILITY", null);
-    }
+    static PanoramaJobTests() { StartTheAppOffline(); }
 
     public PanoramaJobTests() { server.CreateAccount(Mobile, "abc1234"); }
 
@@ -41,13 +34,12 @@ public class PanoramaJobTests : IDisposable
         StandIn.Reset();
         foreach (IDisposable run in runs) run.Dispose();
         server.Dispose();
-        foreach (string dir in dirs) try { Directory.Delete(dir, true); } catch (IOException) { }
+        foreach (string dir in dirs) TempFolders.Delete(dir);
     }
 
     string TempDir()
     {
-        string dir = Path.Combine(Path.GetTempPath(), "showroom-panorama-" + Guid.NewGuid().ToString("N").Substring(0, 8));
-        Directory.CreateDirectory(dir);
+        string dir = TempFolders.Create("showroom-panorama-");
         dirs.Add(dir);
         return dir;
     }
@@ -55,18 +47,10 @@ public class PanoramaJobTests : IDisposable
     // The Player of a user who kept the password, with the living room (scene 101) opened from home.
     PlayerProcess InLivingRoom(string platform = null)
     {
-        string dir = TempDir();
-        Directory.CreateDirectory(Path.Combine(dir, "Data/Client"));
-        File.WriteAllText(Path.Combine(dir, "Data/Client/LoginInfo.json"),
-            "{\"Id\":\"1\",\"Account\":\"" + Mobile + "\",\"Password\":\"abc1234\",\"KeepPassword\":true,\"Sign\":null,\"CurUserType\":\"user\"}");
-        PlayerProcess player = PlayerProcess.Start(server, dir, env: platform == null ? null : new Dictionary<string, string> { ["UNITY_PLATFORM"] = platform });
+        PlayerProcess player = PlayerProcess.Start(server, env: platform == null ? null : new Dictionary<string, string> { ["UNITY_PLATFORM"] = platform },
+            prepare: dir => PlayerProcess.SaveUserLogin(dir, Mobile, "abc1234"));
         runs.Add(player);
-        player.ShowUntil("Name: label \"现代客厅\"", 20);
-        player.Do("click PrefabSenceItem");
-        player.ShowUntil("Name: label \"现代客厅\"", 20);
-        player.Do("click PrefabSenceItem");
-        player.ShowUntil("BtnShare", 20);
-        return player;
+        return player.OpenLivingRoom();
     }
 
     // BtnShare, then the name dialog once the check answered.
@@ -74,12 +58,6 @@ public class PanoramaJobTests : IDisposable
     {
         player.Do("click BtnShare");
         return player.ShowUntil(s => s.Contains("CreatePanoramaContainer") || s.Contains("[ConfirmWithoutTitle]"), "the name dialog or the confirm");
-    }
-
-    static void Until(Func<bool> done, string what)
-    {
-        for (int i = 0; i < 400 && !done(); i++) Thread.Sleep(25);
-        Assert.True(done(), what);
     }
 
     static Texture2D Jpg(string file)
@@ -134,7 +112,7 @@ public class PanoramaJobTests : IDisposable
         string stored = File.ReadAllText(Path.Combine(server.DataDir, "panoramas.json"));
         Assert.Contains("\"name\": \"客厅全景\"", stored);
         Assert.Contains("\"product_ids\": \"1002\"", stored);
-        Until(() => Directory.Exists(Path.Combine(player.DataDir, "Panorama/101")) && Images.All(i => File.Exists(Path.Combine(player.DataDir, "Panorama/101", i + ".jpg"))), "the seven cached images");
+        Wait.Until(() => Directory.Exists(Path.Combine(player.DataDir, "Panorama/101")) && Images.All(i => File.Exists(Path.Combine(player.DataDir, "Panorama/101", i + ".jpg"))), "the seven cached images");
     }
 
     [Fact]
@@ -156,7 +134,7 @@ public class PanoramaJobTests : IDisposable
             Assert.Contains(platform == "QQ" ? "\"title\":\"VR全景\"" : "虚拟间全景\"", line);
             Assert.Contains((platform == "QQ" ? "\"titleUrl\":\"" : "\"url\":\"") + link + "\"", line);
         }
-        Until(() => Regex.Matches(player.Errors, "share result :").Count == 3, "three share results");
+        Wait.Until(() => Regex.Matches(player.Errors, "share result :").Count == 3, "three share results");
     }
 
     [Fact]
@@ -187,7 +165,7 @@ public class PanoramaJobTests : IDisposable
         Assert.Single(Regex.Matches(stored, "\"scene_id\""));
         // The app reads the new panorama back and keeps it per scene.
         string saved = Path.Combine(player.DataDir, "Data/Server/Panorama/PanoramaResponseModel_101.json");
-        Until(() => File.Exists(saved) && JsonMapper.ToObject<PanoramaResponseModel>(File.ReadAllText(saved)).body.name == "客厅新全景", "the read-back of the second panorama");
+        Wait.Until(() => File.Exists(saved) && JsonMapper.ToObject<PanoramaResponseModel>(File.ReadAllText(saved)).body.name == "客厅新全景", "the read-back of the second panorama");
     }
 
     // A panorama as panorama_add stores it (seven 8x8 JPGs), read into the app's model.
@@ -205,15 +183,7 @@ public class PanoramaJobTests : IDisposable
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", TempDir());
         StandIn.Reset();
         Console.SetOut(printed);
-        var ui = new GameObject("UI Root");
-        foreach (string root in new[] { "FixedWindowRoot", "NormalWindowRoot", "PopUpWindowRoot" }) new GameObject(root).transform.SetParent(ui.transform, false);
-        Global.UIRoot = ui.transform;
-    }
-
-    static void FramesUntil(Func<bool> done, string what)
-    {
-        for (int i = 0; i < 600 && !done(); i++) { StandIn.RunFrame(1f / 60f); Thread.Sleep(5); }
-        Assert.True(done(), what);
+        CreateUiRoot();
     }
 
     [Fact]

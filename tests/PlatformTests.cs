@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using com.quavalia.fenmero;
 using Lean;
 using UnityEngine;
 using Xunit;
+using static InProcessEngine;
 
 // Camera, touch, tile gestures, paving methods, reflections and platform helpers (issue 8), in process on the
 // engine stand-in; the fingers are given to the engine's Input as the Player's drag and pinch give them.
@@ -15,16 +15,10 @@ public class PlatformTests : IDisposable
     const float Dt = 1f / 60f;
     readonly TextWriter console = Console.Out;
     readonly StringWriter printed = new StringWriter();
-    readonly string dataDir = Path.Combine(Path.GetTempPath(), "showroom-platform-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+    readonly string dataDir = TempFolders.Create("showroom-platform-");
 
     // The app's start (AppConfig's static constructor) runs offline here, so it calls no host.
-    static PlatformTests()
-    {
-        Environment.SetEnvironmentVariable("UNITY_INTERNET_REACHABILITY", "NotReachable");
-        StandIn.Reset();
-        RuntimeHelpers.RunClassConstructor(typeof(AppConfig).TypeHandle);
-        Environment.SetEnvironmentVariable("UNITY_INTERNET_REACHABILITY", null);
-    }
+    static PlatformTests() { StartTheAppOffline(); }
 
     public PlatformTests()
     {
@@ -41,7 +35,7 @@ public class PlatformTests : IDisposable
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
         Environment.SetEnvironmentVariable("UNITY_PLATFORM", null);
         StandIn.Reset();
-        try { Directory.Delete(dataDir, true); } catch (IOException) { }
+        TempFolders.Delete(dataDir);
     }
 
     static void Frames(float seconds) { for (int i = 0; i < Math.Round(seconds / Dt); i++) StandIn.RunFrame(Dt); }
@@ -217,13 +211,6 @@ public class PlatformTests : IDisposable
 
     static Texture2D Image(int w, int h) { return new Texture2D(w, h, TextureFormat.RGBA32, false); }
 
-    // Runs frames until done (the engine's web requests answer on other threads).
-    static void FramesUntil(Func<bool> done)
-    {
-        for (int i = 0; i < 1000 && !done(); i++) { StandIn.RunFrame(Dt); System.Threading.Thread.Sleep(5); }
-        Assert.True(done());
-    }
-
     [Fact]
     public void TheMaskOfAPavingTypeComesFromItsBundleInTheServersPavingMaskFolder()
     {
@@ -313,12 +300,6 @@ public class PlatformTests : IDisposable
         Assert.Null(items);
     }
 
-    // The UI root the Player's first scene has, for popups and views.
-    static void UiRoot()
-    {
-        Global.UIRoot = UnityEngine.Object.Instantiate(StandIn.ParseLayout("UI Root : UIRoot\n  FixedWindowRoot\n  NormalWindowRoot\n  PopUpWindowRoot\n")[0]).transform;
-    }
-
     static string Label(string path) { return Global.PopUpWindowRoot.Find(path).GetComponent<UILabel>().text; }
 
     [Fact]
@@ -338,7 +319,7 @@ public class PlatformTests : IDisposable
     {
         Environment.SetEnvironmentVariable("UNITY_PLATFORM", name);
         StandIn.Reset();
-        UiRoot();
+        CreateUiRoot();
         printed.GetStringBuilder().Clear();
     }
 
@@ -378,7 +359,7 @@ public class PlatformTests : IDisposable
     [Fact]
     public void TheFpsViewShowsTheFrameRateAndTheLoadingSpinnerTurns()
     {
-        UiRoot();
+        CreateUiRoot();
         ViewFrame.ViewManager.Instance.CreateView(ViewFrame.ViewID.ViewID_FPS);
         PopupsManager.ShowLoading();
         Frames(0.5f);
@@ -404,18 +385,10 @@ public class PlatformJobTests : IDisposable
     // The `scene` command's camera lines, once they satisfy the condition.
     string Cameras(Func<string, bool> match)
     {
-        for (int i = 0; i < 100; i++)
-        {
-            int from = player.LineCount;
-            player.Do("scene");
-            int start = player.WaitForLine(l => l == "> scene", from);
-            player.WaitForLine(l => l == "[scene end]", start);
-            string cameras = string.Join("\n", player.Output.Split('\n').Skip(start).TakeWhile(l => l != "[scene end]").Where(l => l.Contains("camera fov")).Select(l => l.Trim()));
-            if (match(cameras)) return cameras;
-            player.Do("wait 0.2");
-        }
-        throw new TimeoutException("cameras not as expected:\n" + player.Output);
+        return CameraLines(player.SceneUntil(scene => match(CameraLines(scene)), "the cameras as expected"));
     }
+
+    static string CameraLines(string scene) { return string.Join("\n", scene.Split('\n').Where(l => l.Contains("camera fov")).Select(l => l.Trim())); }
 
     [Fact]
     public void InTheOpenRoomDragTurnsPinchZoomsTheFunctionModeTurnsByItselfAndBothCamerasAgree()
@@ -423,8 +396,7 @@ public class PlatformJobTests : IDisposable
         server.CreateAccount("13900000081", "abc1234");
         player = PlayerProcess.Start(server);
         player.Do("type UserInput 13900000081", "type PwdInput abc1234", "click LoginBtn");
-        player.ShowUntil("现代客厅");
-        player.Do("click PrefabSenceItem", "wait 3", "click PrefabSenceItem");
+        player.OpenLivingRoom();
         Cameras(c => c.Contains("Main Camera: camera fov 60, rotation (0.0, 0.0, 0.0)"));
         player.Do("drag 100 0", "pinch 1.5", "wait 2");
         Assert.Equal("Main Camera: camera fov 45, rotation (0.0, 340.0, 0.0)\n360 Camera: camera fov 45, rotation (0.0, 340.0, 0.0)",

@@ -7,10 +7,10 @@ using System.Net;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
-using System.Threading;
 using com.quavalia.fenmero;
 using UnityEngine;
 using Xunit;
+using static InProcessEngine;
 
 // The home screen and room jobs (issue 4), each run from the Player against the replacement server.
 public class SceneJobTests : IDisposable
@@ -18,7 +18,6 @@ public class SceneJobTests : IDisposable
     const string Mobile = "13900000040";
     readonly ServerProcess server = ServerProcess.Start();
     readonly List<PlayerProcess> players = new List<PlayerProcess>();
-    readonly List<string> dirs = new List<string>();
 
     public SceneJobTests() { server.CreateAccount(Mobile, "abc1234"); }
 
@@ -26,20 +25,16 @@ public class SceneJobTests : IDisposable
     {
         foreach (PlayerProcess player in players) player.Dispose();
         server.Dispose();
-        foreach (string dir in dirs) try { Directory.Delete(dir, true); } catch (IOException) { }
     }
 
     // The Player started with a saved login (a user's, or a visitor's), on the home screen with its pictures loaded.
     PlayerProcess Home(bool visitor = false)
     {
-        string dir = Path.Combine(Path.GetTempPath(), "showroom-scenes-" + Guid.NewGuid().ToString("N").Substring(0, 8));
-        Directory.CreateDirectory(dir);
-        dirs.Add(dir);
-        Directory.CreateDirectory(Path.Combine(dir, "Data/Client"));
-        File.WriteAllText(Path.Combine(dir, "Data/Client/LoginInfo.json"), visitor
-            ? "{\"Id\":null,\"Account\":null,\"Password\":null,\"KeepPassword\":false,\"Sign\":\"scene-tests\",\"CurUserType\":\"visitor\"}"
-            : "{\"Id\":\"1\",\"Account\":\"" + Mobile + "\",\"Password\":\"abc1234\",\"KeepPassword\":true,\"Sign\":null,\"CurUserType\":\"user\"}");
-        PlayerProcess player = PlayerProcess.Start(server, dir);
+        PlayerProcess player = PlayerProcess.Start(server, prepare: dir =>
+        {
+            if (visitor) PlayerProcess.SaveVisitorLogin(dir, "scene-tests");
+            else PlayerProcess.SaveUserLogin(dir, Mobile, "abc1234");
+        });
         players.Add(player);
         player.ShowUntil(s => Regex.Matches(s, "texture 4x4").Count == 4, "home with its four pictures", 20);
         return player;
@@ -47,23 +42,8 @@ public class SceneJobTests : IDisposable
 
     static string RoomFile(PlayerProcess player, string name) { return Path.Combine(player.DataDir, "Asset/Room", name); }
 
-    static void UntilOnDisk(string file)
-    {
-        for (int i = 0; i < 200 && !File.Exists(file); i++) Thread.Sleep(50);
-        Assert.True(File.Exists(file), file);
-    }
-
     // The living room (the last scene item) downloaded and opened from home.
-    PlayerProcess InLivingRoom()
-    {
-        PlayerProcess player = Home();
-        player.Do("click PrefabSenceItem");
-        UntilOnDisk(RoomFile(player, "kt01.bundle"));
-        player.ShowUntil("Name: label \"现代客厅\"");
-        player.Do("click PrefabSenceItem");
-        player.ShowUntil("Label: label \"去卧室\"", 20);
-        return player;
-    }
+    PlayerProcess InLivingRoom() { return Home().OpenLivingRoom(); }
 
     static float HotspotX(string scene, string name)
     {
@@ -91,7 +71,7 @@ public class SceneJobTests : IDisposable
         Assert.False(File.Exists(file));
         player.Do("click PrefabSenceItem");
         Assert.Matches("Name: label \"\\d+%\"", player.Show());
-        UntilOnDisk(file);
+        player.UntilOnDisk(file);
         player.ShowUntil("Name: label \"现代客厅\"");
 
         player.Do("click PrefabSenceItem");
@@ -200,8 +180,7 @@ static class SceneTestSettings
 // Rules the room jobs rest on, in process on the engine stand-in.
 public class SceneRuleTests : IDisposable
 {
-    const float Dt = 1f / 60f;
-    readonly string dataDir = Path.Combine(Path.GetTempPath(), "showroom-scene-rules-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+    readonly string dataDir = TempFolders.Create("showroom-scene-rules-");
 
     public SceneRuleTests()
     {
@@ -214,17 +193,8 @@ public class SceneRuleTests : IDisposable
     {
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
         StandIn.Reset();
-        try { Directory.Delete(dataDir, true); } catch (IOException) { }
+        TempFolders.Delete(dataDir);
     }
-
-    static void FramesUntil(Func<bool> done, double seconds = 20)
-    {
-        DateTime end = DateTime.UtcNow.AddSeconds(seconds);
-        while (!done() && DateTime.UtcNow < end) { StandIn.RunFrame(Dt); Thread.Sleep(5); }
-        Assert.True(done());
-    }
-
-    static void Frames(int n) { for (int i = 0; i < n; i++) { StandIn.RunFrame(Dt); Thread.Sleep(5); } }
 
     static GameObject Build(string layout) { return UnityEngine.Object.Instantiate(StandIn.ParseLayout(layout)[0]); }
 
@@ -254,7 +224,7 @@ public class SceneRuleTests : IDisposable
     {
         int calls = 0;
         ModelManager.OnSync(() => calls++);
-        FramesUntil(() => calls > 0, 5);
+        FramesUntil(() => calls > 0, seconds: 5);
         Frames(30);
         Assert.Equal(1, calls);
         Assert.False(File.Exists(AppConfig.ServerDataDirectory + "RoomSceneResponseModel.json"));
@@ -274,10 +244,8 @@ public class SceneRuleTests : IDisposable
         });
         var progress = new ConcurrentQueue<float>();
         bool finished = false;
-        Directory.CreateDirectory(dataDir);
         AssetUtility.DownloadDataAsync(dataDir + "/", server.BaseUrl + "/files/scene_asset/big.bundle", progress.Enqueue, () => finished = true);
-        for (int i = 0; i < 400 && !finished; i++) Thread.Sleep(50);
-        Assert.True(finished);
+        Wait.Until(() => finished, "the download finished", 20);
         Assert.True(progress.Count > 2);
         Assert.Equal(1f, progress.Max());
         Assert.Equal(data.Length, new FileInfo(Path.Combine(dataDir, "big.bundle")).Length);

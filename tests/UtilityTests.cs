@@ -3,35 +3,25 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using com.quavalia.fenmero;
 using UnityEngine;
 using Xunit;
+using static InProcessEngine;
 
 // Rules of the download queue, the texture caches and the file, time and scene-tree helpers, in process.
 public class UtilityTests : IDisposable
 {
-    const float Dt = 1f / 60f;
-    readonly string dir = Path.Combine(Path.GetTempPath(), "utility-tests-" + Guid.NewGuid().ToString("N"));
+    readonly string dir = TempFolders.Create("utility-tests-");
 
     public UtilityTests()
     {
         StandIn.Reset();
-        Directory.CreateDirectory(dir);
         // The queues are static lists that outlive the engine's reset.
         DownloadManager.Instance.WaitingTask.Clear();
         DownloadManager.Instance.ProcessingTask.Clear();
     }
 
-    public void Dispose() { Directory.Delete(dir, true); }
-
-    static void FramesUntil(Func<bool> done)
-    {
-        for (int i = 0; i < 1000 && !done(); i++) { StandIn.RunFrame(Dt); Thread.Sleep(2); }
-        Assert.True(done());
-    }
-
-    static void Frames(int n) { for (int i = 0; i < n; i++) StandIn.RunFrame(Dt); }
+    public void Dispose() { TempFolders.Delete(dir); }
 
     static IEnumerator Until(Func<bool> gate) { while (!gate()) yield return null; }
     static IEnumerator Forever(Action step) { while (true) { step(); yield return null; } }
@@ -357,7 +347,7 @@ public class UtilityTests : IDisposable
     [Fact]
     public void TheFixedFurniturePopupClosesFromCancelAndFromItsBackground()
     {
-        Global.UIRoot = Build("UI Root\n  FixedWindowRoot\n  NormalWindowRoot\n  PopUpWindowRoot\n").transform;
+        CreateUiRoot();
         foreach (string button in new[] { "BtnCancel", "BlackBg" })
         {
             ViewFrame.ViewManager.Instance.CreateView(ViewFrame.ViewID.ViewID_FixedFurnitureSelect);
