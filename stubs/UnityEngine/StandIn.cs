@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 
 namespace UnityEngine
 {
@@ -32,6 +33,8 @@ namespace UnityEngine
         // timers, LateUpdate, end-of-frame coroutines, then the deferred Destroy calls.
         public static void RunFrame(float dt)
         {
+            MainThreadContext.Install();
+            MainThreadContext.RunPosted();
             Time.frameCount++;
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
@@ -243,5 +246,32 @@ namespace UnityEngine
         public static int frameCount { get; internal set; }
         public static float timeScale { get; set; } = 1;
         internal static void Reset() { time = deltaTime = realtimeSinceStartup = 0; frameCount = 0; timeScale = 1; }
+    }
+
+    // As Unity's player does, the frame thread has a synchronization context: callbacks posted to it from other
+    // threads (e.g. WebClient's progress and completion events) run in order on that thread at the next frame.
+    sealed class MainThreadContext : SynchronizationContext
+    {
+        static readonly MainThreadContext instance = new MainThreadContext();
+        readonly System.Collections.Concurrent.ConcurrentQueue<KeyValuePair<SendOrPostCallback, object>> posted = new System.Collections.Concurrent.ConcurrentQueue<KeyValuePair<SendOrPostCallback, object>>();
+
+        internal static void Install()
+        {
+            if (Current != instance) SetSynchronizationContext(instance);
+        }
+
+        internal static void RunPosted()
+        {
+            while (instance.posted.TryDequeue(out var callback))
+            {
+                try { callback.Key(callback.Value); }
+                catch (Exception e) { Debug.LogException(e); }
+            }
+        }
+
+        public override void Post(SendOrPostCallback d, object state)
+        {
+            posted.Enqueue(new KeyValuePair<SendOrPostCallback, object>(d, state));
+        }
     }
 }
