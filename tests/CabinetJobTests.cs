@@ -57,10 +57,10 @@ public class CabinetJobTests : IDisposable
         Assert.Equal("拉手, 单元柜", Labels(screen, "[ViewFurnitureSettingSelect", "CabinetContainer", "Label"));
 
         // The handles' tab comes first: brass for them. Then the drawer unit in place of unit A, downloaded at the first click.
-        player.Do("click 0/TextureContainer/PrefabTextureItem#1", "click PrefabTabUnit#2", "wait 0.2", "click 1/UnitCabinetContainer/PrefabFurnitureItem#3");
+        player.Do("click 0/TextureContainer/PrefabTextureItem#1", "click PrefabTabUnit#2").ClickShown("1/UnitCabinetContainer/PrefabFurnitureItem#3");
         player.UntilOnDisk("Asset/Furniture/gdsg-01-a-2.bundle");
         player.ShowUntilGone("%\"");
-        player.Do("click 1/UnitCabinetContainer/PrefabFurnitureItem#3", "click 1/TextureContainer/PrefabTextureItem#2", "click " + Settings + "BtnCommit");
+        player.Do("click 1/UnitCabinetContainer/PrefabFurnitureItem#3").ClickShown("1/TextureContainer/PrefabTextureItem#2", Settings + "BtnCommit");
         player.ShowUntil(Shown("ViewFurnitureSettingSelect", false), "the settings closed");
 
         // The settings close once the first tab's parts report back: the room once the new unit and both handles are textured.
@@ -83,9 +83,9 @@ public class CabinetJobTests : IDisposable
         player.Do("click 0/GMContainer/PrefabGMFurnitureItem#2");
         player.UntilOnDisk("Asset/Furniture/gm-01-2.bundle");
         player.ShowUntilGone("%\"");
-        player.Do("click 0/GMContainer/PrefabGMFurnitureItem#2", "click 0/GMTextureContainer/GMBTextureContainer/PrefabGMTextureItem#1",
-            "click " + Doors + "TabContanier/PrefabTabUnit#2", "wait 0.2", "click 1/GMTextureContainer/GMBTextureContainer/PrefabGMTextureItem#2",
-            "click " + Doors + "BtnCommit");
+        // The grille door's swatches replace the others once its material group is read.
+        player.Do("click 0/GMContainer/PrefabGMFurnitureItem#2").ClickShown("0/GMTextureContainer/GMBTextureContainer/PrefabGMTextureItem#1",
+            Doors + "TabContanier/PrefabTabUnit#2", "1/GMTextureContainer/GMBTextureContainer/PrefabGMTextureItem#2", Doors + "BtnCommit");
         player.ShowUntil(s => Shown("ViewGMBSettingSelect", false)(s) && Shown("ViewFurnitureSettingSelect")(s), "back to the settings");
 
         // The door settings close once the first unit's doors report back: the room once both units' panels are textured.

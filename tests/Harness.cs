@@ -255,6 +255,36 @@ public sealed class PlayerProcess : ProcessRun
         return this;
     }
 
+    /// <summary>Clicks each target (a name or path as `click` takes it, NAME#N the N-th) once the screen shows it: a list that
+    /// a server answer fills comes some frames after the click that asked for it.</summary>
+    public PlayerProcess ClickShown(params string[] targets)
+    {
+        foreach (string target in targets)
+        {
+            ShowUntil(screen => Shows(screen, target), target + " shown");
+            Do("click " + target);
+        }
+        return this;
+    }
+
+    // Whether the screen's tree holds at least N objects whose path ends with the target.
+    static bool Shows(string screen, string target)
+    {
+        int hash = target.LastIndexOf('#'), n;
+        if (hash > 0 && int.TryParse(target.Substring(hash + 1), out n)) target = target.Substring(0, hash);
+        else n = 1;
+        var path = new List<string>();
+        int found = 0;
+        foreach (string line in screen.Split('\n'))
+        {
+            int depth = line.StartsWith("[") ? 0 : (line.Length - line.TrimStart(' ').Length) / 2;
+            path.RemoveRange(depth, path.Count - depth);
+            path.Add(line.Trim().Trim('[', ']').Split(':')[0]);
+            if (("/" + string.Join("/", path)).EndsWith("/" + target)) found++;
+        }
+        return found >= n;
+    }
+
     /// <summary>Runs `show` after the commands sent so far and returns the screen it printed (up to "[end]").</summary>
     public string Show(double seconds = 10) { return Printed("show", "[end]", seconds); }
 
