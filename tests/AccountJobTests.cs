@@ -167,6 +167,11 @@ public class AccountJobTests : IDisposable
         screen = second.ShowUntil("[ViewLogin(Clone)]");
         Assert.DoesNotContain("[ViewHome", screen);
         Assert.DoesNotContain("[ViewUserCenter", screen);
+        second.Quit();
+
+        // After the logout the next start asks for a login again.
+        screen = Start(first.DataDir).ShowUntil("[ViewLogin(Clone)]");
+        Assert.DoesNotContain("[ViewHome", screen);
     }
 
     [Fact]

@@ -11,6 +11,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
+using com.quavalia.fenmero;
 
 /// <summary>Folders of a test's own under the temp folder.</summary>
 public static class TempFolders
@@ -206,24 +207,29 @@ public sealed class PlayerProcess : ProcessRun
     string ownedDir;
 
     /// <summary>
-    /// Writes the login the app saves when a user keeps the password (the server's first account, id 1) into a Player
+    /// Saves the login the app saves when a user keeps the password (the server's first account, id 1) into a Player
     /// data folder: a Player started on it logs in by itself and opens home.
     /// </summary>
     public static void SaveUserLogin(string dataDir, string mobile, string password)
     {
-        SaveLogin(dataDir, "{\"Id\":\"1\",\"Account\":\"" + mobile + "\",\"Password\":\"" + password + "\",\"KeepPassword\":true,\"Sign\":null,\"CurUserType\":\"user\"}");
+        SaveLogin(dataDir, new LoginInfo("1", mobile, password, true, UserType.USER));
     }
 
     /// <summary>Likewise the login the app saves for a visitor (a trial login) with its sign.</summary>
     public static void SaveVisitorLogin(string dataDir, string sign)
     {
-        SaveLogin(dataDir, "{\"Id\":null,\"Account\":null,\"Password\":null,\"KeepPassword\":false,\"Sign\":\"" + sign + "\",\"CurUserType\":\"visitor\"}");
+        SaveLogin(dataDir, new LoginInfo(null, sign, UserType.VISITOR));
     }
 
-    static void SaveLogin(string dataDir, string loginJson)
+    // LoginInfo.Save in process, with the engine's data folder pointed at the Player's for that call.
+    static void SaveLogin(string dataDir, LoginInfo login)
     {
-        Directory.CreateDirectory(Path.Combine(dataDir, "Data/Client"));
-        File.WriteAllText(Path.Combine(dataDir, "Data/Client/LoginInfo.json"), loginJson);
+        InProcessEngine.StartTheAppOffline();
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataDir);
+        UnityEngine.StandIn.Reset();
+        LoginInfo.Save(login);
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
+        UnityEngine.StandIn.Reset();
     }
 
     /// <summary>

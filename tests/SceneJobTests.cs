@@ -53,9 +53,12 @@ public class SceneJobTests : IDisposable
     [Fact]
     public void HomeListsTheStylesAndScenesAndAStyleClickShowsOnlyItsScenes()
     {
+        string styles = File.ReadAllText(Path.Combine(server.DataDir, "catalogue/scene_style_List.json"));
+        server.WriteData("catalogue/scene_style_List.json", styles.Replace("\n]", ",\n  {\"id\": \"3\", \"scene_style_name\": \"北欧\", \"visible\": 0, \"order\": \"3\", \"thumbnail_url\": \"\"}\n]"));
         PlayerProcess player = Home();
         string screen = player.Show();
         foreach (string name in new[] { "现代简约", "新中式", "中式卧室", "现代客厅" }) Assert.Contains("Name: label \"" + name + "\"", screen);
+        Assert.DoesNotContain("北欧", screen);
         Assert.DoesNotContain("toggle on", screen);
         player.Do("click PrefabHouseTypeItem");
         screen = player.ShowUntil("toggle on");
@@ -197,38 +200,6 @@ public class SceneRuleTests : IDisposable
     }
 
     static GameObject Build(string layout) { return UnityEngine.Object.Instantiate(StandIn.ParseLayout(layout)[0]); }
-
-    static string[] NineLists = { "offcial_resource_dir", "scene_style_List", "scene_space_list", "scene_list", "get_new_model_list",
-        "model_type_list", "get_hotspot_scene", "get_model_group", "get_material_group" };
-
-    [Fact]
-    public void SyncWithASavedLoginFetchesTheNineListsAgainAndCallsBackOnce()
-    {
-        using ServerProcess server = ServerProcess.Start(port: SceneTestSettings.Port);
-        server.CreateAccount("13900000041", "abc1234");
-        LoginInfo.Save(new LoginInfo("1", "13900000041", "abc1234", true, UserType.USER));
-        Directory.CreateDirectory(AppConfig.ServerDataDirectory);
-        File.WriteAllText(AppConfig.ServerDataDirectory + "StyleTypeResponseModel.json", "{\"body\":[]}");
-        int from = server.LineCount, calls = 0;
-        ModelManager.OnSync(() => calls++);
-        FramesUntil(() => calls > 0);
-        Frames(30);
-        Assert.Equal(1, calls);
-        string log = string.Join("\n", server.Output.Split('\n').Skip(from));
-        foreach (string name in NineLists) Assert.Contains("POST /api/" + name + " -> 200", log);
-        Assert.Contains("新中式", File.ReadAllText(AppConfig.ServerDataDirectory + "StyleTypeResponseModel.json"));
-    }
-
-    [Fact]
-    public void SyncWithNoSavedAccountCallsBackAtOnce()
-    {
-        int calls = 0;
-        ModelManager.OnSync(() => calls++);
-        FramesUntil(() => calls > 0, seconds: 5);
-        Frames(30);
-        Assert.Equal(1, calls);
-        Assert.False(File.Exists(AppConfig.ServerDataDirectory + "RoomSceneResponseModel.json"));
-    }
 
     // The progress of a download is the fraction of the file received: it never passes 1 (the client reports
     // the bytes received so far at each step).

@@ -3,7 +3,7 @@ using System.IO;
 namespace com.quavalia.fenmero
 {
 	/// <summary>
-	/// The last login, kept as JSON in AppConfig.ClientDataDirectory + "LoginInfo.json". A user
+	/// The last login, kept as JSON in AppConfig.ServerDataDirectory + "LoginInfo.json", which a logout clears. A user
 	/// login keeps the account and password; a visitor login keeps the id and sign it was given.
 	/// </summary>
 	public class LoginInfo
@@ -40,7 +40,7 @@ namespace com.quavalia.fenmero
 
 		private static string FilePath
 		{
-			get { return AppConfig.ClientDataDirectory + "LoginInfo.json"; }
+			get { return AppConfig.ServerDataDirectory + "LoginInfo.json"; }
 		}
 
 		public static bool ExsitLoginFile()

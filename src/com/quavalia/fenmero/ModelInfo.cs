@@ -299,7 +299,7 @@ namespace com.quavalia.fenmero
 					_Request<StyleTypeRequestModel, StyleTypeResponseModel>(interfaces.body.scene_style_List, request, delegate (KeyValuePair<bool, StyleTypeResponseModel> kvp)
 					{
 						if (kvp.Key) {
-							kvp.Value.body.FindAll(delegate(StyleTypeItemModel item) {
+							kvp.Value.body = kvp.Value.body.FindAll(delegate(StyleTypeItemModel item) {
 								return item.visible == 1;
 							});
 
