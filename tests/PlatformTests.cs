@@ -343,7 +343,11 @@ public class PlatformTests : IDisposable
         Assert.Equal("401", Label("ConfirmWithoutTitle/Content"));
         UICamera.Notify(Global.PopUpWindowRoot.Find("ConfirmWithoutTitle/Yes").gameObject, "OnClick", null);
         NativeManager.SaveToGallery(Image(4, 2));
-        Assert.Equal("Android: OpenURL http://127.0.0.1/a\nAndroid: DialPhone 400\nAndroid: CallPhone 401\nAndroid: SaveToGallery 4x2\n", printed.ToString().Replace("\r", ""));
+        string activity = "Android: com.unity3d.player.UnityPlayer.currentActivity.";
+        string gallery = Directory.GetFiles(AppConfig.ScreenshotDirectory, "*.jpg").Single();
+        Assert.Equal(activity + "OpenURL(http://127.0.0.1/a)\n" + activity + "DialPhone(400)\n" + activity + "CallPhone(401)\n" + activity + "SaveToGallery(" + gallery + ")\n",
+            printed.ToString().Replace("\r", ""));
+        File.Delete(gallery);
 
         Platform("IPhonePlayer");
         NativeManager.OpenURL("http://127.0.0.1/a");
@@ -409,11 +413,13 @@ public class PlatformJobTests : IDisposable
     }
 
     [Fact]
-    public void OnAndroidTheBackKeyGoesToTheDevicesHome()
+    public void OnAndroidTheUserAgreementLinkAndTheBackKeyGoToTheDevicesSide()
     {
         player = PlayerProcess.Start(server, env: new Dictionary<string, string> { ["UNITY_PLATFORM"] = "Android" });
         player.ShowUntil("[ViewLogin(Clone)]");
+        player.Do("click RegUser", "click UserAgreement");
+        player.WaitForLine(l => l == "Android: com.unity3d.player.UnityPlayer.currentActivity.OpenURL(" + server.BaseUrl + "/agreement)");
         player.Do("key Escape");
-        player.WaitForLine(l => l == "Android: OnBackHome");
+        player.WaitForLine(l => l == "Android: com.unity3d.player.UnityPlayer.currentActivity.OnBackHome()");
     }
 }

@@ -1,42 +1,55 @@
-using System;
-using UnityEngine;
-
 namespace com.quavalia.fenmero
 {
-	/// <summary>
-	/// Requests to the Android side of the app (browser, phone, gallery, back key). No Android
-	/// device is here, so each request is printed as "Android: " and what was asked.
-	/// </summary>
-	public sealed class AndroidUtility
-	{
-		public static void OnBackHome()
-		{
-			_Ask("OnBackHome");
-		}
+    using System;
+    using System.IO;
+    using UnityEngine;
 
-		public static void OpenURL(string url)
-		{
-			_Ask("OpenURL " + url);
-		}
+    /// <summary>
+    /// Requests to the Android side of the app: each calls a method of the player's activity
+    /// (com.unity3d.player.UnityPlayer.currentActivity) of the same name.
+    /// </summary>
+    public sealed class AndroidUtility
+    {
+        public static void OnBackHome()
+        {
+            _CallActivity("OnBackHome");
+        }
 
-		public static void DialPhone(string phoneNumber)
-		{
-			_Ask("DialPhone " + phoneNumber);
-		}
+        public static void OpenURL(string url)
+        {
+            _CallActivity("OpenURL", url);
+        }
 
-		public static void CallPhone(string phoneNumber)
-		{
-			_Ask("CallPhone " + phoneNumber);
-		}
+        public static void DialPhone(string phoneNumber)
+        {
+            _CallActivity("DialPhone", phoneNumber);
+        }
 
-		public static void SaveToGallery(Texture2D tex2D)
-		{
-			_Ask("SaveToGallery " + tex2D.width + "x" + tex2D.height);
-		}
+        public static void CallPhone(string phoneNumber)
+        {
+            _CallActivity("CallPhone", phoneNumber);
+        }
 
-		private static void _Ask(string request)
-		{
-			Console.WriteLine("Android: " + request);
-		}
-	}
+        /// <summary>
+        /// Writes a quality-100 JPEG under ScreenshotDirectory, named by the time stamp, and hands
+        /// its path to the Android side, which puts it into the gallery.
+        /// </summary>
+        public static void SaveToGallery(Texture2D tex2D)
+        {
+            byte[] bytes = tex2D.EncodeToJPG(100);
+            string url = AppConfig.ScreenshotDirectory + DateTimeUtility.ConvertToTimeStamp(DateTime.Now) + ".jpg";
+
+            File.WriteAllBytes(url, bytes);
+            _CallActivity("SaveToGallery", url);
+        }
+
+        private static void _CallActivity(string methodName, params object[] args)
+        {
+            using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            using (AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
+            {
+                activity.Call(methodName, args);
+            }
+        }
+    }
 }
