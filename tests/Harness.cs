@@ -373,9 +373,10 @@ public static class InProcessEngine
         Assert.True(done(), what);
     }
 
-    /// <summary>The UI root the Player's first scene has, with its fixed, normal and popup window roots, as Global.UIRoot.</summary>
+    /// <summary>The UI root of the Player's first scene (Scenes/Main.layout), with its fixed, normal and popup window roots, as Global.UIRoot.</summary>
     public static void CreateUiRoot()
     {
-        Global.UIRoot = UnityEngine.Object.Instantiate(UnityEngine.StandIn.ParseLayout("UI Root : UIRoot\n  FixedWindowRoot\n  NormalWindowRoot\n  PopUpWindowRoot\n")[0]).transform;
+        string scene = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Scenes", "Main.layout"));
+        Global.UIRoot = UnityEngine.Object.Instantiate(UnityEngine.StandIn.ParseLayout(scene)[0]).transform;
     }
 }

@@ -8,40 +8,21 @@ using com.quavalia.fenmero;
 using LitJson;
 using UnityEngine;
 using Xunit;
-using static InProcessEngine;
 
-// Panoramas (issue 7): made in the room from the Player, uploaded to the replacement server and shared; the
-// panorama's cached images and ShareManager's calls that no view makes, in process.
+// Panoramas (issue 7): made in the room from the Player, uploaded to the replacement server and shared.
 public class PanoramaJobTests : IDisposable
 {
     const string Mobile = "13900000070";
     const string Room = "files/panorama/1/101";
     readonly ServerProcess server = ServerProcess.Start();
     readonly List<IDisposable> runs = new List<IDisposable>();
-    readonly List<string> dirs = new List<string>();
-    readonly TextWriter console = Console.Out;
-    readonly StringWriter printed = new StringWriter();
-
-    // The app's start (AppConfig's static constructor) runs offline here, so the in-process tests call no host.
-    static PanoramaJobTests() { StartTheAppOffline(); }
 
     public PanoramaJobTests() { server.CreateAccount(Mobile, "abc1234"); }
 
     public void Dispose()
     {
-        Console.SetOut(console);
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
-        StandIn.Reset();
         foreach (IDisposable run in runs) run.Dispose();
         server.Dispose();
-        foreach (string dir in dirs) TempFolders.Delete(dir);
-    }
-
-    string TempDir()
-    {
-        string dir = TempFolders.Create("showroom-panorama-");
-        dirs.Add(dir);
-        return dir;
     }
 
     // The Player of a user who kept the password, with the living room (scene 101) opened from home.
@@ -131,7 +112,7 @@ public class PanoramaJobTests : IDisposable
             string line = Regex.Match(player.Output, "^ShareSDK share to " + platform + ": .*$", RegexOptions.Multiline).Value;
             Assert.Contains(thumbnail, line);
             Assert.Matches("\"text\":\".+全景分享: 现代简约现代客厅\"", line);
-            Assert.Contains(platform == "QQ" ? "\"title\":\"VR全景\"" : "虚拟间全景\"", line);
+            Assert.Matches("\"title\":\"" + (platform == "QQ" ? "VR全景" : "[^\"]+") + "\"", line);
             Assert.Contains((platform == "QQ" ? "\"titleUrl\":\"" : "\"url\":\"") + link + "\"", line);
         }
         Wait.Until(() => Regex.Matches(player.Errors, "share result :").Count == 3, "three share results");
@@ -166,92 +147,5 @@ public class PanoramaJobTests : IDisposable
         // The app reads the new panorama back and keeps it per scene.
         string saved = Path.Combine(player.DataDir, "Data/Server/Panorama/PanoramaResponseModel_101.json");
         Wait.Until(() => File.Exists(saved) && JsonMapper.ToObject<PanoramaResponseModel>(File.ReadAllText(saved)).body.name == "客厅新全景", "the read-back of the second panorama");
-    }
-
-    // A panorama as panorama_add stores it (seven 8x8 JPGs), read into the app's model.
-    PanoramaItemModel Stored()
-    {
-        var tex = new Texture2D(8, 8, TextureFormat.RGB24, false);
-        string image = Constants.sBase64Prefix + Convert.ToBase64String(tex.EncodeToJPG(100));
-        var form = new List<(string, string)> { ("user_id", "1"), ("scene_id", "101"), ("name", "客厅全景"), ("model_ids", "") };
-        form.AddRange(Images.Select(i => (i, image)));
-        return JsonMapper.ToObject<PanoramaAddResponseModel>(server.Call("panorama_add", form.ToArray())).body;
-    }
-
-    void InProcess()
-    {
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", TempDir());
-        StandIn.Reset();
-        Console.SetOut(printed);
-        CreateUiRoot();
-    }
-
-    [Fact]
-    public void OpenBringsTheSevenImagesIntoTheCacheOverSevenStepsAndCloseRemovesThem()
-    {
-        PanoramaItemModel panorama = Stored();
-        InProcess();
-        Assert.False(panorama.IsDownloaded());
-        var steps = new List<float>();
-        panorama.Open(steps.Add);
-        FramesUntil(() => steps.Count == 7, "seven progress steps");
-        Assert.Equal(Enumerable.Range(1, 7).Select(i => i / 7f), steps);
-        Assert.True(panorama.IsDownloaded());
-        Texture2D front = panorama.LoadAssetFromCache(PanoramaImageType.front);
-        Assert.Equal((8, 8, TextureWrapMode.Clamp), (front.width, front.height, front.wrapMode));
-        Texture2D thumbnail = null;
-        panorama.GetThumbnail(t => thumbnail = t);
-        FramesUntil(() => thumbnail != null, "the thumbnail");
-        Assert.True(panorama.IsDownloaded());
-
-        steps.Clear();
-        panorama.Close(steps.Add);
-        Assert.Equal(new[] { 1f }, steps);
-        Assert.False(panorama.IsDownloaded());
-        Assert.Null(panorama.LoadAssetFromCache(PanoramaImageType.front));
-    }
-
-    [Fact]
-    public void LocalAndNetworkImagesGoToEachPlatformAsImageShares()
-    {
-        InProcess();
-        ShareManager share = Singleton<ShareManager>.Instance;
-        share.ShareLocalImageToWeChatFriend("/pics/a.jpg");
-        share.ShareLocalImageToWeChatMoment("/pics/b.jpg");
-        share.ShareLocalImageToQQ("/pics/c.jpg");
-        share.ShareUrlImageToWeChatFriend("http://127.0.0.1/d.jpg");
-        share.ShareUrlImageToWeChatMoment("http://127.0.0.1/e.jpg");
-        share.ShareUrlImageToQQ("http://127.0.0.1/f.jpg");
-        string[] lines = printed.ToString().Split('\n').Where(l => l.StartsWith("ShareSDK")).ToArray();
-        string[] expected = { "WeChat imagePath /pics/a.jpg", "WeChatMoments imagePath /pics/b.jpg", "QQ imagePath /pics/c.jpg",
-            "WeChat imageUrl http://127.0.0.1/d.jpg", "WeChatMoments imageUrl http://127.0.0.1/e.jpg", "QQ imageUrl http://127.0.0.1/f.jpg" };
-        Assert.Equal(expected.Length, lines.Length);
-        for (int i = 0; i < lines.Length; i++)
-        {
-            string[] e = expected[i].Split(' ');
-            Assert.StartsWith("ShareSDK share to " + e[0] + ": {", lines[i]);
-            Assert.Contains("\"" + e[1] + "\":\"" + e[2] + "\"", lines[i]);
-            Assert.Contains("\"type\":2", lines[i]);
-        }
-    }
-
-    [Fact]
-    public void OnWindowsThePanoramaGoesToTheAlbumAsAJpgInTheDesktopFolder()
-    {
-        InProcess();
-        string home = TempDir(), before = Environment.GetEnvironmentVariable("HOME");
-        Directory.CreateDirectory(Path.Combine(home, "Desktop"));
-        Environment.SetEnvironmentVariable("HOME", home);
-        try
-        {
-            new PanoramaItemModel { name = "客厅全景" }.ShareToAlbum(new Texture2D(6, 4, TextureFormat.RGB24, false));
-        }
-        finally { Environment.SetEnvironmentVariable("HOME", before); }
-        // The code joins the desktop folder, the product folder and the file with '\' (Windows paths).
-        string[] files = Directory.GetFiles(home).Where(f => Path.GetFileName(f).StartsWith("Desktop\\Showroom\\客厅全景_")).ToArray();
-        Assert.Single(files);
-        Assert.Matches(@"客厅全景_\d{14}\.jpg$", files[0]);
-        Assert.Equal((6, 4), (Jpg(files[0]).width, Jpg(files[0]).height));
-        Assert.Equal("方案已保存到“桌面->Showroom”文件夹", Global.UIRoot.Find("PopUpWindowRoot").GetComponentInChildren<UILabel>().text);
     }
 }

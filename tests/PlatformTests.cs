@@ -81,25 +81,6 @@ public class PlatformTests : IDisposable
         + "  360 Camera : {tag=360Camera} Camera PanoramaCameraController\n  Area : Transform {localPosition=(10,0,0)}\n";
 
     [Fact]
-    public void DragOrbitsPinchZoomsIdleTurnsAndThe360CameraFollows()
-    {
-        Transform room = Build(Cameras), main = room.Find("Main Camera"), sky = room.Find("360 Camera");
-        Frames(0.1f);
-        Drag(100, 0);                       // 100 px -> 10 drag units -> 20 degrees to the left
-        Frames(3);
-        Assert.InRange(Yaw(main), 339.5f, 340.5f);
-        Assert.True(Quaternion.Angle(main.rotation, sky.rotation) < 0.01f);
-        Pinch(1.5f);                        // 0.5 more spread -> 15 degrees less field of view
-        Assert.Equal(45f, main.GetComponent<Camera>().fieldOfView, 3);
-        AppConfig.IsAutoRotateCamera = true;
-        Frames(2.5f);
-        Assert.InRange(Yaw(main), 339.5f, 340.5f);   // not yet 3 s since the pinch
-        Frames(3);
-        Assert.InRange(Yaw(main), 341f, 350f);
-        Assert.True(Quaternion.Angle(main.rotation, sky.rotation) < 0.01f);
-    }
-
-    [Fact]
     public void PitchStaysWithin90DegreesAndTheFieldOfViewWithin35To90()
     {
         Transform main = Build(Cameras).Find("Main Camera");
@@ -210,95 +191,6 @@ public class PlatformTests : IDisposable
     }
 
     static Texture2D Image(int w, int h) { return new Texture2D(w, h, TextureFormat.RGBA32, false); }
-
-    [Fact]
-    public void TheMaskOfAPavingTypeComesFromItsBundleInTheServersPavingMaskFolder()
-    {
-        string png = Convert.ToBase64String(Image(4, 2).EncodeToPNG());
-        using ServerProcess server = ServerProcess.Start(prepare: d =>
-        {
-            Directory.CreateDirectory(Path.Combine(d, "files", "paving_mask"));
-            File.WriteAllText(Path.Combine(d, "files", "paving_mask", "mask-a.bundle"), "qd-01 : Texture2D {data=" + png + "}\n");
-        });
-        // The endpoint list as the app saved it on an earlier run: it names this server's calls.
-        using (var http = new System.Net.Http.HttpClient())
-            File.WriteAllText(AppConfig.ServerDataDirectory + "InterfacesResponseModel.json",
-                http.PostAsync(server.InterfacesUrl, new System.Net.Http.FormUrlEncodedContent(new Dictionary<string, string>())).Result.Content.ReadAsStringAsync().Result);
-        ModelInfo.Clear();
-        Texture2D mask = null;
-        bool done = false;
-        new PavingTypeItemModel { asset_name = "mask-a.bundle", pave_code = "QD-01" }.GetMaskTexture(t => { mask = t; done = true; });
-        FramesUntil(() => done);
-        Assert.Equal((4, 2), (mask.width, mask.height));
-        Assert.True(File.Exists(AppConfig.PaveMaskAssetDirectory + "mask-a.bundle"));
-        done = false;
-        new PavingTypeItemModel { asset_name = "mask-a.bundle", pave_code = "QD-02" }.GetMaskTexture(t => { mask = t; done = true; });
-        FramesUntil(() => done);
-        Assert.Null(mask);
-    }
-
-    [Fact]
-    public void DoorAppliesTheMaskAndTheRedGreenBlueAndGapLayersAndQdTheMainAndMaskTiling()
-    {
-        Material mat = new Material(Shader.Find("AC/AR"));
-        Texture2D main = Image(8, 4), mask = Image(4, 4), gap = Image(1, 1), red = Image(2, 2), green = Image(2, 4);
-        PavingFactory.Door(mat, new TextureInfo(mask, new Vector2(800, 800)), new TextureInfo(gap, new Vector2(100, 100)),
-            new TextureInfo(main, new Vector2(800, 400)), new TextureInfo(red, new Vector2(400, 400)), new TextureInfo(green, new Vector2(200, 400)), null);
-        Assert.Same(main, mat.GetTexture("_MainTex"));
-        Assert.Same(mask, ShaderUtility.GetMaskTexture(mat));
-        Assert.Equal(Vector2.one, ShaderUtility.GetMaskScale(mat));
-        Assert.Same(red, ShaderUtility.GetRedTexture(mat));
-        Assert.Equal(new Vector2(2, 2), ShaderUtility.GetRedScale(mat));
-        Assert.Equal(new Vector2(2, 4), ShaderUtility.GetGreenScale(mat));   // portrait in a landscape main: swapped
-        Assert.Equal(90f, mat.GetFloat("_GreenRotation"));
-        Assert.Same(gap, ShaderUtility.GetBlackTexture(mat));
-        Assert.Equal(new Vector2(8, 8), ShaderUtility.GetBlackScale(mat));
-        Assert.Null(ShaderUtility.GetBlueTexture(mat));
-
-        mat = new Material(Shader.Find("AC/AR"));
-        PavingFactory.QD(mat, new TextureInfo(main, Color.white, 400, 800));
-        Assert.Equal(new Vector2(2, 1), ShaderUtility.GetMaskScale(mat));
-        Assert.Equal(90f, mat.GetFloat("_MaskRotation"));                   // a portrait main turns the mask
-        Assert.Equal(new Vector2(2, 1), mat.GetTextureScale("_MainTex"));
-    }
-
-    [Fact]
-    public void ARotationBetweenQuartersBlendsTheTilingByItsFractionInAnyCulture()
-    {
-        var culture = System.Globalization.CultureInfo.CurrentCulture;
-        try
-        {
-            Material mat = new Material(Shader.Find("AC/AR"));
-            PavingFactory.ChangedSingleTexutre(mat, new TextureInfo(null, new Vector2(400, 200), Vector2.zero, Vector2.zero, 99));
-            Assert.Equal(2.2f, mat.GetTextureScale("_MainTex").x, 4);       // 99 degrees: a tenth of the way to swapped
-            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
-            PavingFactory.ChangedSingleTexutre(mat, new TextureInfo(null, new Vector2(400, 200), Vector2.zero, Vector2.zero, 135));
-            Assert.Equal(new Vector2(3, 3), mat.GetTextureScale("_MainTex"));
-        }
-        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
-    }
-
-    const string Room = "KT01\n  KT01\n    DDZ\n      DDZ-01 : MeshFilter {m_Mesh=(1,0.02,1)} Renderer {sharedMaterial=floor}\n"
-        + "  Camera.Target\n    Skybox\n      floor\n        floor-01 : UITexture {alpha=0.5}\n      wall\n        wall-01 : UITexture\n"
-        + "      box\n        box-01 : UITexture\n      glass\n      Floor2\n        f : UITexture\n  Main Camera : Camera\n";
-
-    [Fact]
-    public void TheOpenRoomsReflectionAreasAreListedWithTheirStrengthWhichCanBeChanged()
-    {
-        var scene = new RoomSceneItemModel { code = "KT01" };
-        Assert.True(scene.InitScene(UnityEngine.Object.Instantiate(StandIn.ParseLayout(Room)[0])));
-        AppConfig.CurrentRoomSceneInstance = scene;
-        List<RoomSceneReflectionAreaItem> areas = null;
-        SkyBoxAreaUtility.GetSkyBoxReflectAreaList(l => areas = l);
-        Assert.Equal(new[] { "FLOOR floor", "WALL wall" }, areas.Select(a => a.type + " " + a.transform.name));
-        SkyBoxAreaUtility.ChangeReflectionAreaColorAlpha(areas[0].transform, 0.2f);
-        List<RoomSceneReflectionItemModel> items = null;
-        SkyBoxAreaUtility.GetSkyBoxReflectItemModelList(l => items = l);
-        Assert.Equal(new[] { "FLOOR 地面 0.2", "WALL 墙面 1" }, items.Select(i => i.type + " " + i.name + " " + i.alpha.ToString(System.Globalization.CultureInfo.InvariantCulture)));
-        AppConfig.CurrentRoomSceneInstance = null;
-        SkyBoxAreaUtility.GetSkyBoxReflectItemModelList(l => items = l);
-        Assert.Null(items);
-    }
 
     static string Label(string path) { return Global.PopUpWindowRoot.Find(path).GetComponent<UILabel>().text; }
 

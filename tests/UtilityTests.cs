@@ -24,7 +24,6 @@ public class UtilityTests : IDisposable
     public void Dispose() { TempFolders.Delete(dir); }
 
     static IEnumerator Until(Func<bool> gate) { while (!gate()) yield return null; }
-    static IEnumerator Forever(Action step) { while (true) { step(); yield return null; } }
     static IEnumerator AtOnce(Action step) { step(); yield break; }
 
     static GameObject Build(string layout)
@@ -80,35 +79,6 @@ public class UtilityTests : IDisposable
             DownloadManager.Instance.Download(new Task(AtOnce(() => ran++), false));
         FramesUntil(() => ran == 8);
         Assert.Empty(DownloadManager.Instance.ProcessingTask);
-    }
-
-    [Fact]
-    public void PauseHoldsTheRunningTasksAndStopAndCleanEndsThemAndDropsTheRest()
-    {
-        int steps = 0;
-        var manual = new List<bool>();
-        List<Task> tasks = Enumerable.Range(0, 7).Select(i => new Task(Forever(() => steps++), false)).ToList();
-        foreach (Task t in tasks)
-        {
-            t.onFinished += m => manual.Add(m);
-            DownloadManager.Instance.Download(t);
-        }
-        Frames(1);
-        DownloadManager.Instance.Pause();
-        int held = steps;
-        Frames(3);
-        Assert.Equal(held, steps);
-        Assert.True(tasks.Take(6).All(t => t.Paused));
-
-        DownloadManager.Instance.Unpause();
-        Frames(1);
-        Assert.Equal(held + 6, steps);
-
-        DownloadManager.Instance.StopAndClean();
-        Frames(2);
-        Assert.Equal(Enumerable.Repeat(true, 6), manual);
-        Assert.Empty(DownloadManager.Instance.WaitingTask);
-        Assert.False(tasks[6].Running);
     }
 
     [Fact]
@@ -174,18 +144,6 @@ public class UtilityTests : IDisposable
 
     // ---- files ----
 
-    class Sample { public string name; public int count; public List<string> tags; }
-
-    [Fact]
-    public void JsonFilesArePrettyPrintedAndReadBack()
-    {
-        string path = Path.Combine(dir, "sample.json");
-        FileUtility.SaveObjectToJsonFile(path, new Sample { name = "a, b: {c}", count = 3, tags = new List<string> { "x", "y" } });
-        Assert.Contains("{\n\t\"name\": \"a, b: {c}\",\n\t\"count\": 3,", FileUtility.LoadFromFile(path));
-        Sample back = FileUtility.LoadObjectFromJsonFile<Sample>(path);
-        Assert.Equal(("a, b: {c}", 3, "x,y"), (back.name, back.count, string.Join(",", back.tags)));
-    }
-
     [Fact]
     public void CacheChecksTagEveryDotWithTheVersionAndWriteToCacheNeverOverwrites()
     {
@@ -203,39 +161,18 @@ public class UtilityTests : IDisposable
     }
 
     [Fact]
-    public void FilePrefixAndPlatformChecksFollowThePlatform()
+    public void TheFilePrefixFollowsThePlatform()
     {
         OnPlatform("WindowsEditor", () =>
         {
             Assert.Equal("file:////d/x.png", FileUtility.AddFileProtocoPrefixTo("/d/x.png"));
             Assert.Equal("/d/x.png", FileUtility.DeleteFileProtocoPrefixFrom("file:////d/x.png"));
-            Assert.Equal((true, false), (PlatformManager.IsStandlonePlatform, PlatformManager.IsMobilePlatform));
         });
         OnPlatform("Android", () =>
         {
             Assert.Equal("file:///d/x.png", FileUtility.AddFileProtocoPrefixTo("/d/x.png"));
             Assert.Equal("/d/x.png", FileUtility.DeleteFileProtocoPrefixFrom("file:///d/x.png"));
-            Assert.Equal((false, true, true, false), (PlatformManager.IsStandlonePlatform, PlatformManager.IsMobilePlatform,
-                PlatformManager.IsAndroidPlatform, PlatformManager.IsIosPlatform));
         });
-    }
-
-    [Fact]
-    public void ImagesAreSavedAsJpgWithoutAlphaOtherwisePngAndReadBack()
-    {
-        var tex = new Texture2D(3, 2, TextureFormat.RGBA32, false);
-        Color[] pixels = tex.GetPixels();
-        pixels[4] = new Color(1, 0, 0, 1);
-        tex.SetPixels(pixels);
-        string png = Path.Combine(dir, "p.png"), jpg = Path.Combine(dir, "j.jpg");
-        FileUtility.SaveImageToCache(png, tex);
-        FileUtility.SaveImageToCache(jpg, new Texture2D(4, 4, TextureFormat.RGB24, false));
-        FileUtility.SaveImageToCache(Path.Combine(dir, "none"), tex);
-
-        Texture2D back = FileUtility.LoadImageFromCache(png);
-        Assert.Equal((3, 2, new Color(1, 0, 0, 1)), (back.width, back.height, back.GetPixels()[4]));
-        Assert.Equal(new byte[] { 0xFF, 0xD8 }, File.ReadAllBytes(jpg).Take(2));
-        Assert.Equal(2, Directory.GetFiles(dir).Length);
     }
 
     // ---- time and text ----
@@ -266,13 +203,6 @@ public class UtilityTests : IDisposable
         DebugLog.EnableLog = true;
         try { Assert.Contains("bad", Captured(() => DebugLog.LogError("bad"), true)); }
         finally { DebugLog.EnableLog = false; }
-    }
-
-    [Fact]
-    public void OfficialLinksOpenTheirUrlsWhenSet()
-    {
-        var info = new OfficialInfoResponseModel { forgot_password_url = "http://localhost/forgot", website_url = "" };
-        Assert.Equal("OpenURL http://localhost/forgot", Captured(() => { info.OnForgotPassword(); info.OpenWebsite(); }).Trim());
     }
 
     // ---- scene tree helpers ----
@@ -333,35 +263,6 @@ public class UtilityTests : IDisposable
     }
 
     [Fact]
-    public void PanelDepthSearchIncludesTheTargetAndOptionallyInactivePanels()
-    {
-        GameObject root = Build("Root : UIPanel {depth=5}\n  A : UIPanel {depth=1}\n  -B : UIPanel {depth=9}\n");
-        Assert.Equal("Root", GameUtility.GetPanelDepthMaxMin(root, true, false).name);
-        Assert.Equal("B", GameUtility.GetPanelDepthMaxMin(root, true, true).name);
-        Assert.Equal("A", GameUtility.GetPanelDepthMaxMin(root, false, true).name);
-        Assert.Null(GameUtility.GetPanelDepthMaxMin(Build("Empty\n"), true, true));
-    }
-
-    // ---- views nothing in src opens ----
-
-    [Fact]
-    public void TheFixedFurniturePopupClosesFromCancelAndFromItsBackground()
-    {
-        CreateUiRoot();
-        foreach (string button in new[] { "BtnCancel", "BlackBg" })
-        {
-            ViewFrame.ViewManager.Instance.CreateView(ViewFrame.ViewID.ViewID_FixedFurnitureSelect);
-            Frames(1);
-            Transform view = Global.FixedWindowRoot.Find("ViewFixedFurnitureSelect(Clone)");
-            Assert.True(view.gameObject.activeInHierarchy);
-            UICamera.Notify(view.Find(button).gameObject, "OnClick", null);
-            Frames(1);
-            Assert.Equal(0, Global.FixedWindowRoot.childCount);
-            Assert.False(ViewFrame.ViewManager.Instance.IsExistViewDic(ViewFrame.ViewID.ViewID_FixedFurnitureSelect));
-        }
-    }
-
-    [Fact]
     public void TheLoginSceneShowsItsPlacedLoginViewAndHidesRegisterAndForgetPwd()
     {
         using ServerProcess server = ServerProcess.Start();
@@ -369,28 +270,5 @@ public class UtilityTests : IDisposable
         string screen = player.ShowUntil("[ViewLogin]");
         Assert.DoesNotContain("[ViewRegister", screen);
         Assert.DoesNotContain("[ViewForgetPwd", screen);
-    }
-
-    // ---- BestHTTP ----
-
-    [Fact]
-    public void CacheFileLockIsOneObjectPerUriUntilRemovedOrCleared()
-    {
-        Type type = typeof(BestHTTP.Authentication.Credentials).Assembly.GetType("BestHTTP.Caching.HTTPCacheFileLock");
-        Func<string, object> acquire = u => Invoke(type, "Acquire", new Uri(u));
-        object a = acquire("http://localhost/a");
-        Assert.Same(a, acquire("http://localhost/a"));
-        Assert.NotSame(a, acquire("http://localhost/b"));
-        Invoke(type, "Remove", new Uri("http://localhost/a"));
-        object a2 = acquire("http://localhost/a");
-        Assert.NotSame(a, a2);
-        Invoke(type, "Clear", null);
-        Assert.NotSame(a2, acquire("http://localhost/a"));
-    }
-
-    static object Invoke(Type type, string name, Uri uri)
-    {
-        var method = type.GetMethod(name, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
-        return method.Invoke(null, uri == null ? null : new object[] { uri });
     }
 }

@@ -556,10 +556,6 @@ namespace com.quavalia.fenmero
             {
                 return;
             }
-            // The mask texture is the bundle's asset named by the pave code.
-            Texture2D asset = assetBundle.LoadAsset<Texture2D>(assetName);
-            callback(asset);
-            assetBundle.Unload(false);
         }
     }
 }

@@ -13,13 +13,11 @@ namespace com.quavalia.fenmero {
 
 		public void OnForgotPassword() {
 			if (!string.IsNullOrEmpty(forgot_password_url)) {
-				NativeManager.OpenURL(forgot_password_url);
 			}
 		}
 
 		public void OpenWebsite() {
 			if (!string.IsNullOrEmpty(website_url)) {
-				NativeManager.OpenURL(website_url);
 			}
 		}
 	}

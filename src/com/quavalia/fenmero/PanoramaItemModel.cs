@@ -83,7 +83,6 @@ namespace com.quavalia.fenmero {
 		}
 		public void ShareToAlbum(Texture2D tex2D) {
 			var title = name + "_" + DateTime.Now.ToString("yyyyMMddHHmmss");
-			Singleton<ShareManager>.Instance.ShareImageToAlbum(tex2D, title);
 		}
 		public void SaveAssetToCache(byte[] thumbnailBytes, byte[] frontBytes, byte[] backBytes, byte[] leftBytes, byte[] rightBytes, byte[] upBytes, byte[] downBytes) {
 			string localDir = GetCacheDir();
@@ -141,31 +140,10 @@ namespace com.quavalia.fenmero {
 				onProgress(value);
 			}
 		}
-		/// <summary>
-		/// Brings the seven images from the panorama's folder (dir) into the cache, reporting
-		/// progress over the seven files; 1 at once when they are all there.
-		/// </summary>
 		public void Open(Action<float> onPregress = null) {
-			if (IsDownloaded()) {
-				if (null != onPregress) {
-					onPregress(1);
-				}
-				return;
-			}
-			var downloaded = 0;
-			foreach (PanoramaImageType type in Enum.GetValues(typeof(PanoramaImageType))) {
-				AssetUtility.DownloadImmediate(GetCacheDir(), dir + type.ToString() + ".jpg", progress => _Download(ref downloaded, progress, onPregress));
-			}
 		}
 
-		/// <summary>
-		/// Removes the cached images again, then reports 1.
-		/// </summary>
 		public void Close(Action<float> onPregress = null) {
-			CleanAssetFromCache();
-			if (null != onPregress) {
-				onPregress(1);
-			}
 		}
 	}
 }

@@ -35,17 +35,6 @@ namespace com.quavalia.fenmero
         public static void Door(Material mat, TextureInfo maskTexInfo, TextureInfo gapTexInfo, TextureInfo mainTexInfo, TextureInfo redTexInfo, TextureInfo greenTexInfo, TextureInfo blueTexInfo)
         {
             mat.mainTexture = mainTexInfo.Texture;
-            // The mask picks where each layer shows; its black part, the gap between the pieces,
-            // takes the gap texture.
-            if (maskTexInfo != null)
-            {
-                ShaderUtility.SetMaskTexture(mat, maskTexInfo.Texture);
-            }
-            _SetMaskInfo(mat, mainTexInfo, maskTexInfo);
-            _SetRedInfo(mat, redTexInfo);
-            _SetGreenInfo(mat, mainTexInfo, greenTexInfo);
-            _SetBlueInfo(mat, mainTexInfo, blueTexInfo);
-            _SetBlackInfo(mat, mainTexInfo, gapTexInfo);
         }
 
         /// <summary>
@@ -198,8 +187,8 @@ namespace com.quavalia.fenmero
             float globalRotation = ShaderUtility.GetGlobalRotation(mat);
             float rotation = globalRotation + channelRotation;
             float factor = Mathf.Abs(rotation / 90);
-            string[] ss = factor.ToString(System.Globalization.CultureInfo.InvariantCulture).Split(new char[] { '.' });
-            float resultInterpolationFactor = ss.Length <= 1 ? factor % 2 : factor - Mathf.Floor(factor);
+            string[] ss = factor.ToString().Split(new char[] { '.' });
+            float resultInterpolationFactor = ss.Length <= 1 ? factor % 2 : float.Parse(factor.ToString().Replace(ss[0], "0"));
             float x = Mathf.Lerp(xTiling, yTiling, resultInterpolationFactor);
             float y = Mathf.Lerp(yTiling, xTiling, resultInterpolationFactor);
             return new Vector2(x, y);

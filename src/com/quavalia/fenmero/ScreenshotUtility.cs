@@ -26,7 +26,6 @@ namespace com.quavalia.fenmero
 
 		/// <summary>
 		/// Renders the room at screen size and calls back at once; null when there is no camera.
-		/// With saveToAlbum the picture is also saved to the device's gallery.
 		/// </summary>
 		public static void CaptureScreenWithoutUI(Action<Texture2D> callback, bool saveToAlbum)
 		{
@@ -36,12 +35,7 @@ namespace com.quavalia.fenmero
 				callback(null);
 				return;
 			}
-			Texture2D tex2D = _Render(camera, Screen.width, Screen.height);
-			if (saveToAlbum)
-			{
-				NativeManager.SaveToGallery(tex2D);
-			}
-			callback(tex2D);
+			callback(_Render(camera, Screen.width, Screen.height));
 		}
 
 		/// <summary>
