@@ -156,33 +156,43 @@ public class PlatformTests : IDisposable
         Assert.Equal(-0.2f, TouchManager.PinchScale, 4);
     }
 
-    const string Tiles = "Room\n  Main Camera : {tag=MainCamera} Transform {localPosition=(0,2,0); localRotation=(90,0,0)} Camera\n"
-        + "  Floor : MeshFilter {m_Mesh=(0,0,0,4,0.02,4)} Renderer {sharedMaterial=floor@AC/AR} MeshCollider PavingAreaScheme PavingAreaController\n";
+    // A room the server hands out, opened as the app opens a downloaded one: the bundle file in the app's room folder,
+    // the asset named by the room's code loaded from it and cloned, then set up; gives the room's mesh root.
+    static Transform OpenRoom(string file, string code)
+    {
+        new GameObject("LeanTouch").AddComponent<LeanTouch>();
+        string served = Path.Combine(AppContext.BaseDirectory, "data", "files", "scene_asset");
+        File.Copy(Path.Combine(served, file), AppConfig.RoomAssetDirectory + file);
+        GameObject room = null;
+        AssetUtility.LoadAssetBundleImmediate(AppConfig.RoomAssetDirectory, served, file, code, o => room = UnityEngine.Object.Instantiate(o) as GameObject);
+        FramesUntil(() => room != null);
+        Assert.True(new RoomSceneItemModel { code = code }.InitScene(room));
+        return AppConfig.RoomSceneMeshRoot;
+    }
 
     [Fact]
     public void OnASupportedAreaDragMovesPinchScalesAndTapTurnsTheTilesAndResetRestoresThem()
     {
-        Transform floor = Build(Tiles).Find("Floor");
-        var area = floor.GetComponent<PavingAreaController>();
+        Transform floor = OpenRoom("kt01.bundle", "KT01").Find("DDZ/DDZ-01");
         Material Mat() { return floor.GetComponent<Renderer>().sharedMaterial; }
         Frames(0.1f);
-        area.SupportOffsetAndScale();
+        Drag(0, 5000);                      // the camera turned down to the floor
+        Frames(4);
         AppConfig.IsEnableTileOffset = true;
         Drag(100, 0);                       // the pattern follows the finger: offset = last uv - this uv
         Vector2 offset = ShaderUtility.GetGlobalOffset(Mat());
-        Assert.InRange(offset.x, -0.06f, -0.05f);
+        Assert.InRange(offset.x, -0.03f, -0.025f);
         Assert.Equal(0, offset.y, 5);
         Assert.Equal(offset, ShaderUtility.GetRedOffset(Mat()));
         Pinch(1.5f);                        // pinch scale 0.5 -> tiling 1 - 0.05, offset moved by the same part (in uv)
         Assert.Equal(0.95f, ShaderUtility.GetGlobalScaleWithoutLerp(Mat()), 4);
         Assert.Equal(offset.x - 0.05f * offset.x * 0.95f, ShaderUtility.GetGlobalOffset(Mat()).x, 4);
-        area.OnlySupportRotation();
         AppConfig.IsEnableTileOffset = false;
         AppConfig.IsEnableTileRotation = true;
         Drag(0, 0);                         // a tap turns every layer by 45 degrees
         Assert.Equal(45f, ShaderUtility.GetGlobalRotation(Mat()));
         Assert.Equal(Mathf.Sin(Mathf.PI / 4), Mat().GetFloat("_RedRotationSin"), 4);
-        floor.GetComponent<PavingAreaScheme>().Reset();
+        PavingAreaUtility.Reset();
         Assert.Equal(Vector2.zero, ShaderUtility.GetGlobalOffset(Mat()));
         Assert.Equal(0f, ShaderUtility.GetGlobalRotation(Mat()));
     }
@@ -190,14 +200,15 @@ public class PlatformTests : IDisposable
     [Fact]
     public void AnAreaWithoutSupportIgnoresGesturesAndTheSelectedAreaFlashesFourTimes()
     {
-        Transform floor = Build(Tiles).Find("Floor");
-        Material mat = floor.GetComponent<Renderer>().sharedMaterial;
+        Transform wall = OpenRoom("ws01.bundle", "WS01").Find("QQZ/QQZ-01");    // its tiles scale and turn, but do not move
+        Material mat = wall.GetComponent<Renderer>().sharedMaterial;
         Frames(0.1f);
-        floor.GetComponent<PavingAreaController>().OnlySupportScale();
         AppConfig.IsEnableTileOffset = true;
         Drag(100, 0);
         Assert.Equal(Vector2.zero, ShaderUtility.GetGlobalOffset(mat));
-        AppConfig.CurrentAreaTransform = floor;
+        Pinch(1.5f);
+        Assert.Equal(0.95f, ShaderUtility.GetGlobalScaleWithoutLerp(mat), 4);
+        AppConfig.CurrentAreaTransform = wall;
         AppConfig.IsEnableMoveAreaShow = true;
         StandIn.RunFrame(Dt);
         Assert.Equal((Color)new Color32(237, 61, 67, 255), ShaderUtility.GetHighlightColor(mat));
