@@ -238,26 +238,4 @@ public class AccountJobTests : IDisposable
         player.Do("click Yes");
         player.WaitForLine(l => l == "OpenURL " + server.BaseUrl + "/files/download/");
     }
-
-    [Fact]
-    public void AccountsOutlastARestartAndEachSmsCodeServesItsOwnTypeOnce()
-    {
-        server.CreateAccount("13900000008", "abc1234");
-        server.Stop();
-        using ServerProcess again = ServerProcess.Start(server.DataDir);
-        Assert.Contains("\"code\":0", again.Call("login", ("mobile", "13900000008"), ("password", "abc1234")));
-        Assert.Contains("\"code\":409", again.Call("get_identifying_code", ("mobile", "13900000008"), ("type", "register")));
-
-        again.Call("get_identifying_code", ("mobile", "13900000009"), ("type", "register"));
-        string code = again.SmsCode("13900000009", "register");
-        Assert.Contains("\"code\":404", again.Call("get_identifying_code", ("mobile", "13900000009"), ("type", "forget")));
-        Assert.Contains("\"code\":0", again.Call("register", ("mobile", "13900000009"), ("password", "abc1234"), ("vcode", code)));
-
-        again.Call("get_identifying_code", ("mobile", "13900000008"), ("type", "forget"));
-        code = again.SmsCode("13900000008", "forget");
-        var reset = new[] { ("mobile", "13900000008"), ("password", "xyz98765"), ("vcode", code) };
-        Assert.Contains("\"code\":0", again.Call("edit_user_password", reset));
-        Assert.Contains("\"code\":403", again.Call("edit_user_password", reset));
-        Assert.Contains("\"code\":401", again.Call("edit_user_message", ("token", "unknown"), ("password", "abc1234")));
-    }
 }

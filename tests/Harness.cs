@@ -99,12 +99,6 @@ public abstract class ProcessRun : IDisposable
 
     protected string Lines(int from, int to) { lock (lines) return string.Join("\n", lines.Skip(from).Take(to - from)); }
 
-    /// <summary>Ends the process (its folders stay until Dispose).</summary>
-    public void Stop()
-    {
-        if (!process.HasExited) { process.Kill(true); process.WaitForExit(5000); }
-    }
-
     public virtual void Dispose()
     {
         try { if (!process.HasExited) { process.Kill(true); process.WaitForExit(5000); } } catch (InvalidOperationException) { }
@@ -112,7 +106,7 @@ public abstract class ProcessRun : IDisposable
     }
 }
 
-/// <summary>The replacement server on a free loopback port with its own data folder (a temp one by default).</summary>
+/// <summary>The replacement server on a free loopback port with its own data folder (a temp one).</summary>
 public sealed class ServerProcess : ProcessRun
 {
     public string DataDir { get; }
@@ -127,15 +121,12 @@ public sealed class ServerProcess : ProcessRun
     }
 
     /// <summary>Starts the server. `prepare` may write files into the data folder first (they are kept over the shipped seed).</summary>
-    public static ServerProcess Start(string dataDir = null, Action<string> prepare = null, int port = 0)
+    public static ServerProcess Start(Action<string> prepare = null, int port = 0)
     {
-        string dir = dataDir ?? TempFolders.Create("showroom-server-");
-        Directory.CreateDirectory(dir);
+        string dir = TempFolders.Create("showroom-server-");
         prepare?.Invoke(dir);
-        return new ServerProcess(dir, port) { ownedDir = dataDir == null ? dir : null };
+        return new ServerProcess(dir, port);
     }
-
-    string ownedDir;
 
     /// <summary>Writes a file of the data folder (read by the server at each call, e.g. update_client.json).</summary>
     public void WriteData(string relative, string text) { File.WriteAllText(Path.Combine(DataDir, relative), text); }
@@ -168,7 +159,7 @@ public sealed class ServerProcess : ProcessRun
     public override void Dispose()
     {
         base.Dispose();
-        TempFolders.Delete(ownedDir);
+        TempFolders.Delete(DataDir);
     }
 }
 

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Security.Cryptography;
-using System.Text;
 using System.Text.Json;
 
 namespace Server
@@ -14,9 +13,7 @@ namespace Server
 		{
 			public string id;
 			public string mobile;
-			public string salt;
-			public string hash;
-			public string visitor_sign;
+			public string password;
 		}
 
 		sealed class VisitorRecord
@@ -55,7 +52,7 @@ namespace Server
 		public Reply Login(Dictionary<string, string> form)
 		{
 			UserRecord user = Find(Field(form, "mobile"));
-			if (user == null || user.hash != Hash(user.salt, Field(form, "password")))
+			if (user == null || user.password != Field(form, "password"))
 			{
 				return Reply.Fail(401, "wrong mobile or password");
 			}
@@ -104,7 +101,7 @@ namespace Server
 			return Reply.Ok(JsonSerializer.Serialize(new Dictionary<string, string> { { "mobile", mobile }, { "type", type } }, Program.Json));
 		}
 
-		/// <summary>register: mobile, password, vcode (a "register" code), visitor_sign → {id, sign, token}.</summary>
+		/// <summary>register: mobile, password, vcode (a "register" code) → {id, sign, token}.</summary>
 		public Reply Register(Dictionary<string, string> form)
 		{
 			string mobile = Field(form, "mobile");
@@ -121,8 +118,7 @@ namespace Server
 			{
 				return Reply.Fail(403, "wrong verification code");
 			}
-			UserRecord user = new UserRecord { id = NextId(), mobile = mobile, visitor_sign = Field(form, "visitor_sign") };
-			SetPassword(user, password);
+			UserRecord user = new UserRecord { id = NextId(), mobile = mobile, password = password };
 			mStore.users.Add(user);
 			Save();
 			Console.WriteLine("Registered user " + user.id + " (" + mobile + ")");
@@ -142,7 +138,7 @@ namespace Server
 			{
 				return Reply.Fail(403, "wrong verification code");
 			}
-			SetPassword(user, password);
+			user.password = password;
 			Save();
 			return Reply.Ok("{\"result\":true}");
 		}
@@ -161,7 +157,7 @@ namespace Server
 			{
 				return Reply.Fail(400, "password is needed");
 			}
-			SetPassword(user, password);
+			user.password = password;
 			Save();
 			return Reply.Ok("{\"result\":true}");
 		}
@@ -193,17 +189,6 @@ namespace Server
 		string NextId()
 		{
 			return (mStore.next_id++).ToString();
-		}
-
-		static void SetPassword(UserRecord user, string password)
-		{
-			user.salt = Convert.ToHexString(RandomNumberGenerator.GetBytes(8)).ToLowerInvariant();
-			user.hash = Hash(user.salt, password);
-		}
-
-		static string Hash(string salt, string password)
-		{
-			return Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(salt + password))).ToLowerInvariant();
 		}
 
 		void Save()

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
-using System.Net;
 using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -31,7 +30,6 @@ namespace Server
 			public string name;
 			public string product_ids;
 			public string create_time;
-			public int clicks_number;
 		}
 
 		readonly string mData;
@@ -76,18 +74,6 @@ namespace Server
 		{
 			string text = Read("update_client.json");
 			return text == null ? Reply.Fail(404, "no update_client.json") : Reply.Ok(text);
-		}
-
-		/// <summary>update_time: when the catalogue last changed (seconds since 1970).</summary>
-		public Reply UpdateTime(Dictionary<string, string> form)
-		{
-			DateTime newest = DateTime.MinValue;
-			foreach (string file in Directory.GetFiles(Path.Combine(mData, "catalogue"), "*.json"))
-			{
-				DateTime time = File.GetLastWriteTimeUtc(file);
-				newest = time > newest ? time : newest;
-			}
-			return Reply.Ok("{\"update_time\":" + new DateTimeOffset(newest).ToUnixTimeSeconds() + "}");
 		}
 
 		/// <summary>panorama: scene_id, user_id → that user's panorama of the scene.</summary>
@@ -164,25 +150,6 @@ namespace Server
 			return Reply.Ok(ToJson(panorama));
 		}
 
-		/// <summary>The share page of a panorama (its six faces); each view counts as a click. Null if there is none.</summary>
-		public string SharePage(string user, string scene)
-		{
-			PanoramaRecord panorama = FindPanorama(user, scene);
-			if (panorama == null)
-			{
-				return null;
-			}
-			panorama.clicks_number++;
-			Save();
-			StringBuilder html = new StringBuilder("<!DOCTYPE html><html><head><meta charset=\"utf-8\"><title>" + WebUtility.HtmlEncode(panorama.name) + "</title></head><body>");
-			html.Append("<h1>" + WebUtility.HtmlEncode(panorama.name) + "</h1>");
-			for (int i = 1; i < sFaces.Length; i++)
-			{
-				html.Append("<img alt=\"" + sFaces[i] + "\" src=\"" + Dir(panorama) + sFaces[i] + ".jpg\">");
-			}
-			return html.Append("</body></html>").ToString();
-		}
-
 		PanoramaRecord FindPanorama(string user, string scene)
 		{
 			return mPanoramas.Find(p => p.user_id == user && p.scene_id == scene);
@@ -208,7 +175,6 @@ namespace Server
 				{ "user_id", panorama.user_id },
 				{ "product_ids", panorama.product_ids },
 				{ "name", panorama.name },
-				{ "clicks_number", panorama.clicks_number.ToString() },
 				{ "dir", Dir(panorama) },
 				{ "thumbnail_url", Dir(panorama) + "thumbnail.jpg" },
 				{ "create_time", panorama.create_time },

@@ -42,14 +42,14 @@ namespace Server
 		static Catalogue sCatalogue;
 
 		/// <summary>
-		/// Options: --port N (or SERVER_PORT; default 8080; 0 picks a free port) and --data DIR (or
-		/// SERVER_DATA; default ./server-data). Files shipped in data/ beside the program seed the
+		/// Options: --port N (default 8080; 0 picks a free port) and --data DIR (default
+		/// ./server-data). Files shipped in data/ beside the program seed the
 		/// data folder (existing files are kept).
 		/// </summary>
 		public static int Main(string[] args)
 		{
-			int port = int.Parse(Option(args, "--port", "SERVER_PORT", "8080"));
-			sData = Path.GetFullPath(Option(args, "--data", "SERVER_DATA", "server-data"));
+			int port = int.Parse(Option(args, "--port", "8080"));
+			sData = Path.GetFullPath(Option(args, "--data", "server-data"));
 			if (port == 0)
 			{
 				TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
@@ -70,7 +70,6 @@ namespace Server
 			sRoutes["edit_user_password"] = accounts.EditUserPassword;
 			sRoutes["edit_user_message"] = accounts.EditUserMessage;
 			sRoutes["update_client"] = sCatalogue.UpdateClient;
-			sRoutes["update_time"] = sCatalogue.UpdateTime;
 			sRoutes["offcial_resource_dir"] = sCatalogue.OfficialResourceDir;
 			foreach (string name in Catalogue.ListNames)
 			{
@@ -93,14 +92,14 @@ namespace Server
 			}
 		}
 
-		static string Option(string[] args, string flag, string env, string fallback)
+		static string Option(string[] args, string flag, string fallback)
 		{
 			int i = Array.IndexOf(args, flag);
 			if (i >= 0 && i + 1 < args.Length)
 			{
 				return args[i + 1];
 			}
-			return Environment.GetEnvironmentVariable(env) ?? fallback;
+			return fallback;
 		}
 
 		static void Seed(string from, string to)
@@ -130,16 +129,6 @@ namespace Server
 				if (path.StartsWith("/files/"))
 				{
 					ServeFile(response, path.Substring("/files/".Length));
-				}
-				else if (path.StartsWith("/share/"))
-				{
-					string[] parts = path.Substring("/share/".Length).Split('/');
-					string html = null;
-					lock (sGate)
-					{
-						html = parts.Length == 2 ? sCatalogue.SharePage(Uri.UnescapeDataString(parts[0]), Uri.UnescapeDataString(parts[1])) : null;
-					}
-					Send(response, html == null ? 404 : 200, "text/html; charset=utf-8", Encoding.UTF8.GetBytes(html ?? "not found"));
 				}
 				else
 				{
@@ -178,7 +167,7 @@ namespace Server
 			return Reply.Fail(404, "no such call: " + path);
 		}
 
-		/// <summary>Query string and form fields (x-www-form-urlencoded or multipart/form-data) together.</summary>
+		/// <summary>Query string and form fields (x-www-form-urlencoded) together.</summary>
 		static Dictionary<string, string> ReadForm(HttpListenerRequest request)
 		{
 			Dictionary<string, string> form = new Dictionary<string, string>();
@@ -192,27 +181,7 @@ namespace Server
 			{
 				body = reader.ReadToEnd();
 			}
-			string type = request.ContentType ?? "";
-			if (type.StartsWith("multipart/form-data"))
-			{
-				string boundary = "--" + type.Substring(type.IndexOf("boundary=") + "boundary=".Length).Split(';')[0].Trim('"');
-				foreach (string part in body.Split(boundary))
-				{
-					int split = part.IndexOf("\r\n\r\n");
-					int name = part.IndexOf("name=\"");
-					if (split < 0 || name < 0 || name > split)
-					{
-						continue;
-					}
-					name += "name=\"".Length;
-					string value = part.Substring(split + 4);
-					form[part.Substring(name, part.IndexOf('"', name) - name)] = value.EndsWith("\r\n") ? value.Substring(0, value.Length - 2) : value;
-				}
-			}
-			else
-			{
-				ParseUrlEncoded(body, form);
-			}
+			ParseUrlEncoded(body, form);
 			return form;
 		}
 
