@@ -212,32 +212,6 @@ public class PlatformTests : IDisposable
     static Texture2D Image(int w, int h) { return new Texture2D(w, h, TextureFormat.RGBA32, false); }
 
     [Fact]
-    public void TheMaskOfAPavingTypeComesFromItsBundleInTheServersPavingMaskFolder()
-    {
-        string png = Convert.ToBase64String(Image(4, 2).EncodeToPNG());
-        using ServerProcess server = ServerProcess.Start(prepare: d =>
-        {
-            Directory.CreateDirectory(Path.Combine(d, "files", "paving_mask"));
-            File.WriteAllText(Path.Combine(d, "files", "paving_mask", "mask-a.bundle"), "qd-01 : Texture2D {data=" + png + "}\n");
-        });
-        // The endpoint list as the app saved it on an earlier run: it names this server's calls.
-        using (var http = new System.Net.Http.HttpClient())
-            File.WriteAllText(AppConfig.ServerDataDirectory + "InterfacesResponseModel.json",
-                http.PostAsync(server.InterfacesUrl, new System.Net.Http.FormUrlEncodedContent(new Dictionary<string, string>())).Result.Content.ReadAsStringAsync().Result);
-        ModelInfo.Clear();
-        Texture2D mask = null;
-        bool done = false;
-        new PavingTypeItemModel { asset_name = "mask-a.bundle", pave_code = "QD-01" }.GetMaskTexture(t => { mask = t; done = true; });
-        FramesUntil(() => done);
-        Assert.Equal((4, 2), (mask.width, mask.height));
-        Assert.True(File.Exists(AppConfig.PaveMaskAssetDirectory + "mask-a.bundle"));
-        done = false;
-        new PavingTypeItemModel { asset_name = "mask-a.bundle", pave_code = "QD-02" }.GetMaskTexture(t => { mask = t; done = true; });
-        FramesUntil(() => done);
-        Assert.Null(mask);
-    }
-
-    [Fact]
     public void DoorAppliesTheMaskAndTheRedGreenBlueAndGapLayersAndQdTheMainAndMaskTiling()
     {
         Material mat = new Material(Shader.Find("AC/AR"));

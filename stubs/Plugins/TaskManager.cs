@@ -43,7 +43,7 @@ public class TaskManager : MonoBehaviour
             paused = false;
         }
 
-        // The coroutine runs at once up to its first yield, as StartCoroutine does.
+        // The coroutine begins on the next frame, as in the plug-in.
         public void Start()
         {
             running = true;
@@ -58,6 +58,7 @@ public class TaskManager : MonoBehaviour
 
         private IEnumerator CallWrapper()
         {
+            yield return null;
             IEnumerator e = coroutine;
             while (running)
             {

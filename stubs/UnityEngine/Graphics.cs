@@ -8,9 +8,9 @@ namespace UnityEngine
 {
     public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
     public enum TextureWrapMode { Repeat, Clamp }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum FogMode { Linear = 1, Exponential, ExponentialSquared }
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+    public enum FilterMode { Bilinear = 1, Trilinear }
+    public enum FogMode { }
+    public enum CameraClearFlags { Skybox = 1, SolidColor = 2 }
 
     public struct Rect
     {
@@ -192,15 +192,13 @@ namespace UnityEngine
     public sealed class MeshFilter : Component
     {
         [SerializeField] Mesh m_Mesh;
-        public Mesh sharedMesh { get { return m_Mesh; } set { m_Mesh = value; } }
+        public Mesh sharedMesh { get { return m_Mesh; } }
     }
 
     public class Renderer : Component
     {
-        [SerializeField] bool m_Enabled = true;
         [SerializeField] Material[] m_Materials = new Material[0];
 
-        public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
         public Material sharedMaterial
         {
             get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
@@ -306,7 +304,7 @@ namespace UnityEngine
 
 namespace UnityEngine.Rendering
 {
-    public enum AmbientMode { Skybox = 0, Trilight = 1, Flat = 3, Custom = 4 }
-    public enum DefaultReflectionMode { Skybox, Custom }
+    public enum AmbientMode { Flat = 3 }
+    public enum DefaultReflectionMode { }
     public struct SphericalHarmonicsL2 { }
 }

@@ -3,18 +3,15 @@
 // Layout format: one object a line; a child is indented two spaces more than its parent.
 //   [-]Name [: {gameObjectFields} Component {fields} Component ...]
 // The name may hold spaces; it ends at " :". '-' makes the object inactive. A {...} block before any component sets
-// the GameObject's tag and layer (a number or a layer name). Component names are type names of the loaded assemblies
-// (UnityEngine, Plugins, Assembly-CSharp): the plain name, or the full name with its namespace. "Transform" sets the
-// object's own Transform.
-// Fields: {field=value; field=value}, any visibility, declared fields first, then settable properties; "a.b=v" sets field
-// b of the [Serializable] value held in field a. A value in double quotes is taken as it stands (for ';' or '}' in text).
-// Values follow the member's type: text; numbers; true/false; enum member names; (x,y[,z[,w]]) for vectors and colours
-// (Color32 in bytes); Quaternion as Euler angles (x,y,z); [a, b, ...] for arrays and lists; Material: "name" or
+// the GameObject's tag and layer (a layer name). Component names are the plain type names of the loaded assemblies
+// (UnityEngine, Plugins, Assembly-CSharp). "Transform" sets the object's own Transform.
+// Fields: {field=value; field=value}, any visibility, declared fields first, then settable properties.
+// Values follow the member's type: text; numbers; true/false; enum member names; (x,y,z) for a Vector3, (r,g,b[,a]) for
+// a Color; Quaternion as Euler angles (x,y,z); [a, b, ...] for lists; Material: "name" or
 // "name@shader" (one material per name in a file, so the objects naming it share it; default shader "Standard");
-// Texture/Texture2D: a Resources path; Mesh: (sx,sy,sz) or (cx,cy,cz,sx,sy,sz), the mesh bounds.
+// Mesh: (sx,sy,sz) or (cx,cy,cz,sx,sy,sz), the mesh bounds.
 // Path rule: a GameObject, Transform or component field takes the path of an object of the same tree, relative to the
-// tree's top-level object ("a/b"; "." is the top-level object itself). It resolves to that object, its Transform, or
-// its component of the field's type.
+// tree's top-level object ("a/b"). It resolves to that object, its Transform, or its component of the field's type.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -115,17 +112,14 @@ namespace UnityEngine
 
         static FormatException Error(int line, string message) { return new FormatException("layout line " + (line + 1) + ": " + message); }
 
-        // Index of the closing char, skipping quoted text and nested (), [] and {}.
+        // Index of the closing char, skipping nested (), [] and {}.
         static int Scan(string s, int start, char close)
         {
             int depth = 0;
-            bool quoted = false;
             for (int i = start; i < s.Length; i++)
             {
                 char c = s[i];
-                if (c == '"') quoted = !quoted;
-                else if (quoted) continue;
-                else if (depth == 0 && c == close) return i;
+                if (depth == 0 && c == close) return i;
                 else if (c == '(' || c == '[' || c == '{') depth++;
                 else if (c == ')' || c == ']' || c == '}') depth--;
             }
@@ -138,14 +132,11 @@ namespace UnityEngine
             while (i <= s.Length)
             {
                 int end = i;
-                bool quoted = false;
                 int depth = 0;
                 for (; end < s.Length; end++)
                 {
                     char c = s[end];
-                    if (c == '"') quoted = !quoted;
-                    else if (quoted) continue;
-                    else if (c == '(' || c == '[') depth++;
+                    if (c == '(' || c == '[') depth++;
                     else if (c == ')' || c == ']') depth--;
                     else if (c == sep && depth == 0) break;
                 }
@@ -168,7 +159,7 @@ namespace UnityEngine
                 {
                     try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null).ToArray(); }
                 }).Where(x => typeof(Component).IsAssignableFrom(x) && !x.IsAbstract && !x.IsGenericTypeDefinition).ToArray();
-                t = all.FirstOrDefault(x => x.Name == name) ?? all.FirstOrDefault(x => x.FullName == name);
+                t = all.FirstOrDefault(x => x.Name == name);
                 if (t != null) types[name] = t;
                 return t;
             }
@@ -176,51 +167,35 @@ namespace UnityEngine
 
         static void Set(object target, string key, string value, GameObject root, Dictionary<string, Material> materials)
         {
-            int dot = key.IndexOf('.');
-            string head = dot < 0 ? key : key.Substring(0, dot);
             FieldInfo f = null;
             PropertyInfo p = null;
             for (Type t = target.GetType(); t != null && f == null && p == null; t = t.BaseType)
             {
                 const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-                f = t.GetField(head, all);
-                if (f == null) { p = t.GetProperty(head, all); if (p != null && (dot < 0 ? p.SetMethod : p.GetMethod) == null) p = null; }
+                f = t.GetField(key, all);
+                if (f == null) { p = t.GetProperty(key, all); if (p != null && p.SetMethod == null) p = null; }
             }
-            if (f == null && p == null) throw new MissingMemberException(target.GetType().Name + " has no field '" + head + "'");
+            if (f == null && p == null) throw new MissingMemberException(target.GetType().Name + " has no field '" + key + "'");
             Type type = f != null ? f.FieldType : p.PropertyType;
             object v;
-            if (dot >= 0)
-            {
-                v = f != null ? f.GetValue(target) : p.GetValue(target);
-                if (v == null) v = Activator.CreateInstance(type, true);
-                Set(v, key.Substring(dot + 1), value, root, materials);
-                if (f == null && p.SetMethod == null) return;
-            }
-            else if (target is GameObject && head == "layer" && !int.TryParse(value, out _)) v = LayerMask.NameToLayer(value);
+            if (target is GameObject && key == "layer") v = LayerMask.NameToLayer(value);
             else v = Convert(value, type, root, materials);
             if (f != null) f.SetValue(target, v); else p.SetValue(target, v);
         }
 
         static object Convert(string value, Type type, GameObject root, Dictionary<string, Material> materials)
         {
-            if (value.Length >= 2 && value[0] == '"' && value[value.Length - 1] == '"') value = value.Substring(1, value.Length - 2);
             CultureInfo inv = CultureInfo.InvariantCulture;
             if (type == typeof(string)) return value;
             if (type == typeof(bool)) return bool.Parse(value);
             if (type.IsEnum) return Enum.Parse(type, value, true);
             if (type.IsPrimitive) return System.Convert.ChangeType(double.Parse(value, inv), type, inv);
-            if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
-                Type et = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+                Type et = type.GetGenericArguments()[0];
                 string inner = value.Trim();
                 if (inner.StartsWith("[") && inner.EndsWith("]")) inner = inner.Substring(1, inner.Length - 2);
                 List<object> items = Split(inner, ',').Select(x => Convert(x, et, root, materials)).ToList();
-                if (type.IsArray)
-                {
-                    Array arr = Array.CreateInstance(et, items.Count);
-                    for (int i = 0; i < items.Count; i++) arr.SetValue(items[i], i);
-                    return arr;
-                }
                 var list = (IList)Activator.CreateInstance(type);
                 foreach (object o in items) list.Add(o);
                 return list;
@@ -235,24 +210,20 @@ namespace UnityEngine
                 }
                 return m;
             }
-            if (typeof(Texture).IsAssignableFrom(type)) return Resources.Load<Texture2D>(value) ?? throw new FileNotFoundException("no texture '" + value + "' in Resources");
             if (type.IsValueType || type == typeof(Mesh))
             {
                 float[] n = Split(value.Trim().TrimStart('(').TrimEnd(')'), ',').Select(x => float.Parse(x, inv)).ToArray();
                 float N(int i) { return i < n.Length ? n[i] : 0; }
-                if (type == typeof(Vector2)) return new Vector2(N(0), N(1));
                 if (type == typeof(Vector3)) return new Vector3(N(0), N(1), N(2));
-                if (type == typeof(Vector4)) return new Vector4(N(0), N(1), N(2), N(3));
                 if (type == typeof(Quaternion)) return Quaternion.Euler(N(0), N(1), N(2));
                 if (type == typeof(Color)) return new Color(N(0), N(1), N(2), n.Length > 3 ? n[3] : 1);
-                if (type == typeof(Color32)) return new Color32((byte)N(0), (byte)N(1), (byte)N(2), n.Length > 3 ? (byte)n[3] : (byte)255);
                 if (type == typeof(Mesh))
                     return new Mesh { bounds = n.Length >= 6 ? new Bounds(new Vector3(n[0], n[1], n[2]), new Vector3(n[3], n[4], n[5])) : new Bounds(Vector3.zero, new Vector3(N(0), N(1), N(2))) };
                 throw new NotSupportedException("no layout form for " + type.Name);
             }
             if (typeof(Object).IsAssignableFrom(type))
             {
-                Transform t = value == "." ? root.transform : root.transform.Find(value);
+                Transform t = root.transform.Find(value);
                 if (t == null) throw new ArgumentException("no object '" + value + "' under '" + root.name + "'");
                 if (type.IsInstanceOfType(t.gameObject)) return t.gameObject;
                 Component c = t.gameObject.GetComponent(type);
@@ -268,15 +239,8 @@ namespace UnityEngine
         internal static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
         static readonly string[] extensions = { ".layout", ".png", ".jpg", ".jpeg" };
 
-        // UNITY_RESOURCES_PATH, default <app folder>/Resources.
-        static string RootPath
-        {
-            get
-            {
-                string p = Environment.GetEnvironmentVariable("UNITY_RESOURCES_PATH");
-                return string.IsNullOrEmpty(p) ? Path.Combine(AppContext.BaseDirectory, "Resources") : p;
-            }
-        }
+        // <app folder>/Resources.
+        static string RootPath { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
         // A .layout gives its (first) top-level object as a template, or that object's component of the asked type;

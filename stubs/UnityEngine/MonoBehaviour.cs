@@ -1,4 +1,4 @@
-// Stand-in for Unity's MonoBehaviour, coroutines (Coroutine, WaitForSeconds, WaitForEndOfFrame, CustomYieldInstruction) and Invoke.
+// Stand-in for Unity's MonoBehaviour, coroutines (Coroutine, WaitForSeconds, CustomYieldInstruction) and Invoke.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -41,14 +41,9 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-    public abstract class CustomYieldInstruction : IEnumerator
+    public abstract class CustomYieldInstruction
     {
         public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public void Reset() { }
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -58,26 +53,23 @@ namespace UnityEngine
         internal bool done;
         float waitUntil;
         int stepFrame;
-        bool endOfFrame;
-        Coroutine waitFor;
         CustomYieldInstruction waitCustom;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; stack.Push(routine); }
 
         internal void Stop() { done = true; owner.coroutines.Remove(this); }
 
-        // Called by the frame loop: atEndOfFrame is true for the pass after LateUpdate.
-        internal bool Ready(bool atEndOfFrame)
+        // Called by the frame loop.
+        internal bool Ready()
         {
-            if (done || endOfFrame != atEndOfFrame || (!endOfFrame && stepFrame == Time.frameCount)) return false;
-            if (waitFor != null && !waitFor.done) return false;
+            if (done || stepFrame == Time.frameCount) return false;
             if (waitCustom != null && waitCustom.keepWaiting) return false;
             return Time.time >= waitUntil;
         }
 
         internal void Step()
         {
-            waitFor = null; waitCustom = null; endOfFrame = false; waitUntil = 0; stepFrame = Time.frameCount;
+            waitCustom = null; waitUntil = 0; stepFrame = Time.frameCount;
             while (!done)
             {
                 IEnumerator top = stack.Peek();
@@ -93,8 +85,6 @@ namespace UnityEngine
                 }
                 object y = top.Current;
                 if (y is WaitForSeconds w) waitUntil = Time.time + w.seconds;
-                else if (y is WaitForEndOfFrame) endOfFrame = true;
-                else if (y is Coroutine c) waitFor = c;
                 else if (y is CustomYieldInstruction cy) waitCustom = cy;
                 else if (y is IEnumerator nested) { stack.Push(nested); continue; }
                 return;

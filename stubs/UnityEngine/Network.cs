@@ -92,31 +92,13 @@ namespace UnityEngine
     }
 
     // A bundle file is layout text (see Layout.cs); each top-level object is one asset, found by name ignoring case.
-    // A top-level line "name : Texture2D {data=<base64 of a PNG or JPG>}" is a texture asset of that name instead.
     public sealed class AssetBundle : Object
     {
         readonly List<GameObject> assets;
-        readonly List<Texture2D> textures = new List<Texture2D>();
-        internal AssetBundle(string text)
-        {
-            var objects = new StringBuilder();
-            foreach (string line in text.Replace("\r", "").Split('\n'))
-            {
-                var m = System.Text.RegularExpressions.Regex.Match(line, @"^(\S.*?) : Texture2D \{data=([A-Za-z0-9+/=]+)\}\s*$");
-                if (!m.Success) { objects.Append(line).Append('\n'); continue; }
-                var tex = new Texture2D(2, 2);
-                if (!tex.LoadImage(Convert.FromBase64String(m.Groups[2].Value))) throw new FormatException("bad image data for " + m.Groups[1].Value);
-                tex.name = m.Groups[1].Value;
-                textures.Add(tex);
-                objects.Append('\n');
-            }
-            assets = Layout.Parse(objects.ToString());
-        }
+        internal AssetBundle(string text) { assets = Layout.Parse(text); }
 
         public T LoadAsset<T>(string name) where T : Object
         {
-            if (typeof(Texture).IsAssignableFrom(typeof(T)))
-                return textures.FirstOrDefault(t => string.Equals(t.name, name, StringComparison.OrdinalIgnoreCase)) as T;
             GameObject go = assets.FirstOrDefault(a => string.Equals(a.name, name, StringComparison.OrdinalIgnoreCase));
             if (go == null) return null;
             return go as T ?? go.GetComponent<T>();

@@ -27,7 +27,6 @@ namespace UnityEngine
         public static implicit operator bool(Object o) { return !Same(o, null); }
         public override bool Equals(object o) { return Same(this, o as Object) && (o is Object || o == null); }
         public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
-        public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
         // Takes effect at the end of the current frame (StandIn.RunFrame).
         public static void Destroy(Object obj)

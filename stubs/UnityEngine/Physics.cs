@@ -9,14 +9,12 @@ namespace UnityEngine
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
         // The collider's box in its own transform's space.
         internal virtual Bounds LocalBox { get { return new Bounds(Vector3.zero, Vector3.zero); } }
-        public Bounds bounds { get { return LocalBox.Transformed(transform.localToWorldMatrix); } }
     }
 
     public sealed class BoxCollider : Collider
     {
-        public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
-        internal override Bounds LocalBox { get { return new Bounds(center, size); } }
+        internal override Bounds LocalBox { get { return new Bounds(Vector3.zero, size); } }
     }
 
     // Uses the bounds of the MeshFilter's mesh on the same object.
@@ -57,14 +55,11 @@ namespace UnityEngine
                     Vector3 point = col.transform.TransformPoint(local);
                     float dist = (point - origin).magnitude;
                     if (dist > maxDistance || (found && dist >= hitInfo.distance)) continue;
-                    Vector3 n = Vector3.zero;
-                    n[axis] = ld[axis] > 0 ? -1 : 1;
                     int u = axis == 0 ? 2 : 0, v = axis == 1 ? 2 : 1;
                     Vector3 min = box.min, size = box.size;
                     hitInfo = new RaycastHit
                     {
                         point = point, distance = dist, collider = col,
-                        normal = col.transform.TransformDirection(n),
                         textureCoord = new Vector2(Frac(local[u] - min[u], size[u]), Frac(local[v] - min[v], size[v]))
                     };
                     found = true;

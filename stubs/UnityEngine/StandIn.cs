@@ -30,13 +30,13 @@ namespace UnityEngine
         public static void SetTouches(params Touch[] touches) { Input.touches = touches ?? new Touch[0]; }
 
         // One frame of dt seconds: Start (first frame of each enabled behaviour), Update, coroutines, Invoke
-        // timers, LateUpdate, end-of-frame coroutines, then the deferred Destroy calls.
+        // timers, LateUpdate, then the deferred Destroy calls.
         public static void RunFrame(float dt)
         {
             MainThreadContext.Install();
             MainThreadContext.RunPosted();
             Time.frameCount++;
-            Time.deltaTime = dt * Time.timeScale;
+            Time.deltaTime = dt;
             Time.time += Time.deltaTime;
             Time.realtimeSinceStartup += dt;
 
@@ -44,13 +44,12 @@ namespace UnityEngine
                 if (Live(mb) && mb.awoken && !mb.started && mb.isActiveAndEnabled) { mb.started = true; Call(mb, "Start"); }
             foreach (MonoBehaviour mb in Behaviours())
                 if (Live(mb) && mb.started && mb.isActiveAndEnabled) Call(mb, "Update");
-            StepCoroutines(false);
+            StepCoroutines();
             foreach (MonoBehaviour mb in Behaviours())
                 foreach (var inv in mb.invokes.ToArray())
                     if (Time.time >= inv.Value && Live(mb) && mb.invokes.Remove(inv)) Call(mb, inv.Key);
             foreach (MonoBehaviour mb in Behaviours())
                 if (Live(mb) && mb.started && mb.isActiveAndEnabled) Call(mb, "LateUpdate");
-            StepCoroutines(true);
 
             while (pendingDestroy.Count > 0)
             {
@@ -93,11 +92,11 @@ namespace UnityEngine
             return list;
         }
 
-        static void StepCoroutines(bool endOfFrame)
+        static void StepCoroutines()
         {
             foreach (MonoBehaviour mb in Behaviours())
                 foreach (Coroutine co in mb.coroutines.ToArray())
-                    if (co.Ready(endOfFrame)) co.Step();
+                    if (co.Ready()) co.Step();
         }
 
         internal static void Register(GameObject go) { scene.Add(go); }
@@ -244,8 +243,7 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
         public static int frameCount { get; internal set; }
-        public static float timeScale { get; set; } = 1;
-        internal static void Reset() { time = deltaTime = realtimeSinceStartup = 0; frameCount = 0; timeScale = 1; }
+        internal static void Reset() { time = deltaTime = realtimeSinceStartup = 0; frameCount = 0; }
     }
 
     // As Unity's player does, the frame thread has a synchronization context: callbacks posted to it from other

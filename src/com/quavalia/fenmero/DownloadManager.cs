@@ -45,8 +45,8 @@ namespace com.quavalia.fenmero
 
                     Resources.UnloadUnusedAssets();
                 };
-                ProcessingTask.Add(currentTask);
                 currentTask.Start();
+                ProcessingTask.Add(currentTask);
             }
         }
 
