@@ -114,7 +114,7 @@ public sealed class ServerProcess : ProcessRun
     public string BaseUrl { get; }
     public string InterfacesUrl { get { return BaseUrl + "/app/simple/api/v1/vrinterfaces/getInterfacesList"; } }
 
-    ServerProcess(string dataDir, int port) : base("Server.dll", new[] { "--port", port.ToString(), "--data", dataDir }, new Dictionary<string, string>())
+    ServerProcess(string dataDir) : base("Server.dll", new[] { "--port", "0", "--data", dataDir }, new Dictionary<string, string>())
     {
         DataDir = dataDir;
         int line = WaitForLine(l => l.StartsWith("Server listening on "));
@@ -122,11 +122,11 @@ public sealed class ServerProcess : ProcessRun
     }
 
     /// <summary>Starts the server. `prepare` may write files into the data folder first (they are kept over the shipped seed).</summary>
-    public static ServerProcess Start(Action<string> prepare = null, int port = 0)
+    public static ServerProcess Start(Action<string> prepare = null)
     {
         string dir = TempFolders.Create("showroom-server-");
         prepare?.Invoke(dir);
-        return new ServerProcess(dir, port);
+        return new ServerProcess(dir);
     }
 
     /// <summary>Writes a file of the data folder (read by the server at each call, e.g. update_client.json).</summary>

@@ -164,16 +164,14 @@ public class SceneJobTests : IDisposable
 // constructor) reads them, so the app never calls its coded hosts; the port is a free one taken here.
 static class SceneTestSettings
 {
-    internal static int Port;
-
     [ModuleInitializer]
     internal static void PointTheAppAtALocalServer()
     {
         var probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
-        Port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
         probe.Stop();
-        string url = "http://127.0.0.1:" + Port + "/app/simple/api/v1/vrinterfaces/getInterfacesList";
+        string url = "http://127.0.0.1:" + port + "/app/simple/api/v1/vrinterfaces/getInterfacesList";
         Environment.SetEnvironmentVariable("APP_INTERFACE_URL", url);
         Environment.SetEnvironmentVariable("APP_INTERFACE_URL_TEST", url);
         Environment.SetEnvironmentVariable("APP_MASTER_SERVER_IP", "127.0.0.1");
