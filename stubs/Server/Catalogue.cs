@@ -175,6 +175,7 @@ namespace Server
 				{ "user_id", panorama.user_id },
 				{ "product_ids", panorama.product_ids },
 				{ "name", panorama.name },
+				{ "clicks_number", "0" },
 				{ "dir", Dir(panorama) },
 				{ "thumbnail_url", Dir(panorama) + "thumbnail.jpg" },
 				{ "create_time", panorama.create_time },
