@@ -198,7 +198,7 @@ public sealed class PlayerProcess : ProcessRun
     string ownedDir;
 
     /// <summary>
-    /// Saves the login the app saves when a user keeps the password (the server's first account, id 1) into a Player
+    /// Saves the login the app keeps when a user keeps the password (the server's first account, id 1) into a Player
     /// data folder: a Player started on it logs in by itself and opens home.
     /// </summary>
     public static void SaveUserLogin(string dataDir, string mobile, string password)
@@ -216,10 +216,11 @@ public sealed class PlayerProcess : ProcessRun
     static void SaveLogin(string dataDir, LoginInfo login)
     {
         InProcessEngine.StartTheAppOffline();
+        string before = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataDir);
         UnityEngine.StandIn.Reset();
         LoginInfo.Save(login);
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", before);
         UnityEngine.StandIn.Reset();
     }
 
