@@ -92,6 +92,24 @@ public class AccountJobTests : IDisposable
         server.WaitForLine(l => l.EndsWith("/api/get_visitor -> 200"), from);
     }
 
+    // A trial login that cannot reach the server says so: with no endpoint list from the start (nothing listens at
+    // its address), and once the server stopped after the list came.
+    [Fact]
+    public void ATrialLoginThatCannotReachTheServerToastsThatItFailed()
+    {
+        string nowhere = "http://127.0.0.1:1/app/simple/api/v1/vrinterfaces/getInterfacesList";
+        PlayerProcess down = PlayerProcess.Start(server, env: new Dictionary<string, string> { ["APP_INTERFACE_URL"] = nowhere, ["APP_INTERFACE_URL_TEST"] = nowhere });
+        players.Add(down);
+        down.Do("click TryBtn");
+        Assert.Contains("[ViewLogin(Clone)]", down.ShowUntil("Content: label \"试用用户登录失败!\""));
+
+        PlayerProcess player = Start();
+        server.WaitForLine(l => l.EndsWith("getInterfacesList -> 200"));
+        server.Dispose();
+        player.Do("click TryBtn");
+        Assert.Contains("[ViewLogin(Clone)]", player.ShowUntil("Content: label \"试用用户登录失败!\""));
+    }
+
     [Fact]
     public void RegisterTakesTheSmsCodeAndTheNewAccountLogsIn()
     {
@@ -172,6 +190,16 @@ public class AccountJobTests : IDisposable
         // After the logout the next start asks for a login again.
         screen = Start(first.DataDir).ShowUntil("[ViewLogin(Clone)]");
         Assert.DoesNotContain("[ViewHome", screen);
+    }
+
+    [Fact]
+    public void EditingThePasswordOnceItChangedElsewhereToastsThatItFailed()
+    {
+        PlayerProcess player = LoggedIn("13900000008", "abc1234");
+        server.Call("get_identifying_code", ("mobile", "13900000008"), ("type", "forget"));
+        server.Call("edit_user_password", ("mobile", "13900000008"), ("password", "elsewhere1"), ("vcode", server.SmsCode("13900000008", "forget")));
+        player.Do("click BtnUserCenter", "click EditPwdContainer", "type PasswordInput new12345", "type ComfirmPasswordInput new12345", "click BtnCommit");
+        Assert.Contains("[ViewEditPwd(Clone)]", player.ShowUntil("Content: label \"修改失败！\""));
     }
 
     [Fact]

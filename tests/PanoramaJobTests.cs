@@ -118,6 +118,23 @@ public class PanoramaJobTests : IDisposable
         Wait.Until(() => Regex.Matches(player.Errors, "share result :").Count == 3, "three share results");
     }
 
+    // Once the saved password changed elsewhere, the check and the upload fail as they do on any failure: the
+    // confirm, then the failure toast that ends the share view.
+    [Fact]
+    public void SharingOnceThePasswordChangedElsewhereEndsInTheFailureToast()
+    {
+        PlayerProcess player = InLivingRoom();
+        server.Call("get_identifying_code", ("mobile", Mobile), ("type", "forget"));
+        server.Call("edit_user_password", ("mobile", Mobile), ("password", "elsewhere1"), ("vcode", server.SmsCode(Mobile, "forget")));
+        string screen = OpenShare(player);
+        Assert.Contains("[ConfirmWithoutTitle]", screen);
+        Assert.DoesNotContain("[Loading]", screen);
+        player.Do("click Yes");
+        player.ShowUntil("CreatePanoramaContainer");
+        player.Do("click Sure_Button");
+        Assert.DoesNotContain("[ViewShare", player.ShowUntil("Content: label \"全景创建失败！\"", 20));
+    }
+
     [Fact]
     public void AnotherPanoramaOfTheSameRoomIsConfirmedFirstAndReplacesTheFirst()
     {

@@ -407,8 +407,7 @@ namespace com.quavalia.fenmero
 								delegate (RoomSceneItemModel x, RoomSceneItemModel y) {
 									int value = x.order.CompareTo(y.order);
 									value = value == 0.0f ? x.update_time.CompareTo(y.update_time) : value;
-									// Ties never return 0.
-									return value == 0 ? 1 : value;
+									return value;
 								});
 							_roomScene.Value.body.Reverse();
 						}
@@ -439,7 +438,7 @@ namespace com.quavalia.fenmero
 					_Request<RoomTypeRequestModel, RoomTypeResponseModel>(interfaces.body.scene_space_list, request, delegate (KeyValuePair<bool, RoomTypeResponseModel> kvp)
 					{
 						if (kvp.Key) {
-							kvp.Value.body.FindAll(delegate(RoomTypeItemModel item) {
+							kvp.Value.body = kvp.Value.body.FindAll(delegate(RoomTypeItemModel item) {
 								return item.visible == 1;
 							});
 
@@ -492,12 +491,22 @@ namespace com.quavalia.fenmero
 
 		/// <summary>
 		/// Uploads a new panorama: a thumbnail plus the six cube faces as Base64 strings. Only a
-		/// reply with a non-empty url counts as created.
+		/// reply with a non-empty url counts as created; without a login (none saved, or it
+		/// failed) nothing is sent and it fails as any other failure does.
 		/// </summary>
 		public static void OnPanoramaAdded(string[] productIDs, string sceneId, string name, string thumbnialBase64, string frontBase64, string backBase64, string leftBase64, string rightBase64, string upBase64, string downBase64, Action<KeyValuePair<bool, PanoramaAddResponseModel>> callback)
         {
             _Post(
                 delegate (InterfacesResponseModel interfaces, TokenResponseModel token) {
+                    if (token == null || token.body == null)
+                    {
+                        PopupsManager.ShowToastShortTime("全景创建失败！");
+                        if (callback != null)
+                        {
+                            callback(new KeyValuePair<bool, PanoramaAddResponseModel>(false, null));
+                        }
+                        return;
+                    }
                     PanoramaAddRequestModel request = new PanoramaAddRequestModel(token, productIDs, sceneId, name, thumbnialBase64, frontBase64, backBase64, leftBase64, rightBase64, upBase64, downBase64);
 					_Request<PanoramaAddRequestModel, PanoramaAddResponseModel>(interfaces.body.panorama_add, request, delegate (KeyValuePair<bool, PanoramaAddResponseModel> kvp)
                     {
@@ -542,12 +551,21 @@ namespace com.quavalia.fenmero
         }
 
   		/// <summary>
-  		/// Reads token.body.id, so the token returned by _Post must have a body.
+  		/// Sends token.body.id. Without a login (none saved, or it failed) the callback gets
+  		/// (false, null).
   		/// </summary>
   		public static void OnPanoramaUnIsUsed(string scene_id, Action<KeyValuePair<bool, PanoramaIsUsedResponseModel>> callback)
         {
             _Post(
                 delegate (InterfacesResponseModel interfaces, TokenResponseModel token) {
+                    if (token == null || token.body == null)
+                    {
+                        if (callback != null)
+                        {
+                            callback(new KeyValuePair<bool, PanoramaIsUsedResponseModel>(false, null));
+                        }
+                        return;
+                    }
                     PanoramaIsUsedRequestModel request = new PanoramaIsUsedRequestModel(token.body.id, scene_id);
                     _Request<PanoramaIsUsedRequestModel, PanoramaIsUsedResponseModel>(interfaces.body.is_use_panorama, request, callback, true);
                 }, true);
@@ -691,9 +709,9 @@ namespace com.quavalia.fenmero
 				}
 				else
 				{
-					// When the endpoint list fails to load, onRequest still runs, with whatever
-					// Value the failed result carries.
-					onRequest(kvpInterfaces.Value, new TokenResponseModel());
+					// When the endpoint list fails to load, onRequest still runs, with an empty
+					// list: every call then finds no URL, and _Request reports (false, null).
+					onRequest(new InterfacesResponseModel { body = new InterfacesItemModel() }, new TokenResponseModel());
 				}
 			});
 		}
@@ -742,7 +760,8 @@ namespace com.quavalia.fenmero
 
 		/// <summary>
 		/// Sends the token string taken from the login response along with the new value. The
-		/// result is not cached.
+		/// result is not cached. Without a login (none saved, or it failed) the callback gets
+		/// (false, null).
 		/// </summary>
 		public static void EditUserMessage(string pwd, Action<KeyValuePair<bool, EditUserMessageResponseModel>> callback, bool isUpdate = false) {
 			if (callback == null)
@@ -752,6 +771,11 @@ namespace com.quavalia.fenmero
 
 			_Post(
 				delegate (InterfacesResponseModel interfaces, TokenResponseModel token) {
+					if (token == null || token.body == null)
+					{
+						callback(new KeyValuePair<bool, EditUserMessageResponseModel>(false, null));
+						return;
+					}
 					EditUserMessageRequestModel request = new EditUserMessageRequestModel(token.body.token, pwd);
 					_Request<EditUserMessageRequestModel, EditUserMessageResponseModel>(interfaces.body.edit_user_message, request, delegate (KeyValuePair<bool, EditUserMessageResponseModel> kvp) {
 						if (callback != null)

@@ -63,7 +63,7 @@ namespace com.quavalia.fenmero
                     LoginInfo.Save(new LoginInfo(id, sign, UserType.VISITOR));
                 }
 
-                callback?.Invoke(kvp.Value.body);
+                callback?.Invoke(kvp.Value?.body);
             }, true);
         }
 
@@ -156,6 +156,7 @@ namespace com.quavalia.fenmero
 
                     if (string.IsNullOrEmpty(info.Account) || string.IsNullOrEmpty(info.Password))
                     {
+                        AppConfig.IsSyncing = false;
                         onSyncFinished?.Invoke();
                         return;
                     }
@@ -168,47 +169,47 @@ namespace com.quavalia.fenmero
                     {
                         ModelInfo.GetOfficialResourceDir((result) =>
                         {
-                            _SyncCallBack(ref maxSyncCount, onSyncFinished, result.Value.GetType().Name);
+                            _SyncCallBack(ref maxSyncCount, onSyncFinished, result.Value?.GetType().Name);
                         }, false);
 
                         ModelInfo.GetStyleType((result) =>
                         {
-                            _SyncCallBack(ref maxSyncCount, onSyncFinished, result.Value.GetType().Name);
+                            _SyncCallBack(ref maxSyncCount, onSyncFinished, result.Value?.GetType().Name);
                         }, false);
 
                         ModelInfo.GetRoomType((result) =>
                         {
-                            _SyncCallBack(ref maxSyncCount, onSyncFinished, result.Value.GetType().Name);
+                            _SyncCallBack(ref maxSyncCount, onSyncFinished, result.Value?.GetType().Name);
                         }, false);
 
                         ModelInfo.GetRoomScene((result) =>
                         {
-                            _SyncCallBack(ref maxSyncCount, onSyncFinished, result.Value.GetType().Name);
+                            _SyncCallBack(ref maxSyncCount, onSyncFinished, result.Value?.GetType().Name);
                         }, false);
 
                         ModelInfo.GetFurniture((result) =>
                         {
-                            _SyncCallBack(ref maxSyncCount, onSyncFinished, result.Value.GetType().Name);
+                            _SyncCallBack(ref maxSyncCount, onSyncFinished, result.Value?.GetType().Name);
                         }, false);
 
                         ModelInfo.GetFurnitureType((result) =>
                         {
-                            _SyncCallBack(ref maxSyncCount, onSyncFinished, result.Value.GetType().Name);
+                            _SyncCallBack(ref maxSyncCount, onSyncFinished, result.Value?.GetType().Name);
                         }, false);
 
                         ModelInfo.GetHotspot((result) =>
                         {
-                            _SyncCallBack(ref maxSyncCount, onSyncFinished, result.Value.GetType().Name);
+                            _SyncCallBack(ref maxSyncCount, onSyncFinished, result.Value?.GetType().Name);
                         }, false);
 
                         ModelInfo.GetModelGroupList((result) =>
                         {
-                            _SyncCallBack(ref maxSyncCount, onSyncFinished, result.Value.GetType().Name);
+                            _SyncCallBack(ref maxSyncCount, onSyncFinished, result.Value?.GetType().Name);
                         }, false);
 
                         ModelInfo.GetMaterialGroup((result) =>
                         {
-                            _SyncCallBack(ref maxSyncCount, onSyncFinished, result.Value.GetType().Name);
+                            _SyncCallBack(ref maxSyncCount, onSyncFinished, result.Value?.GetType().Name);
                         }, false);
                     }, false);
 
@@ -624,7 +625,7 @@ namespace com.quavalia.fenmero
                 {
                     int result = x.order.CompareTo(y.order);
                     result = result == 0 ? x.update_time.CompareTo(y.update_time) : result;
-                    return result == 0 ? 1 : result;
+                    return result;
                 });
 
                 callback(data);
@@ -897,7 +898,7 @@ namespace com.quavalia.fenmero
                         info.Password = pwd;
                         LoginInfo.Save(info);
                     }
-                    callback(kvp.Value.body);
+                    callback(kvp.Value?.body);
 
             },true);
 
@@ -919,6 +920,12 @@ namespace com.quavalia.fenmero
 
             ModelInfo.GetModelGroupList(kvp =>
             {
+                if (kvp.Key == false || kvp.Value.body == null)
+                {
+                    callback(null);
+                    return;
+                }
+
                 kvp.Value.body = kvp.Value.body.FindAll(item => id == item.id);
                 if (kvp.Value.body.Count > 0)
                 {
@@ -941,6 +948,9 @@ namespace com.quavalia.fenmero
 
         public static void GetMaterialItemModelListByGroupId(string groupId, Action<List<MaterialItemModel>> callback)
         {
+            if (callback == null)
+                return;
+
             if (string.IsNullOrEmpty(groupId))
             {
                 callback(null);
@@ -949,6 +959,12 @@ namespace com.quavalia.fenmero
 
             ModelInfo.GetMaterialGroup(kvp  =>
             {
+                if (kvp.Key == false || kvp.Value.body == null)
+                {
+                    callback(null);
+                    return;
+                }
+
                 kvp.Value.body = kvp.Value.body.FindAll(item=>groupId == item.id);
 
                 if (kvp.Value.body.Count > 0)
