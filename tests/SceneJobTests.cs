@@ -262,6 +262,27 @@ R1 : HideWholeFurnitureScheme {HideAreaTypeList=[GYG]}
         Singleton<PavingManager>.Instance.FurnitureModeDic.Clear();
     }
 
+    // A part of a group whose material is missing is left as it is, as a part outside a group is: the room opens.
+    [Fact]
+    public void AGroupPartWithoutAMaterialDoesNotStopTheOpening()
+    {
+        GameObject room = Build(@"
+R2
+  R2
+    GDSG
+      GDSG-02 : FurnitureRecordScheme {IsGroup=true}
+        GDSG-02-A : MeshFilter {m_Mesh=(1,1,1)} Renderer
+        GDSG-02-B : MeshFilter {m_Mesh=(1,1,1)} Renderer {sharedMaterial=b}
+  Camera.Target
+    Skybox
+  Main Camera : Camera");
+        Assert.True(new RoomSceneItemModel { code = "R2", scene_name = "R" }.InitScene(room));
+        Assert.Equal("AC/Lightmapped/Diffuse", room.transform.Find("R2/GDSG/GDSG-02/GDSG-02-B").GetComponent<Renderer>().sharedMaterial.shader.name);
+        Assert.True(Singleton<PavingManager>.Instance.FurnitureModeDic.ContainsKey("GDSG-02-A"));
+        Singleton<PavingManager>.Instance.FurnitureTypeList.Clear();
+        Singleton<PavingManager>.Instance.FurnitureModeDic.Clear();
+    }
+
     // A hotspot's marker sits over its point on screen, and is hidden once the point is more than the field of
     // view away from where the room camera looks.
     [Fact]

@@ -53,9 +53,9 @@ namespace com.quavalia.fenmero {
 				callback(null);
 				return;
 			}
-			// The cache key is the file name without folder or extension, so "a/b/wood.png" and
-			// "c/wood.jpg" share the key "wood".
-			var keyName = Path.GetFileNameWithoutExtension(assetNameOrURL);
+			// The cache key is the whole path or URL, so "a/b/wood.png" and "c/wood.jpg" each
+			// keep their own texture.
+			var keyName = assetNameOrURL;
 			Texture2D tex2D = null;
 			// A cache miss leaves Value null, which falls through to loading.
 			tex2D = Singleton<CacheManager>.Instance.FurnitureThumbnailList.Find(kvp=>kvp.Key == keyName).Value;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 
@@ -35,14 +36,16 @@ namespace com.quavalia.fenmero
 
         public float GetLightIntensity()
         {
-            // Used whenever android_light_intensity is null or empty; iphone_light_intensity is
-            // never read here, so every platform takes the Android value.
+            // Used whenever the platform's value (iphone_light_intensity on an iPhone,
+            // android_light_intensity elsewhere) is null or empty.
             float curLightIntensity = 1.5f;
-            if (!string.IsNullOrEmpty(android_light_intensity))
+            string lightIntensity = PlatformManager.IsIosPlatform ? iphone_light_intensity : android_light_intensity;
+            if (!string.IsNullOrEmpty(lightIntensity))
             {
-                // float.Parse uses the current culture and throws on text that is not a number, so
-                // a malformed value stops the caller rather than falling back to 1.5.
-                curLightIntensity = float.Parse(android_light_intensity);
+                // The server writes a dot for decimals whatever the device's culture. float.Parse
+                // throws on text that is not a number, so a malformed value stops the caller rather
+                // than falling back to 1.5.
+                curLightIntensity = float.Parse(lightIntensity, CultureInfo.InvariantCulture);
             }
             return curLightIntensity;
         }
@@ -488,13 +491,14 @@ namespace com.quavalia.fenmero
                     UnityEngine.Object.Destroy(audioListener[j]);
                 }
             }
-            // Parenting happens before the mesh check, so a rejected scene is still left under
-            // RoomRoot.
+            // Parenting happens before the mesh check; a rejected scene is destroyed, so it does not
+            // stay under RoomRoot.
             go.transform.SetParent(AppConfig.RoomRoot);
             Transform tsfMesh = go.transform.Find(this.code);
             if (tsfMesh == null)
             {
                 DebugLog.LogError(this.code + "(Mesh) is not found！！");
+                UnityEngine.Object.Destroy(go);
                 return false;
             }
             AppConfig.RoomSceneMeshRoot = tsfMesh;
@@ -706,8 +710,12 @@ namespace com.quavalia.fenmero
                     if (renderer != null)
                     {
                         Material materialShare = child.GetComponent<Renderer>().sharedMaterial;
-                        materialShare.shader = Shader.Find("AC/Lightmapped/Diffuse");
-                        this.SetLightIntensity(materialShare);
+                        // A missing material is left as it is, as InitScene leaves it.
+                        if (materialShare != null)
+                        {
+                            materialShare.shader = Shader.Find("AC/Lightmapped/Diffuse");
+                            this.SetLightIntensity(materialShare);
+                        }
                         List<Transform> childSubCollection = GameUtility.GetChildCollection(child);
                         foreach (Transform subChild in childSubCollection)
                         {
@@ -797,8 +805,11 @@ namespace com.quavalia.fenmero
                 if (renderer != null)
                 {
                     var materialShare = child.GetComponent<Renderer>().sharedMaterial;
-                    materialShare.shader = Shader.Find("AC/Lightmapped/Diffuse");
-                    this.SetLightIntensity(materialShare);
+                    if (materialShare != null)
+                    {
+                        materialShare.shader = Shader.Find("AC/Lightmapped/Diffuse");
+                        this.SetLightIntensity(materialShare);
+                    }
                     // The same prefix rules as in ConfigGroupChildTransform, applied one level up
                     // to direct children.
                     if (child.name.StartsWith("GMK-") || child.name.StartsWith("GMB-"))
