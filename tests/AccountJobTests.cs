@@ -92,16 +92,19 @@ public class AccountJobTests : IDisposable
         server.WaitForLine(l => l.EndsWith("/api/get_visitor -> 200"), from);
     }
 
-    // A trial login that cannot reach the server says so: with no endpoint list from the start (nothing listens at
-    // its address), and once the server stopped after the list came.
+    // A trial login or a login that cannot reach the server says so: with no endpoint list from the start (nothing
+    // listens at its address), and once the server stopped after the list came.
     [Fact]
-    public void ATrialLoginThatCannotReachTheServerToastsThatItFailed()
+    public void ATrialLoginOrALoginThatCannotReachTheServerToastsThatItFailed()
     {
         string nowhere = "http://127.0.0.1:1/app/simple/api/v1/vrinterfaces/getInterfacesList";
         PlayerProcess down = PlayerProcess.Start(server, env: new Dictionary<string, string> { ["APP_INTERFACE_URL"] = nowhere, ["APP_INTERFACE_URL_TEST"] = nowhere });
         players.Add(down);
         down.Do("click TryBtn");
         Assert.Contains("[ViewLogin(Clone)]", down.ShowUntil("Content: label \"试用用户登录失败!\""));
+        down.ShowUntilGone("试用用户登录失败!");
+        down.Do("type UserInput 13900000009", "type PwdInput abc1234", "click LoginBtn");
+        Assert.Contains("[ViewLogin(Clone)]", down.ShowUntil("Content: label \"登录失败!\""));
 
         PlayerProcess player = Start();
         server.WaitForLine(l => l.EndsWith("getInterfacesList -> 200"));

@@ -114,9 +114,13 @@ namespace com.quavalia.fenmero
 
 			GetInterfaces(delegate(KeyValuePair<bool, InterfacesResponseModel> kvpInterfaces)
 			{
-				// If the endpoint list can't be loaded, the callback is never invoked.
+				// If the endpoint list can't be loaded, the callback gets (false, null).
 				if (!kvpInterfaces.Key)
 				{
+					if (callback != null)
+					{
+						callback(new KeyValuePair<bool, TokenResponseModel>(false, null));
+					}
 					return;
 				}
 
