@@ -201,6 +201,16 @@ public class PlatformTests : IDisposable
         Assert.Equal(Color.white, ShaderUtility.GetHighlightColor(mat));
     }
 
+    [Fact]
+    public void ASkyboxAreaWithoutATextureGivesNoAlphaAndTheOthersTheirs()
+    {
+        Transform sky = Build("Skybox\n  wall\n    wall-01\n  floor\n    floor-01 : UITexture {color=(1,1,1,0.5)}\n");
+        var alphas = new List<float>();
+        SkyBoxAreaUtility.GetReflectionAreaColorAlpha(sky.Find("wall"), alphas.Add);
+        SkyBoxAreaUtility.GetReflectionAreaColorAlpha(sky.Find("floor"), alphas.Add);
+        Assert.Equal(new[] { 0.5f }, alphas);
+    }
+
     static Texture2D Image(int w, int h) { return new Texture2D(w, h, TextureFormat.RGBA32, false); }
 
     static string Label(string path) { return Global.PopUpWindowRoot.Find(path).GetComponent<UILabel>().text; }

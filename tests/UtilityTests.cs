@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using com.quavalia.fenmero;
@@ -194,6 +195,10 @@ public class UtilityTests : IDisposable
         Assert.Equal(new Vector3(1, 0, -2), TransformUtility._StringToVector3("1,,-2"));
         Assert.Equal(new Vector3(), TransformUtility._StringToVector3("1,2"));
         Assert.Equal(new Vector2(0, 3), TransformUtility._StringToVector2(",3"));
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");    // a comma decimal separator
+        try { Assert.Equal(new Vector3(0.5f, 0, -1.25f), TransformUtility._StringToVector3("0.5,,-1.25")); }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     [Fact]

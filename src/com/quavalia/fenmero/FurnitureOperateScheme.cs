@@ -115,7 +115,7 @@ namespace com.quavalia.fenmero
 			/// To the string.
 			/// </summary>
 			/// <returns>The string.</returns>
-			public string ToString ()
+			public override string ToString ()
 			{
 					return "mFurnitureType = " + mFurnitureTypeItemModel + "\n mFurnitureItemModel = " + mFurnitureItemModel + "\n mTextureMaterial = "
 				+ mTextureMaterial + "\n mColorMaterial = " + mColorMaterial;

@@ -119,8 +119,8 @@ namespace com.quavalia.fenmero
 
             List<SceneAreaItemModel> list = new List<SceneAreaItemModel>();
             SceneAreaItemModel furnitureItem = null;
-            // The requested type's name is compared as a string after '_' is turned into '-'.
-            string tempType = type.ToString().Replace('_', '-');
+            // The requested type's name is compared with each area's type name.
+            string tempType = type.ToString();
             foreach (Transform transform in planRoomRoot)
             {
                 if (transform.childCount > 0

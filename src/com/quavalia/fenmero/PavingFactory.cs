@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 namespace com.quavalia.fenmero
@@ -187,8 +188,8 @@ namespace com.quavalia.fenmero
             float globalRotation = ShaderUtility.GetGlobalRotation(mat);
             float rotation = globalRotation + channelRotation;
             float factor = Mathf.Abs(rotation / 90);
-            string[] ss = factor.ToString().Split(new char[] { '.' });
-            float resultInterpolationFactor = ss.Length <= 1 ? factor % 2 : float.Parse(factor.ToString().Replace(ss[0], "0"));
+            string[] ss = factor.ToString(CultureInfo.InvariantCulture).Split(new char[] { '.' });
+            float resultInterpolationFactor = ss.Length <= 1 ? factor % 2 : float.Parse("0." + ss[1], CultureInfo.InvariantCulture);
             float x = Mathf.Lerp(xTiling, yTiling, resultInterpolationFactor);
             float y = Mathf.Lerp(yTiling, xTiling, resultInterpolationFactor);
             return new Vector2(x, y);

@@ -114,8 +114,11 @@ namespace com.quavalia.fenmero {
 				return;
 			}
 			ModelInfo.GetOfficialResourceDir((kvp)=> {
-				// On failure the callback is never called, so a caller waiting on it will hang.
+				// On failure the callback runs at once, as it does when there is nothing to fetch.
 				if (!kvp.Key) {
+					if (null != callback) {
+						callback();
+					}
 					return;
 				}
 				var remoteDir = string.Empty;

@@ -16,7 +16,7 @@ namespace com.quavalia.fenmero
 		/// </summary>
 		/// <value>全局光照度</value>
 		/// <returns>全局光照度</returns>
-		public static float GlobalLightIntensity { get { return _globalLightIntensity; } set { Shader.SetGlobalFloat ("_LightIntensity", value); } }
+		public static float GlobalLightIntensity { get { return _globalLightIntensity; } set { _globalLightIntensity = value; Shader.SetGlobalFloat ("_LightIntensity", value); } }
 
 		private static float _globalLightIntensity = 2.0f;
 

@@ -44,7 +44,7 @@ namespace com.quavalia.fenmero
         /// <summary>
         /// The alpha comes from the first UITexture that GetComponentInChildren finds, which may be
         /// on the root itself. It is taken as representative of the whole area. The callback is
-        /// invoked synchronously.
+        /// invoked synchronously, and not at all when the area has no UITexture.
         /// </summary>
         public static void GetReflectionAreaColorAlpha(Transform transform, Action<float> callback)
         {
@@ -52,7 +52,7 @@ namespace com.quavalia.fenmero
             {
                 // Nothing is reported when the transform is null or has no children.
                 var texture=transform.GetComponentInChildren<UITexture>();
-                if (callback != null)
+                if (texture != null && callback != null)
                 {
                     callback.Invoke( texture.alpha);
                 }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 namespace com.quavalia.fenmero
@@ -24,8 +25,8 @@ namespace com.quavalia.fenmero
 
 			if(spos.Length==2) 
 			{ 
-				float x = string.IsNullOrEmpty(spos[0]) ? 0 :float.Parse(spos[0]); 
-				float y = string.IsNullOrEmpty(spos[1]) ? 0 :float.Parse(spos[1]); 
+				float x = string.IsNullOrEmpty(spos[0]) ? 0 :float.Parse(spos[0], CultureInfo.InvariantCulture); 
+				float y = string.IsNullOrEmpty(spos[1]) ? 0 :float.Parse(spos[1], CultureInfo.InvariantCulture); 
 				return new Vector2(x,y); 
 			}
 			
@@ -50,9 +51,9 @@ namespace com.quavalia.fenmero
 
 			if(spos.Length==3) 
 			{ 
-				float x = string.IsNullOrEmpty(spos[0]) ? 0 :float.Parse(spos[0]); 
-				float y = string.IsNullOrEmpty(spos[1]) ? 0 :float.Parse(spos[1]); 
-				float z = string.IsNullOrEmpty(spos[2]) ? 0 :float.Parse(spos[2]); 
+				float x = string.IsNullOrEmpty(spos[0]) ? 0 :float.Parse(spos[0], CultureInfo.InvariantCulture); 
+				float y = string.IsNullOrEmpty(spos[1]) ? 0 :float.Parse(spos[1], CultureInfo.InvariantCulture); 
+				float z = string.IsNullOrEmpty(spos[2]) ? 0 :float.Parse(spos[2], CultureInfo.InvariantCulture); 
 				return new Vector3(x,y,z); 
 			}
 
