@@ -1,6 +1,10 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using com.quavalia.fenmero;
+using UnityEngine;
 using Xunit;
 
 // The cabinet jobs (issue 6) on the living room's TV cabinet (units A, B, C; A and B with doors), each run from the
@@ -72,6 +76,30 @@ public class CabinetJobTests : IDisposable
     }
 
     [Fact]
+    public void AnotherVariantOfAUnitTakesThePlaceOfTheLastOneInTheRoomAndInItsSkybox()
+    {
+        // A third unit A, GDSG-01-A(3), made as the drawer unit A(2) is.
+        string list = File.ReadAllText(Path.Combine(server.DataDir, "catalogue/get_new_model_list.json"));
+        string a2 = Regex.Match(list, "\n  \\{\"id\": \"1005\".*").Value;
+        server.WriteData("catalogue/get_new_model_list.json", list.Replace(a2, a2 + a2.Replace("1005", "1099").Replace("A(2)", "A(3)").Replace("a-2.bundle", "a-3.bundle").Replace("抽屉", "玻璃")));
+        server.WriteData("files/model_asset/gdsg-01-a-3.bundle", File.ReadAllText(Path.Combine(server.DataDir, "files/model_asset/gdsg-01-a-2.bundle")).Replace("(2)", "(3)"));
+        foreach (var (name, file) in new[] { ("抽屉单元柜", "gdsg-01-a-2"), ("玻璃单元柜", "gdsg-01-a-3") })
+        {
+            if (player == null) AtTheCabinet(); else player.ClickShown("PrefabFurnitureDragItem").ShowUntil(Shown("ViewFurnitureSettingSelect"), "the cabinet settings");
+            string screen = player.Do("click PrefabTabUnit#2").ShowUntil("\"" + name + "\"");
+            string unit = "1/UnitCabinetContainer/PrefabFurnitureItem#" + (Labels(screen, "UnitCabinetContainer", "TextureContainer").Split(", ").ToList().IndexOf(name) + 1);
+            player.Do("click " + unit);
+            player.UntilOnDisk("Asset/Furniture/" + file + ".bundle");
+            player.ShowUntilGone("%\"");
+            player.Do("click " + unit).ClickShown(Settings + "BtnCommit");
+            player.ShowUntil(Shown("ViewFurnitureSettingSelect", false), "the settings closed");
+        }
+        string scene = player.SceneUntil(s => s.Contains("GDSG-01-A(3): "), "unit A(3) in the room");
+        Assert.DoesNotContain("gdsg-01-a(2)", scene.ToLower());
+        Assert.Contains("\n      gdsg\n        gdsg-01-a(3)\n", scene);
+    }
+
+    [Fact]
     public void TheDoorPanelsOfEachUnitAreReplacedOrTexturedAndTheSettingsComeBack()
     {
         AtTheCabinet().Do("click " + Settings + "BtnGM");
@@ -138,5 +166,81 @@ public class CabinetJobTests : IDisposable
         player.Do("click ViewFurntureVisiable(Clone)/ViewContainer/BtnCommit", "wait 0.5", "click " + Settings + "BtnCompose");
         screen = player.ShowUntil(s => Shown("ViewFurntureComposeSettings")(s) && s.Contains("单元柜 B"), "the compose panel");
         Assert.Equal("单元柜 A, 单元柜 B", Labels(screen, "CheckedFurnitureContainer", "BtnCommit"));
+    }
+}
+
+// Rules the cabinet jobs rest on, in process on the engine stand-in: each unit or door scheme reports back once,
+// after its work, without a model load (a scene default) or with a load that gives nothing (no asset).
+public class CabinetRuleTests : IDisposable
+{
+    readonly List<bool> reports = new List<bool>();
+    readonly Transform cabinet;
+
+    public CabinetRuleTests()
+    {
+        StandIn.Reset();
+        GameObject room = UnityEngine.Object.Instantiate(StandIn.ParseLayout("Room\n  GDSG\n"
+            + "    GDSG-01-A : MeshFilter Renderer {sharedMaterial=body} FurnitureRecordScheme {FurnitureType=UNIT; code=GDSG-01-A}\n"
+            + "      GMB-01 : MeshFilter Renderer {sharedMaterial=door}\n      GMK-01 : MeshFilter Renderer {sharedMaterial=frame}\n"
+            + "  Skybox\n    gdsg\n      gdsg-01-a\n")[0]);
+        cabinet = room.transform.Find("GDSG");
+        AppConfig.SkyboxRoot = room.transform.Find("Skybox");
+        foreach (string code in new[] { "GDSG-01-A", "GMB-01", "GMK-01" })
+            PavingManager.Instance.FurnitureModeDic[code] = GameUtility.FindChild(cabinet, code).transform;
+    }
+
+    public void Dispose() { StandIn.Reset(); }
+
+    static FurnitureOperateScheme Part(string code, int sceneDefault = 1, string type = "local")
+    {
+        return new FurnitureOperateScheme(new FurnitureTypeItemModel { type = type }, new FurnitureItemModel { code = code, is_scene_default = sceneDefault }, null, null, false);
+    }
+
+    static GMFurnitureOperateScheme Door(int sceneDefault, FurnitureOperateScheme panel, FurnitureOperateScheme frame)
+    {
+        return new GMFurnitureOperateScheme { GMFurnitureItemModel = new FurnitureItemModel { code = "GM-01", is_scene_default = sceneDefault },
+            GMBFurnitureOperateScheme = panel, GMKFurnitureOperateScheme = frame };
+    }
+
+    [Fact]
+    public void AUnitSchemeReportsOnceWhetherItRestoresTheDefaultOrItsModelGivesNothing()
+    {
+        PavingManager.Instance.OnPavingFurnitureList(cabinet, new List<FurnitureOperateScheme> { Part("GDSG-01-A", 1, "unit") }, reports.Add);
+        Assert.Equal(new[] { true }, reports);
+        reports.Clear();
+        PavingManager.Instance.OnPavingFurnitureList(cabinet, new List<FurnitureOperateScheme> { Part("GDSG-01-A(2)", 0, "unit") }, reports.Add);
+        Assert.Equal(new[] { true }, reports);
+        Assert.True(cabinet.Find("GDSG-01-A").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ADoorSchemeReportsOnceForPanelAndFrameAndFalseOnceForALostPartOrAModelThatGivesNothing()
+    {
+        var doors = new List<GMFurnitureOperateScheme> { Door(1, Part("GMB-01"), Part("GMK-01")), Door(1, Part("GMB-01"), null) };
+        PavingManager.Instance.OnPavingGMFurnitureList(cabinet, doors, reports.Add);
+        Assert.Equal(new[] { true, true }, reports);
+        reports.Clear();
+        PavingManager.Instance.OnPavingGMFurnitureList(cabinet, new List<GMFurnitureOperateScheme> { Door(0, Part("GMB-01(2)"), null) }, reports.Add);
+        Assert.Equal(new[] { false }, reports);
+        reports.Clear();
+        UnityEngine.Object.Destroy(cabinet.Find("GDSG-01-A/GMK-01").gameObject);
+        StandIn.RunFrame(0.02f);
+        PavingManager.Instance.OnPavingGMFurnitureList(cabinet, new List<GMFurnitureOperateScheme> { Door(1, null, Part("GMK-01")) }, reports.Add);
+        UnityEngine.Object.Destroy(cabinet.Find("GDSG-01-A/GMB-01").gameObject);
+        StandIn.RunFrame(0.02f);
+        PavingManager.Instance.OnPavingGMFurnitureList(cabinet, new List<GMFurnitureOperateScheme> { Door(1, Part("GMB-01"), null) }, reports.Add);
+        Assert.Equal(new[] { false, false }, reports);
+    }
+
+    [Fact]
+    public void ComposeWithNoUnitsChosenOrNoneShownReportsOnceAndHidesNothing()
+    {
+        int done = 0;
+        var piece = new FurnitureItemModel { code = "GDSG-01", move_position = "X" };
+        PavingManager.Instance.SortFurniture(piece, cabinet, new List<FurnitureItemModel>(), () => done++);
+        Assert.True(cabinet.Find("GDSG-01-A").gameObject.activeSelf);
+        cabinet.Find("GDSG-01-A").gameObject.SetActive(false);
+        PavingManager.Instance.SortFurniture(piece, cabinet, new List<FurnitureItemModel> { new FurnitureItemModel { code = "GDSG-01-A" } }, () => done++);
+        Assert.Equal(2, done);
     }
 }

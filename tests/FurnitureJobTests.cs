@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -130,6 +131,22 @@ public class FurnitureJobTests : IDisposable
     }
 
     [Fact]
+    public void AFloorWhoseBundleLacksItsCodedChildLeavesTheFloorAsItWasAndThePanelCloses()
+    {
+        InLivingRoom(dir =>
+        {
+            Directory.CreateDirectory(Path.Combine(dir, "files/model_asset"));
+            File.WriteAllText(Path.Combine(dir, "files/model_asset/ddz-01-2.bundle"), "ddz-01(2)\n  DDZ-02 : MeshFilter {m_Mesh=(0,0,0,6,0.02,6)} Renderer {sharedMaterial=ddz-02}\n");
+        });
+        ClickHotspot(-600, "地板");
+        player.Do("click PrefabFurnitureItem");
+        player.UntilOnDisk("Asset/Furniture/ddz-01-2.bundle");
+        player.Do("wait 0.5", "click PrefabFurnitureItem", "wait 0.5", "click PrefabTextureItem", "click " + Local + "BtnCommit");
+        player.ShowUntil("[ViewLocalFurnitureSettingSelect(Clone)]\n  ViewContainer: alpha 0.00");
+        Assert.Contains("    DDZ\n      DDZ-01: material kt01-floor (AC/AR), texture none, colour (1.00, 1.00, 1.00, 1.00)\n    QQZ", Room(player.Scene()));
+    }
+
+    [Fact]
     public void TheMaterialsListShowsACardPerPavedPartAndItsBackgroundAndButtonCloseIt()
     {
         InLivingRoom();
@@ -177,6 +194,50 @@ public class FurnitureRuleTests : IDisposable
         Assert.Same(oak, mat.mainTexture);
         Assert.Equal(Vector2.one, mat.GetTextureScale("_MainTex"));
         Assert.Equal(Color.gray, mat.color);
+    }
+
+    [Fact]
+    public void ATurnedTextureBlendsItsTilingByThePartOfAQuarterTurnPastTheLastInAnyCulture()
+    {
+        Material mat = new Material(Shader.Find("AC/Lightmapped/Diffuse"));
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            foreach (string name in new[] { "en-US", "de-DE" })
+            {
+                CultureInfo.CurrentCulture = new CultureInfo(name);
+                // Tiling (2, 4): 99 degrees is 1.1 quarter turns, 135 is 1.5 and 202.5 is 2.25.
+                foreach (var (rotation, x) in new[] { (99f, 2.2f), (135f, 3f), (202.5f, 2.5f) })
+                {
+                    PavingFactory.ChangedSingleTexutre(mat, new TextureInfo(null, Color.black, 400, 200) { Rotation = rotation });
+                    Assert.Equal(x, mat.GetTextureScale("_MainTex").x, 4);
+                    Assert.Equal(6 - x, mat.GetTextureScale("_MainTex").y, 4);
+                }
+            }
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
+    }
+
+    [Fact]
+    public void AWholePieceWhoseModelGivesNothingAndIsNotInTheRoomStillReportsAndIsRecorded()
+    {
+        Transform area = new GameObject("GDSG").transform;
+        var scheme = new FurnitureOperateScheme(new FurnitureTypeItemModel { type = "whole", code = "GDSG" }, new FurnitureItemModel { id = "9001", code = "GDSG-09" }, null, null, false);
+        var reports = new List<bool>();
+        PavingManager.Instance.OnPavingFurnitureList(area, new List<FurnitureOperateScheme> { scheme }, reports.Add);
+        Assert.Equal(new[] { true }, reports);
+        Assert.Contains(scheme, RoomSceneInfo.Read().List);
+    }
+
+    [Fact]
+    public void TheAreasOfATypeWithAnUnderscoreAreListed()
+    {
+        GameObject room = UnityEngine.Object.Instantiate(StandIn.ParseLayout("KT01\n  HandleKnob : FurnitureRecordTypeScheme {PavingAreaType=HANDLE_KNOB}\n"
+            + "    HandleKnob-01\n  GDSG : FurnitureRecordTypeScheme {PavingAreaType=GDSG}\n    GDSG-01\n")[0]);
+        AppConfig.RoomSceneMeshRoot = room.transform;
+        List<SceneAreaItemModel> areas = null;
+        PavingAreaUtility.GetSceneAreaList(PavingAreaType.HANDLE_KNOB, list => areas = list);
+        Assert.Equal(new[] { "HandleKnob" }, areas.Select(a => a.AreaName));
     }
 
     [Fact]

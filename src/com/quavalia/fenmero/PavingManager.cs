@@ -594,6 +594,7 @@ namespace com.quavalia.fenmero
             if (furnitureList.Count == 0)
             {
                 callback();
+                return;
             }
 
             GetFurnitureAllUnitFurniture(parentTran, (schemeList) =>
@@ -601,6 +602,7 @@ namespace com.quavalia.fenmero
                 if (schemeList.Count == 0)
                 {
                     callback();
+                    return;
                 }
 
                 int tempIndex = 1;
@@ -853,7 +855,8 @@ namespace com.quavalia.fenmero
         /// <summary>
         /// Loads the whole-piece variant and moves its parts into the scene. It calls back with the
         /// child named exactly as the item code, or null when there is no such child. When the load
-        /// yields nothing, it restores the registered original instead.
+        /// yields nothing, it restores the registered original instead, or calls back null when the
+        /// code is not registered.
         /// </summary>
         private void GetWholeFurniturnModel(FurnitureOperateScheme scheme, Transform mesh, Action<GameObject> callback)
         {
@@ -992,8 +995,10 @@ namespace com.quavalia.fenmero
                             }
                         }
                     }
-
-
+                    else
+                    {
+                        callback(null);
+                    }
                 }
             });
         }
@@ -1132,7 +1137,9 @@ namespace com.quavalia.fenmero
 
                     GameObject tempGo = GameUtility.FindChild(go.transform, scheme.FurnitureItemModel.code);
 
-                    if (tempGo != originTransform.gameObject)
+                    // Without a child named by the code nothing is replaced, and the callback gets
+                    // null.
+                    if (tempGo != null && tempGo != originTransform.gameObject)
                     {
                         // Related furniture of the replaced part is hidden along with it.
                         FurnitureRelatedOtherFurnitureRecorderScheme recorderScheme = originTransform.GetComponent<FurnitureRelatedOtherFurnitureRecorderScheme>();
@@ -1259,7 +1266,17 @@ namespace com.quavalia.fenmero
             {
                 furnitureItemModel.GetFurnitureModel(go =>
                 {
+                    if (go == null)
+                    {
+                        callback();
+                        return;
+                    }
+
                     GameObject newGo = null;
+                    // The new unit's texture step and the clean-up below each take one off steps;
+                    // the callback runs once, when the later of them is done.
+                    int steps = 1;
+                    Action report = () => { if (--steps == 0) callback(); };
                     if (PavingManager.Instance.FurnitureModeDic.ContainsKey(furnitureItemModelCode))
                     {
                         List<Transform> childList = GameUtility.GetChildCollection<Transform>(go.transform);
@@ -1269,7 +1286,7 @@ namespace com.quavalia.fenmero
                             // The loaded "Skybox" children are copied under skyParent. The item
                             // named by the code is taken from the "Furniture" branch, and it is
                             // textured after it joins the original's parent.
-                            if (child.name == "Skybox")
+                            if (child.name == "Skybox" && skyParent != null)
                             {
                                 List<Transform> skyboxChildTransformList = GameUtility.GetChildCollection<Transform>(child);
                                 foreach (Transform skyboxChildTransform in skyboxChildTransformList)
@@ -1287,17 +1304,18 @@ namespace com.quavalia.fenmero
                                 AppConfig.CurrentRoomSceneInstance.ConfigTransform(newGo.transform);
 
 
+                                steps++;
                                 scheme.GetTextureInfo((mainTexInfo) =>
                                 {
                                     if (mainTexInfo == null)
                                     {
-                                        callback();
+                                        report();
                                         return;
                                     }
 
                                     SetTexture(newGo.transform, mainTexInfo);
 
-                                    callback();
+                                    report();
                                 });
 
 
@@ -1320,27 +1338,29 @@ namespace com.quavalia.fenmero
                             }
                         }
 
-                        List<Transform> skyChilTransform = GameUtility.GetChildCollection<Transform>(skyParent.transform);
-
-                        foreach (Transform childItem in skyChilTransform)
+                        if (skyParent != null)
                         {
-                            if (childItem.name == furnitureItemModelCode.ToLower())
+                            List<Transform> skyChilTransform = GameUtility.GetChildCollection<Transform>(skyParent.transform);
+
+                            // Sky parts are named in lowercase, so both names are compared lowercased.
+                            foreach (Transform childItem in skyChilTransform)
                             {
-                                NGUITools.SetActive(childItem.gameObject, false);
-                            }
-                            else if (childItem.name.StartsWith(furnitureItemModelCode) && childItem.name != newGo.name)
-                            {
-                                GameUtility.SaveDestory(childItem);
+                                if (childItem.name == furnitureItemModelCode.ToLower())
+                                {
+                                    NGUITools.SetActive(childItem.gameObject, false);
+                                }
+                                else if (childItem.name.StartsWith(furnitureItemModelCode.ToLower()) && childItem.name != newGo.name.ToLower())
+                                {
+                                    GameUtility.SaveDestory(childItem);
+                                }
                             }
                         }
 
-                        // The callback can run here and again when texturing ends, so callers see
-                        // two completions on this path.
                         GameUtility.SaveDestory(go);
 
                         if (callback != null)
                         {
-                            callback();
+                            report();
                         }
                     }
                 });
@@ -1410,10 +1430,6 @@ namespace com.quavalia.fenmero
 
                     callback();
                 });
-
-                // This runs straight after the texture request, without waiting for it, so the
-                // default path also reports twice.
-                callback();
             }
 
 
@@ -1421,8 +1437,7 @@ namespace com.quavalia.fenmero
 
         /// <summary>
         /// Applies door panel and frame (GM) schemes. errorCallback maps to false and
-        /// finishCallback to true. A scheme can report more than once, because each part and the
-        /// final cleanup each report.
+        /// finishCallback to true. Each scheme reports once, after its parts are done.
         /// </summary>
         public void OnPavingGMFurnitureList(Transform parentTransform, List<GMFurnitureOperateScheme> list, Action<bool> callback)
         {
@@ -1468,6 +1483,19 @@ namespace com.quavalia.fenmero
         /// </summary>
         private void ExcuteGM(GMFurnitureOperateScheme scheme, Transform parentTransform, Action errorCallback, Action finishCallback)
         {
+            // The scheme reports once: each texture step under way adds one to steps and this run
+            // holds one more; the last of them to end reports, as an error when any part failed.
+            int steps = 1;
+            bool isFailed = false;
+            Action<bool> report = (isFinished) =>
+            {
+                isFailed = isFailed || !isFinished;
+                if (--steps == 0)
+                {
+                    if (isFailed) { errorCallback(); } else { finishCallback(); }
+                }
+            };
+
             string gmbOriginCode = string.Empty;
             string gmkOriginCode = string.Empty;
             // The GMB code takes precedence, and GMK is read only when there is no GMB item. An
@@ -1484,11 +1512,12 @@ namespace com.quavalia.fenmero
 
             Transform gmParentTranform = null;   //当前gm的父节点
 
-            if (PavingManager.Instance.FurnitureModeDic.ContainsKey(gmbOriginCode))
+            // A registered part that has since been destroyed reads as null and gives no parent.
+            if (PavingManager.Instance.FurnitureModeDic.ContainsKey(gmbOriginCode) && PavingManager.Instance.FurnitureModeDic[gmbOriginCode] != null)
             {
                 gmParentTranform = PavingManager.Instance.FurnitureModeDic[gmbOriginCode].parent;
             }
-            else if (PavingManager.Instance.FurnitureModeDic.ContainsKey(gmkOriginCode))
+            else if (PavingManager.Instance.FurnitureModeDic.ContainsKey(gmkOriginCode) && PavingManager.Instance.FurnitureModeDic[gmkOriginCode] != null)
             {
                 gmParentTranform = PavingManager.Instance.FurnitureModeDic[gmkOriginCode].parent;
             }
@@ -1508,7 +1537,8 @@ namespace com.quavalia.fenmero
 
                         if (tf == null)
                         {
-                            errorCallback();
+                            report(false);
+                            return;
                         }
 
                         List<Transform> childTransformList = GameUtility.GetChildCollection<Transform>(tf.parent);
@@ -1525,11 +1555,12 @@ namespace com.quavalia.fenmero
 
                         tf.gameObject.SetActive(scheme.IsVisiable);
 
+                        steps++;
                         scheme.GMBFurnitureOperateScheme.GetTextureInfo((mainTexInfo) =>
                         {
                             if (mainTexInfo == null)
                             {
-                                errorCallback();
+                                report(false);
                                 return;
                             }
 
@@ -1560,18 +1591,18 @@ namespace com.quavalia.fenmero
                                 PavingFactory.ChangedSingleTexutre(material, mainTexInfo);
                             }
 
-                            finishCallback();
+                            report(true);
                         });
 
                     }
                     else
                     {
-                        errorCallback();
+                        isFailed = true;
                     }
                 }
 
-                // A GMB-only scheme still reaches the else branch here, so it reports finish once
-                // straight away and once more after its texture step.
+                // The frame part, or its absence, ends this run, so its texture step takes the
+                // run's own count instead of adding one.
                 if (scheme.GMKFurnitureOperateScheme != null && scheme.GMKFurnitureOperateScheme.FurnitureItemModel != null)
                 {
                     string key = scheme.GMKFurnitureOperateScheme.FurnitureItemModel.code;
@@ -1581,7 +1612,8 @@ namespace com.quavalia.fenmero
 
                         if (tf == null)
                         {
-                            errorCallback();
+                            report(false);
+                            return;
                         }
 
                         tf.gameObject.SetActive(scheme.IsVisiable);
@@ -1599,7 +1631,7 @@ namespace com.quavalia.fenmero
                         {
                             if (mainTexInfo == null)
                             {
-                                errorCallback();
+                                report(false);
                                 return;
                             }
 
@@ -1617,18 +1649,18 @@ namespace com.quavalia.fenmero
                                 }
                                 PavingFactory.ChangedSingleTexutre(material, mainTexInfo);
                             }
-                            finishCallback();
+                            report(true);
                         });
 
                     }
                     else
                     {
-                        errorCallback();
+                        report(false);
                     }
                 }
                 else
                 {
-                    finishCallback();
+                    report(true);
                 }
             }
             else
@@ -1669,11 +1701,12 @@ namespace com.quavalia.fenmero
 
                                 if (scheme.GMBFurnitureOperateScheme != null)
                                 {
+                                    steps++;
                                     scheme.GMBFurnitureOperateScheme.GetTextureInfo((mainTexInfo) =>
                                     {
                                         if (mainTexInfo == null)
                                         {
-                                            errorCallback();
+                                            report(false);
                                             return;
                                         }
 
@@ -1703,7 +1736,7 @@ namespace com.quavalia.fenmero
                                             PavingFactory.ChangedSingleTexutre(material, mainTexInfo);
                                         }
 
-                                        finishCallback();
+                                        report(true);
                                     });
                                 }
 
@@ -1732,11 +1765,12 @@ namespace com.quavalia.fenmero
 
                                 if (scheme.GMKFurnitureOperateScheme != null)
                                 {
+                                    steps++;
                                     scheme.GMKFurnitureOperateScheme.GetTextureInfo((mainTexInfo) =>
                                     {
                                         if (mainTexInfo == null)
                                         {
-                                            errorCallback();
+                                            report(false);
                                             return;
                                         }
 
@@ -1757,7 +1791,7 @@ namespace com.quavalia.fenmero
                                             PavingFactory.ChangedSingleTexutre(material, mainTexInfo);
                                         }
 
-                                        finishCallback();
+                                        report(true);
                                     });
                                 }
 
@@ -1766,13 +1800,14 @@ namespace com.quavalia.fenmero
                             }
                         }
 
-                        // Finish is reported here whether or not a recorder was found, in addition
-                        // to the reports from the texture steps.
+                        // This run ends here whether or not a recorder was found; the scheme reports
+                        // when its texture steps have ended too.
                         GameUtility.SaveDestory(go);
-                        if (finishCallback != null)
-                        {
-                            finishCallback();
-                        }
+                        report(true);
+                    }
+                    else
+                    {
+                        report(false);
                     }
                 });
             }
