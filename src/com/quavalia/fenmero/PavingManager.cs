@@ -1283,9 +1283,10 @@ namespace com.quavalia.fenmero
 
                         foreach (Transform child in childList)
                         {
-                            // The loaded "Skybox" children are copied under skyParent. The item
-                            // named by the code is taken from the "Furniture" branch, and it is
-                            // textured after it joins the original's parent.
+                            // The loaded "Skybox" children are copied under skyParent, when the
+                            // room has one. The item named by the code is taken from the
+                            // "Furniture" branch, and it is textured after it joins the original's
+                            // parent.
                             if (child.name == "Skybox" && skyParent != null)
                             {
                                 List<Transform> skyboxChildTransformList = GameUtility.GetChildCollection<Transform>(child);
