@@ -92,6 +92,19 @@ public class SceneJobTests : IDisposable
         Assert.Contains("Main Camera: camera fov 60, rotation (0.0, 0.0, 0.0)", scene);
     }
 
+    // A scene file missing on the server is asked for once; the failure reaches the user as a toast.
+    [Fact]
+    public void AMissingSceneFileIsAskedForOnceAndTheUserIsTold()
+    {
+        PlayerProcess player = Home();
+        File.Delete(Path.Combine(server.DataDir, "files/scene_asset/kt01.bundle"));
+        player.Do("click PrefabSenceItem");
+        player.ShowUntil("Content: label \"下载失败，找不到资源文件\"");
+        player.Do("wait 1");
+        player.Show();
+        Assert.Single(Regex.Matches(server.Output, "kt01.bundle -> 404"));
+    }
+
     [Fact]
     public void AVisitorClickingASceneIsAskedToRegister()
     {

@@ -133,8 +133,17 @@ namespace com.quavalia.fenmero
 				}
                 else
                 {
-                    // An error or an empty result reissues the same request on the same client. No
-                    // retry limit applies here.
+                    // An error (a missing file, an unreachable host) is not retried: it reaches the
+                    // caller as progress -1. A cancel by ClearWebClientList only ends the request.
+                    if (e.Error != null)
+                    {
+                        if (!e.Cancelled && onProgress != null)
+                        {
+                            onProgress(-1); //下载失败
+                        }
+                        return;
+                    }
+                    // An empty result reissues the same request on the same client.
                     count = 0;
                     webClient.CancelAsync(); //取消请求
 					webClient.DownloadDataAsync(new Uri(url)); //重新请求
