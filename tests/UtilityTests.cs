@@ -111,6 +111,36 @@ public class UtilityTests : IDisposable
         Assert.Empty(DownloadManager.Instance.WaitingTask);
     }
 
+    [Fact]
+    public void TwoLoadsOfOneUrlAtOnceFetchItOnceAndBothGetIt()
+    {
+        string server = Path.Combine(dir, "server"), local = Path.Combine(dir, "b.txt");
+        Directory.CreateDirectory(server);
+        File.WriteAllText(Path.Combine(server, "b.txt"), "hello");
+        int fetched = 0;
+        var got = new WWW[2];
+        AssetUtility.LoadFromCacheOrDownloadImmediate("file://" + server + "/b.txt", local, w => got[0] = w, null, () => fetched++);
+        AssetUtility.LoadFromCacheOrDownloadImmediate("file://" + server + "/b.txt", local, w => got[1] = w, null, () => fetched++);
+        FramesUntil(() => got[0] != null && got[1] != null);
+        Assert.Equal((1, "hello", "hello"), (fetched, got[0].text, got[1].text));
+    }
+
+    // An image URL with a width (OSS resizing) is cached as <name>_<width><ext>, whatever the width's digits.
+    [Fact]
+    public void EachWidthOfAnImageUrlHasItsOwnCacheFile()
+    {
+        using ServerProcess server = ServerProcess.Start();
+        string cache = Path.Combine(dir, "cache") + "/";
+        Directory.CreateDirectory(cache);
+        var got = new List<Texture2D>();
+        foreach (string width in new[] { "1000", "1001", "20" })
+            AssetUtility.LoadImageImmediate(cache, server.BaseUrl + "/files/image/texture/floor-oak-thumb.png?imageView2/0/w/" + width, got.Add);
+        FramesUntil(() => got.Count == 3);
+        Assert.DoesNotContain(null, got);
+        Assert.Equal(new[] { "floor-oak-thumb_1000.png", "floor-oak-thumb_1001.png", "floor-oak-thumb_20.png" },
+            Directory.GetFiles(cache).Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal));
+    }
+
     // ---- texture caches ----
 
     [Fact]

@@ -373,9 +373,8 @@ namespace com.quavalia.fenmero
 				string noSizeUrl = url.Substring (0,ossIndex);
 				string noExt = System.IO.Path.GetFileNameWithoutExtension(noSizeUrl);
 				string noDir = System.IO.Path.GetExtension (noSizeUrl);
-				// At least three characters must follow the marker, or Substring throws. Widths
-				// with more digits keep only their first three.
-				string sizeStr = url.Substring (ossIndex + ossLen, 3);
+				// The width is all that follows the last "/", whatever its number of digits.
+				string sizeStr = url.Substring (lastIndex + 1);
 				fileName = noExt + '_' + sizeStr + noDir;
 			} 
             else 
@@ -467,10 +466,16 @@ namespace com.quavalia.fenmero
 				}
 
 				//如果urlist已经存在url表示已经在下载task执行队列中，不再执行。
+				// Such a load waits for that fetch to end, then reads the file it cached.
 				if (_urlList.Contains(url)) {
-					yield return null;
+					while (_urlList.Contains(url)) {
+						yield return null;
+					}
+					path = FileUtility.AddFileProtocoPrefixTo (localPath);
+					isWrite = false;
+				} else {
+					_urlList.Add(url);
 				}
-				_urlList.Add(url);
 			} else {
 				//如果缓存过直接返回
 				path = FileUtility.AddFileProtocoPrefixTo (localPath);
