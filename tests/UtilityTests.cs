@@ -190,6 +190,27 @@ public class UtilityTests : IDisposable
         Assert.True(FileUtility.IsCached(FileUtility.AddFileProtocoPrefixTo(png)));
     }
 
+    // A file URL names the same file as its path for writing to and deleting from the cache too.
+    [Fact]
+    public void WriteToCacheAndDeleteTakeAFileUrl()
+    {
+        string png = Path.Combine(dir, "d.png");
+        FileUtility.WriteToCache(FileUtility.AddFileProtocoPrefixTo(png), new byte[] { 4 });
+        Assert.Equal(new byte[] { 4 }, File.ReadAllBytes(png));
+        FileUtility.Delete(FileUtility.AddFileProtocoPrefixTo(png));
+        Assert.False(File.Exists(png));
+    }
+
+    // An object that cannot be written as JSON leaves the file it would have replaced as it was.
+    [Fact]
+    public void AnObjectThatCannotBeSavedLeavesTheFileAsItWas()
+    {
+        string file = Path.Combine(dir, "login.json");
+        FileUtility.SaveObjectToJsonFile(file, new Dictionary<string, string> { ["mobile"] = "139" });
+        Assert.ThrowsAny<Exception>(() => FileUtility.SaveObjectToJsonFile(file, new Dictionary<string, Vector3> { ["at"] = Vector3.one }));
+        Assert.Contains("\"139\"", File.ReadAllText(file));
+    }
+
     [Fact]
     public void TheFilePrefixFollowsThePlatform()
     {

@@ -73,14 +73,16 @@ namespace com.quavalia.fenmero
 				return default(T);
 			}
 
-			T data = JsonMapper.ToObject<T>(reader.ReadToEnd());
+			string text = reader.ReadToEnd();
+			// The file is closed before parsing, so malformed JSON leaves no handle open.
+			reader.Close();
+
+			T data = JsonMapper.ToObject<T>(text);
 
             if (data == null)
             {
                 Debug.LogError("Cannot read data from: " + path);
             }
-
-			reader.Close();
 
 			return data;
 		}
@@ -97,6 +99,9 @@ namespace com.quavalia.fenmero
 				return;
 			}
 
+			// The object is serialized before the file is opened, so a failure leaves the file as it was.
+			string jsonStr = JsonFormatter.PrettyPrint(JsonMapper.ToJson(obj));
+
 			TextWriter writer = new StreamWriter(path);
 
 			if (writer == null)
@@ -104,8 +109,6 @@ namespace com.quavalia.fenmero
 				Debug.LogError("Cannot write to: " + path);
 				return;
 			}
-
-			string jsonStr = JsonFormatter.PrettyPrint(JsonMapper.ToJson(obj));
 
             writer.Write(jsonStr);
 
@@ -175,7 +178,7 @@ namespace com.quavalia.fenmero
 		{
 			if (IsCached(path))
 			{
-				File.Delete(path);
+				File.Delete(DeleteFileProtocoPrefixFrom(path));
 			}
 		}
 
@@ -216,7 +219,7 @@ namespace com.quavalia.fenmero
 			if (!string.IsNullOrEmpty(Path.GetExtension(path)) && !IsCached(path))
 			{
 				//如果拓展名不为空，并且文件在指定路径中不存在，就把下载的数据写到指定路径中
-				File.WriteAllBytes(path, bytes); 
+				File.WriteAllBytes(DeleteFileProtocoPrefixFrom(path), bytes); 
 			}
 		}
 
