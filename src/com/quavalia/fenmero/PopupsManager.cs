@@ -85,19 +85,21 @@ namespace com.quavalia.fenmero
 			// open the toast is dropped rather than queued.
 			if (Show(PopupsType.ToastWithoutImage, string.Empty, text))
 			{
-				CoroutineManager.Excute(_DelayClose(duration));
+				CoroutineManager.Excute(_DelayClose(duration, _lastShowObject));
 			}
 		}
 
 		/// <summary>
-		/// This closes whatever popup is current when the delay ends, not necessarily the toast
-		/// that started it, so a popup opened after the toast closed by other means would be closed
-		/// early.
+		/// This closes the toast that started it, if it is still the current popup when the delay
+		/// ends; a popup opened after the toast closed by other means stays open.
 		/// </summary>
-		private static IEnumerator _DelayClose(float duration)
+		private static IEnumerator _DelayClose(float duration, GameObject toast)
 		{
 			yield return new WaitForSeconds(duration);
-			Close();
+			if (_lastShowObject == toast)
+			{
+				Close();
+			}
 		}
 
 		/// <summary>
@@ -109,7 +111,9 @@ namespace com.quavalia.fenmero
 			// pushed onto the existing box below; this lets callers invoke it repeatedly as
 			// progress arrives.
 			Show(PopupsType.ProgressBarWithoutText, string.Empty, string.Empty, value);
-			if (_lastMessageBox != null)
+			// Another popup that is open instead of the bar is left as it is.
+			bool isBar = _lastShowObject != null && _lastShowObject.name == PopupsType.ProgressBarWithoutText.ToString();
+			if (isBar)
 			{
 				_lastMessageBox.SliderValue = value;
 			}
@@ -117,7 +121,10 @@ namespace com.quavalia.fenmero
 			// report exactly 1.
 			if (value > 0.97f)
 			{
-				Close();
+				if (isBar)
+				{
+					Close();
+				}
 				if (onDone != null)
 				{
 					onDone();
@@ -131,7 +138,9 @@ namespace com.quavalia.fenmero
 		public static void ShowProgerssBar(string title, string text, float value, Action onDone = null)
 		{
 			Show(PopupsType.ProgressBar, title, text, value);
-			if (_lastMessageBox != null)
+			// Another popup that is open instead of the bar (an alert, a confirm) is left as it is.
+			bool isBar = _lastShowObject != null && _lastShowObject.name == PopupsType.ProgressBar.ToString();
+			if (isBar)
 			{
 				_lastMessageBox.Title = title;
 				_lastMessageBox.Content = text;
@@ -141,7 +150,10 @@ namespace com.quavalia.fenmero
 			// 0.975 finishes that bar but not this one.
 			if (value > 0.979999f)
 			{
-				Close();
+				if (isBar)
+				{
+					Close();
+				}
 				if (onDone != null)
 				{
 					onDone();
