@@ -226,6 +226,13 @@ public class UtilityTests : IDisposable
         });
     }
 
+    [Fact]
+    public void AMacReportsItselfAsAPcLikeWindows()
+    {
+        foreach (string platform in new[] { "OSXPlayer", "OSXEditor", "WindowsPlayer" })
+            OnPlatform(platform, () => Assert.Equal("pc", SystemInfoUtility.DeviceType));
+    }
+
     // ---- time and text ----
 
     [Fact]

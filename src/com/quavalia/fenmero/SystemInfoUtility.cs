@@ -21,7 +21,7 @@ namespace com.quavalia.fenmero
 				}
 				else if(Application.platform == RuntimePlatform.OSXEditor ||Application.platform == RuntimePlatform.OSXPlayer)
 				{
-					return "android";
+					return "pc";
 				}
 				else if(Application.platform == RuntimePlatform.Android)
 				{
