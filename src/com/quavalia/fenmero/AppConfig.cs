@@ -60,7 +60,7 @@ namespace com.quavalia.fenmero
             get
             {
                 // Mobile builds keep installers under persistent data. Desktop builds use the
-                // user's Desktop, joined with a backslash rather than "/".
+                // user's Desktop.
                 string directory = string.Empty;
                 if (Application.isMobilePlatform)
                 {
@@ -68,7 +68,7 @@ namespace com.quavalia.fenmero
                 }
                 else
                 {
-                    directory = Environment.GetFolderPath(Environment.SpecialFolder.Desktop)+"\\";
+                    directory = Environment.GetFolderPath(Environment.SpecialFolder.Desktop)+"/";
 
                 }
                 if (!Directory.Exists(directory))

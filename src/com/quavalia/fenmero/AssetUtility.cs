@@ -498,15 +498,17 @@ namespace com.quavalia.fenmero
             }
             var www = new WWW(path);
 
-            yield return www;
-
+            // Progress is reported once a frame while the request runs.
             while (!www.isDone)
             {
                 if (onProgress != null)
                 {
                     onProgress(www.progress);
                 }
+                yield return null;
             }
+
+            yield return www;
 
 			// Progress 1 is reported even when the load failed.
 			if (onProgress != null)

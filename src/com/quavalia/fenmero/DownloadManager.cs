@@ -36,15 +36,18 @@ namespace com.quavalia.fenmero
                 Task currentTask = WaitingTask[taskIdx];
                 taskIdx++;
                 if (ProcessingTask.Contains(currentTask)) continue;
-                // Each start adds another finish handler. The handler removes the task from both
-                // lists and frees unused assets.
-                currentTask.onFinished += (value) =>
+                // Each start adds a finish handler that detaches itself. The handler removes the
+                // task from both lists and frees unused assets.
+                Task.FinishedHandler onFinished = null;
+                onFinished = (value) =>
                 {
+                    currentTask.onFinished -= onFinished;
                     WaitingTask.Remove(currentTask);
                     ProcessingTask.Remove(currentTask);
 
                     Resources.UnloadUnusedAssets();
                 };
+                currentTask.onFinished += onFinished;
                 currentTask.Start();
                 ProcessingTask.Add(currentTask);
             }
