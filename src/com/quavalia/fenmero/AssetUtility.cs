@@ -133,8 +133,17 @@ namespace com.quavalia.fenmero
 				}
                 else
                 {
-                    // An error or an empty result reissues the same request on the same client. No
-                    // retry limit applies here.
+                    // An error (a missing file, an unreachable host) is not retried: it reaches the
+                    // caller as progress -1. A cancel by ClearWebClientList only ends the request.
+                    if (e.Error != null)
+                    {
+                        if (!e.Cancelled && onProgress != null)
+                        {
+                            onProgress(-1); //下载失败
+                        }
+                        return;
+                    }
+                    // An empty result reissues the same request on the same client.
                     count = 0;
                     webClient.CancelAsync(); //取消请求
 					webClient.DownloadDataAsync(new Uri(url)); //重新请求
@@ -364,9 +373,8 @@ namespace com.quavalia.fenmero
 				string noSizeUrl = url.Substring (0,ossIndex);
 				string noExt = System.IO.Path.GetFileNameWithoutExtension(noSizeUrl);
 				string noDir = System.IO.Path.GetExtension (noSizeUrl);
-				// At least three characters must follow the marker, or Substring throws. Widths
-				// with more digits keep only their first three.
-				string sizeStr = url.Substring (ossIndex + ossLen, 3);
+				// The width is all that follows the last "/", whatever its number of digits.
+				string sizeStr = url.Substring (lastIndex + 1);
 				fileName = noExt + '_' + sizeStr + noDir;
 			} 
             else 
@@ -458,10 +466,16 @@ namespace com.quavalia.fenmero
 				}
 
 				//如果urlist已经存在url表示已经在下载task执行队列中，不再执行。
+				// Such a load waits for that fetch to end, then reads the file it cached.
 				if (_urlList.Contains(url)) {
-					yield return null;
+					while (_urlList.Contains(url)) {
+						yield return null;
+					}
+					path = FileUtility.AddFileProtocoPrefixTo (localPath);
+					isWrite = false;
+				} else {
+					_urlList.Add(url);
 				}
-				_urlList.Add(url);
 			} else {
 				//如果缓存过直接返回
 				path = FileUtility.AddFileProtocoPrefixTo (localPath);
@@ -484,15 +498,17 @@ namespace com.quavalia.fenmero
             }
             var www = new WWW(path);
 
-            yield return www;
-
+            // Progress is reported once a frame while the request runs.
             while (!www.isDone)
             {
                 if (onProgress != null)
                 {
                     onProgress(www.progress);
                 }
+                yield return null;
             }
+
+            yield return www;
 
 			// Progress 1 is reported even when the load failed.
 			if (onProgress != null)
