@@ -52,15 +52,12 @@ public class ViewEditPwd : ViewFrame.BaseView {
 	{
 		string comfirmpwd =  mComfirmPasswordInput.value;
 		string pwd = mPasswordInput.value;
-		System.Text.RegularExpressions.Regex regPwd = new System.Text.RegularExpressions.Regex(@"^[A-Za-z0-9]+");
-		if (!regPwd.IsMatch (pwd)) {
-			if(pwd.Length<=6||pwd.Length>=16)
-			{
-				PopupsManager.ShowAlert(text:"密码有误,请重新输入",buttonText:"知道了",callback:()=>{
-					PopupsManager.Close();
-				});
-				return;
-			}
+		System.Text.RegularExpressions.Regex regPwd = new System.Text.RegularExpressions.Regex(@"^[A-Za-z0-9]+$");
+		if (!regPwd.IsMatch (pwd) || pwd.Length<=6||pwd.Length>=16) {
+			PopupsManager.ShowAlert(text:"密码有误,请重新输入",buttonText:"知道了",callback:()=>{
+				PopupsManager.Close();
+			});
+			return;
 		}
 		// This check runs before the network test, so a mismatch is reported even when offline.
 		if (!pwd.Equals(comfirmpwd)) {

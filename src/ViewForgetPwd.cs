@@ -117,15 +117,12 @@ public class ViewForgetPwd : ViewFrame.BaseView {
 				return;
 			}
 		}
-		System.Text.RegularExpressions.Regex regPwd = new System.Text.RegularExpressions.Regex(@"^[A-Za-z0-9]+");
-		if (!regPwd.IsMatch (pwd)) {
-			if(pwd.Length<=6||pwd.Length>=16)
-			{
-				PopupsManager.ShowAlert(text:"密码有误,请重新输入",buttonText:"知道了",callback:()=>{
-					PopupsManager.Close();
-				});
-				return;
-			}
+		System.Text.RegularExpressions.Regex regPwd = new System.Text.RegularExpressions.Regex(@"^[A-Za-z0-9]+$");
+		if (!regPwd.IsMatch (pwd) || pwd.Length<=6||pwd.Length>=16) {
+			PopupsManager.ShowAlert(text:"密码有误,请重新输入",buttonText:"知道了",callback:()=>{
+				PopupsManager.Close();
+			});
+			return;
 		}
 		if (!pwd.Equals(comfirmpwd)) {
 			PopupsManager.ShowAlert(text:"密码不一致,请重新输入",buttonText:"知道了",callback:()=>{

@@ -153,17 +153,14 @@ public class ViewRegister : BaseView
             return;
         }
 
-        Regex regex1 = new Regex("^[A-Za-z0-9]+");
-        if (!(regex1.IsMatch(pwd)))
+        Regex regex1 = new Regex("^[A-Za-z0-9]+$");
+        if (!(regex1.IsMatch(pwd)) || pwd.Length <= 6 || pwd.Length >= 16)
         {
-            if (pwd.Length <= 6 || pwd.Length >= 16)
+            PopupsManager.ShowAlert("密码有误,请重新输入", "知道了", () =>
             {
-                PopupsManager.ShowAlert("密码有误,请重新输入", "知道了", () =>
-                {
-                    PopupsManager.Close();
-                });
-                return;
-            }
+                PopupsManager.Close();
+            });
+            return;
         }
 
         if (!(pwd.Equals(comfirmPwd)))

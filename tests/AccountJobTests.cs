@@ -105,6 +105,13 @@ public class AccountJobTests : IDisposable
         player.ShowUntilGone("获取成功");
         string code = server.SmsCode("13900000003", "register");
 
+        // A password is 7 to 15 letters and digits: a short one, or one with a symbol, is refused.
+        foreach (string bad in new[] { "abc", "abc1234!" })
+        {
+            player.Do("type PasswordInput " + bad, "type ComfirmPasswordInput " + bad, "type VCodeInput " + code, "click BtnReg");
+            Assert.Contains("Content: label \"密码有误,请重新输入\"", player.ShowUntil("[AlertWithoutTitle]"));
+            player.Do("click Yes");
+        }
         player.Do("type PasswordInput abc1234", "type ComfirmPasswordInput abc1235", "type VCodeInput " + code, "click BtnReg");
         Assert.Contains("Content: label \"密码不一致,请重新输入\"", player.ShowUntil("[AlertWithoutTitle]"));
         player.Do("click Yes", "type ComfirmPasswordInput abc1234", "type VCodeInput " + (code == "000000" ? "111111" : "000000"), "click BtnReg");
@@ -132,7 +139,9 @@ public class AccountJobTests : IDisposable
         player.ShowUntil("获取成功，系统正在发送验证码，请稍后!");
         player.ShowUntilGone("获取成功");
         string code = server.SmsCode("13900000004", "forget");
-        player.Do("type VCodeInput " + code, "type PasswordInput xyz98765", "type ComfirmPasswordInput xyz98765", "click BtnCommit");
+        player.Do("type VCodeInput " + code, "type PasswordInput xyz", "type ComfirmPasswordInput xyz", "click BtnCommit");
+        Assert.Contains("Content: label \"密码有误,请重新输入\"", player.ShowUntil("[AlertWithoutTitle]"));
+        player.Do("click Yes", "type PasswordInput xyz98765", "type ComfirmPasswordInput xyz98765", "click BtnCommit");
         player.ShowUntil("Content: label \"修改成功\"");
         player.Do("click Yes");
         Assert.DoesNotContain("[ViewForgetPwd", player.ShowUntilGone("[AlertWithoutTitle]"));
@@ -149,6 +158,9 @@ public class AccountJobTests : IDisposable
         string screen = first.ShowUntil("[ViewUserCenter(Clone)]");
         Assert.Contains("MobileLabel: label \"13900000005\"", screen);
         Assert.Contains("VersionLabel: label \"v 1.0.0\"", screen);
+        first.Do("click EditPwdContainer", "type PasswordInput new1234!", "type ComfirmPasswordInput new1234!", "click BtnCommit");
+        Assert.Contains("Content: label \"密码有误,请重新输入\"", first.ShowUntil("[AlertWithoutTitle]"));
+        first.Do("click Yes");
         foreach (string password in new[] { "new12345", "new67890" })
         {
             first.Do("click EditPwdContainer", "type PasswordInput " + password, "type ComfirmPasswordInput " + password, "click BtnCommit");
