@@ -139,10 +139,10 @@ public class FurntureCompose : BaseView
         {
             ModelManager.GetFurnitureListByParentFurnitureAndFurnitureType(FurnitureType.UNIT, mCurParentFurnitureItemModel, (List<FurnitureItemModel> furnitureList) => 
             {
-                // An empty table is built here, but execution continues and the loop below
-                // dereferences the null list.
+                // A missing list builds an empty table and numbers nothing.
                 if (furnitureList == null) {
                     InitializeFurnitureItemPrefab(new List<FurnitureItemModel>());
+                    return;
                 }
 				List<FurnitureItemModel> list = new List<FurnitureItemModel>();
                 GetFurnitureAllUnitFurniture(true, (List<FurnitureRecordScheme> result) => 

@@ -156,6 +156,11 @@ public class FurntureVisiable : BaseView
             ModelManager.GetFurnitureListByParentFurnitureAndFurnitureType(FurnitureType.UNIT, mCurParentFurnitureItemModel, (List<FurnitureItemModel> furnitureList) => 
             {
 				List<FurnitureItemModel> list = new List<FurnitureItemModel>();
+				// A missing list lists no unit.
+				if (furnitureList == null) {
+					callback(list);
+					return;
+				}
 				// All children are taken, active or not, so hidden units stay listed and can be
 				// shown again.
 				List<FurnitureRecordScheme> furnitureRecordSchemeList = GetFurnitureRecordSchemeList(false);

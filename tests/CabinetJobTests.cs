@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -118,6 +119,14 @@ public class CabinetJobTests : IDisposable
         Assert.EndsWith("at (-0.60, 0.30, 2.80)", Unit(scene, "GDSG-01-B"));
         Assert.EndsWith("at (0.00, 0.30, 2.80)", Unit(scene, "GDSG-01-A"));
         Assert.Equal("", Unit(scene, "GDSG-01-C"));
+
+        // With no unit list from the server (none cached, none served) the panel opens empty, with no error.
+        File.Delete(Path.Combine(player.DataDir, "Data/Server/FurnitureModelResponseModel.json"));
+        File.Delete(Path.Combine(server.DataDir, "catalogue/get_new_model_list.json"));
+        player.Do("click " + Settings + "BtnCompose");
+        server.WaitForLine(l => l.Contains("/get_new_model_list -> 404"));
+        Assert.DoesNotContain("PrefabUnitFurnitureItem", player.ShowUntil(Shown("ViewFurntureComposeSettings"), "the compose panel"));
+        Assert.DoesNotContain("NullReferenceException", player.Errors);
     }
 
     [Fact]
@@ -138,5 +147,13 @@ public class CabinetJobTests : IDisposable
         player.Do("click ViewFurntureVisiable(Clone)/ViewContainer/BtnCommit", "wait 0.5", "click " + Settings + "BtnCompose");
         screen = player.ShowUntil(s => Shown("ViewFurntureComposeSettings")(s) && s.Contains("单元柜 B"), "the compose panel");
         Assert.Equal("单元柜 A, 单元柜 B", Labels(screen, "CheckedFurnitureContainer", "BtnCommit"));
+
+        // With no unit list from the server (none cached, none served) the panel lists no unit, with no error.
+        File.Delete(Path.Combine(player.DataDir, "Data/Server/FurnitureModelResponseModel.json"));
+        File.Delete(Path.Combine(server.DataDir, "catalogue/get_new_model_list.json"));
+        player.Do("click ViewFurntureComposeSettings(Clone)/ViewContainer/BtnCancel", "wait 0.5", "click " + Settings + "BtnVisiable");
+        server.WaitForLine(l => l.Contains("/get_new_model_list -> 404"));
+        Assert.DoesNotContain("PrefabVisibleFurnitureItem", player.ShowUntil(Shown("ViewFurntureVisiable"), "the visibility panel"));
+        Assert.DoesNotContain("NullReferenceException", player.Errors);
     }
 }
