@@ -337,7 +337,8 @@ public class MessageBox : MonoBehaviour
 	public void LogoutBtnEven()
 	{
 		UIEventListener.Get(_buttonYes.gameObject).onClick = null;
-		UIEventListener.Get(_buttonNo.gameObject).onClick = null;
+		if(_buttonNo)
+			UIEventListener.Get(_buttonNo.gameObject).onClick = null;
 	}
 	
 	void SetMessageBox(string content, string yes, Action sureEven)

@@ -15,4 +15,14 @@ public class RuleTests
         ResolutionUtility.SetResolution(true);
         Assert.Equal((1920, 1080, true), (Screen.width, Screen.height, Screen.fullScreen));
     }
+
+    [Fact]
+    public void ClearingTheHandlersOfAnAlertWithNoCancelButtonClearsItsYesButton()
+    {
+        GameObject alert = Object.Instantiate(Resources.Load<GameObject>("Popups/AlertWithoutTitle"));
+        MessageBox box = alert.GetComponent<MessageBox>();
+        box.SureEvent = () => { };
+        box.LogoutBtnEven();
+        Assert.Null(UIEventListener.Get(alert.transform.Find("Yes").gameObject).onClick);
+    }
 }
