@@ -8,9 +8,8 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
     private static T _instance;
     private static readonly object _lock = new object();
     /// <summary>
-    /// The static is per closed type T. It is set by any instance's OnDestroy, not only on quit.
-    /// After that, Instance returns null for the rest of the app's life, even after a scene change
-    /// destroys a scene-placed instance.
+    /// The static is per closed type T. It is set when the application quits; after that, Instance
+    /// returns null. An instance destroyed by a scene change is found or made again.
     /// </summary>
     public static bool _applicationIsQuitting = false;
 
@@ -61,7 +60,7 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
         }
     }
 
-    public void OnDestroy()
+    public void OnApplicationQuit()
     {
         _applicationIsQuitting = true;
     }

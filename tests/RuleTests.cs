@@ -16,6 +16,18 @@ public class RuleTests
         Assert.Equal((1920, 1080, true), (Screen.width, Screen.height, Screen.fullScreen));
     }
 
+    public class PlacedSingleton : Singleton<PlacedSingleton> { }
+
+    [Fact]
+    public void ASingletonPlacedInTheSceneIsFoundAndAfterItIsDestroyedMadeAgain()
+    {
+        PlacedSingleton placed = new GameObject("Placed").AddComponent<PlacedSingleton>();
+        Assert.Same(placed, PlacedSingleton.Instance);
+        Object.Destroy(placed.gameObject);
+        StandIn.RunFrame(1 / 60f);
+        Assert.NotNull(PlacedSingleton.Instance);
+    }
+
     [Fact]
     public void ClearingTheHandlersOfAnAlertWithNoCancelButtonClearsItsYesButton()
     {
