@@ -135,7 +135,7 @@ public class PanoramaCameraController : MonoBehaviour
             // 0.02 turns drag units into degrees; with XSpeed 100, a 10 unit drag yaws by 20
             // degrees.
             mXDeg -= TouchManager.SoloDragDelta.x * XSpeed * 0.02f;
-            mXDeg -= 360f;
+            mXDeg %= 360f;
 
             mYDeg += TouchManager.SoloDragDelta.y * YSpeed * 0.02f;
 
@@ -197,12 +197,13 @@ public class PanoramaCameraController : MonoBehaviour
             transform.rotation = Quaternion.Lerp(transform.rotation, rotation, Damping * Time.deltaTime);
             DebugLog.Log("360Camera x = " + rotation.x + "  y = " + rotation.y);
         }
-        // Syncs the desired rotation to the present one so manual control resumes from here
-        // without snapping back.
+        // Syncs the desired rotation, yaw and signed pitch to the present one so manual control
+        // resumes from here without snapping back.
         mCurrentRotation = transform.rotation;
         mDesiredRotation = transform.rotation;
 
         mXDeg = mDesiredRotation.eulerAngles.y;
+        mYDeg = mDesiredRotation.eulerAngles.x > 180 ? mDesiredRotation.eulerAngles.x - 360 : mDesiredRotation.eulerAngles.x;
     }
 
     private void _AutoRotate()

@@ -76,6 +76,7 @@ public class PlatformTests : IDisposable
     }
 
     static float Yaw(Transform t) { return t.rotation.eulerAngles.y; }
+    static float Apart(float a, float b) { return Math.Abs((a - b + 540f) % 360f - 180f); }
 
     const string Cameras = "Room\n  Main Camera : {tag=MainCamera} Camera PanoramaCameraController\n"
         + "  360 Camera : {tag=360Camera} Camera PanoramaCameraController\n  Area : Transform {localPosition=(10,0,0)}\n";
@@ -105,6 +106,41 @@ public class PlatformTests : IDisposable
         Frames(8);
         Assert.InRange(Yaw(room.Find("Main Camera")), 88f, 92f);
         Assert.InRange(Yaw(room.Find("360 Camera")), 88f, 92f);
+    }
+
+    [Fact]
+    public void ALongSlowDragTurnsByEveryStep()
+    {
+        Transform main = Build(Cameras).Find("Main Camera");
+        Frames(0.1f);
+        Vector2 a = new Vector2(Screen.width / 2f, Screen.height / 2f);
+        Fingers(TouchPhase.Began, true, a);
+        for (int i = 1; i <= 20000; i++) Fingers(TouchPhase.Moved, true, a + new Vector2(i, 0));
+        Fingers(TouchPhase.Ended, true, a + new Vector2(20000, 0));
+        StandIn.SetTouches();
+        Frames(4);
+        // 1 px a frame to the right turns the yaw by -0.2 degrees a frame: -4000 degrees in all, i.e. 320.
+        Assert.InRange(Apart(Yaw(main), 320f), 0f, 1f);
+    }
+
+    [Fact]
+    public void AfterTurningToAnAreaBelowOrAboveADragKeepsThePitch()
+    {
+        foreach (float y in new[] { -10f, 10f })
+        {
+            Transform room = Build(Cameras.Replace("(10,0,0)", "(10," + y + ",0)")), main = room.Find("Main Camera");
+            Frames(0.1f);
+            AppConfig.CurrentAreaTransform = room.Find("Area");
+            AppConfig.IsEnableMoveAreaShow = true;
+            Frames(8);
+            AppConfig.IsEnableMoveAreaShow = false;
+            float pitch = main.rotation.eulerAngles.x;
+            Assert.InRange(Apart(pitch, -Math.Sign(y) * 45f), 0f, 2f);
+            Drag(10, 0);
+            Frames(4);
+            Assert.InRange(Apart(main.rotation.eulerAngles.x, pitch), 0f, 1f);
+            StandIn.Reset();
+        }
     }
 
     [Fact]
