@@ -333,8 +333,10 @@ public class ViewWholeFurnitureSelect : BaseView
     private void OnFurnitureItemToggleClick(FurnitureItemModel furniture)
     {
 
-        // The texture already stored in the scheme stays there until a texture item is clicked.
+        // A texture picked for the previous piece is dropped; the new piece has none until a texture
+        // item is clicked.
         mFurnitureOperateScheme.FurnitureItemModel = furniture;
+        mFurnitureOperateScheme.TextureMaterial = null;
         //初始化纹理
         InitializeTextureItemPrefab(furniture);
     }

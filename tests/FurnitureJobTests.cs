@@ -77,6 +77,23 @@ public class FurnitureJobTests : IDisposable
     }
 
     [Fact]
+    public void ATexturePickedForOnePieceIsNotLaidOnAPieceOfAnotherMaterialGroup()
+    {
+        // The long TV cabinet in the handles' material group here.
+        InLivingRoom(dir => File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(dir, "catalogue")).FullName, "get_new_model_list.json"),
+            File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data/catalogue/get_new_model_list.json"))
+                .Replace("\"material_group_id\": \"1\", \"asset_name\": \"gdsg-01-2.bundle\"", "\"material_group_id\": \"2\", \"asset_name\": \"gdsg-01-2.bundle\"")));
+        player.Do("click PrefabFurnitureTypeItem");
+        player.ShowUntil(s => Regex.Matches(s, "PrefabTextureItem: toggle off").Count == 3, "three swatches");
+        player.Do("click PrefabTextureItem", "click PrefabFurnitureItem");
+        player.UntilOnDisk("Asset/Furniture/gdsg-01-2.bundle");
+        player.ShowUntilGone("DownloadLabel");
+        player.Do("click PrefabFurnitureItem", "wait 0.5", "click " + Whole + "BtnCommit");
+        string room = RoomUntil("GDSG-01-B: material gdsg-01-b (");
+        Assert.Contains("GDSG-01-B: material gdsg-01-b (AC/Lightmapped/Diffuse), texture none", room);
+    }
+
+    [Fact]
     public void AFloorHotspotSwapsTheFloorAndADoorHotspotTexturesEveryPanelAndSwapsItsHandles()
     {
         InLivingRoom();
