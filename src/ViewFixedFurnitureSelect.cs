@@ -14,13 +14,13 @@ public class ViewFixedFurnitureSelect : ViewFrame.BaseView {
 	private FurnitureItemModel mCurFurniture;
 
 	/// <summary>
-	/// Holds the furniture the popup describes. InitializeFurniture does nothing while this is
-	/// null.
+	/// Holds the furniture the popup describes; setting it fills the name and size labels, so assign
+	/// it after Start has found them. InitializeFurniture does nothing while this is null.
 	/// </summary>
 	public FurnitureItemModel Furniture
 	{
 		get{ return mCurFurniture; }
-		set{ mCurFurniture = value; }
+		set{ mCurFurniture = value; InitializeFurniture(); }
 	}
 
 	protected override void SetViewID () {

@@ -29,6 +29,17 @@ public class RuleTests
     }
 
     [Fact]
+    public void TheFixedFurniturePopupShowsTheNameAndSizeOfTheFurnitureItIsGiven()
+    {
+        GameObject popup = Object.Instantiate(StandIn.ParseLayout("ViewFixedFurnitureSelect : ViewFixedFurnitureSelect\n"
+            + "  LabelCabinet : ViewWidget UILabel\n  LabelSize : ViewWidget UILabel\n")[0]);
+        StandIn.RunFrame(1 / 60f);
+        popup.GetComponent<ViewFixedFurnitureSelect>().Furniture = new FurnitureItemModel { model_name = "现代电视柜", depth = "400", width = "1800", height = "600" };
+        Assert.Equal("现代电视柜", popup.transform.Find("LabelCabinet").GetComponent<UILabel>().text);
+        Assert.Equal("尺寸: 深 400mm x 宽 1800mm x 高 600mm ", popup.transform.Find("LabelSize").GetComponent<UILabel>().text);
+    }
+
+    [Fact]
     public void ClearingTheHandlersOfAnAlertWithNoCancelButtonClearsItsYesButton()
     {
         GameObject alert = Object.Instantiate(Resources.Load<GameObject>("Popups/AlertWithoutTitle"));
