@@ -183,17 +183,11 @@ public class GMCabinetContainer : MonoBehaviour
                 {
                     mGMBFurnitureItemModel = item;
                     SetGMBFurnitureItem(mGMBFurnitureItemModel);
-                    // SetGMBFurnitureItem already builds the GMB swatches, so this second call
-                    // asks for them again.
-                    InitializeGMBTextureItemPrefab(mGMBFurnitureItemModel);
                 }
                 else if (item.code.StartsWith("GMK-"))
                 {
                     mGMKFurnitureItemModel = item;
                     SetGMKFurnitureItem(mGMKFurnitureItemModel);
-                    // As with GMB, SetGMKFurnitureItem already builds these swatches before this
-                    // call.
-                    InitializeGMKTextureItemPrefab(mGMKFurnitureItemModel);
                 }
             }
         }
@@ -364,13 +358,11 @@ public class GMCabinetContainer : MonoBehaviour
                         {
                             mGMBFurnitureItemModel = item;
                             SetGMBFurnitureItem(mGMBFurnitureItemModel);
-                            InitializeGMBTextureItemPrefab(mGMBFurnitureItemModel);
                         }
                         else if (item.code.StartsWith("GMK-"))
                         {
                             mGMKFurnitureItemModel = item;
                             SetGMKFurnitureItem(mGMKFurnitureItemModel);
-                            InitializeGMKTextureItemPrefab(mGMKFurnitureItemModel);
                         }
                     }
                 }
