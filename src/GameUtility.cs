@@ -288,7 +288,7 @@ public class GameUtility : MonoBehaviour
         bool needWrap = label.Wrap(strContent, out resultStr, label.height);
         if (!needWrap)
         {
-            resultStr = resultStr.Substring(0, resultStr.Length - 1);
+            resultStr = resultStr.Substring(0, Math.Max(resultStr.Length - 1, 0));
             resultStr += "...";
             label.text = resultStr;
         }

@@ -133,19 +133,21 @@ public class MaterialItem : MonoBehaviour
         // A colour without a hex value hides the swatch rather than showing a default colour.
         if (colorMaterial != null && !string.IsNullOrEmpty(colorMaterial.color))
         {
+            mColorMaterial.gameObject.SetActive(true);
             mColorMaterial.color = ShaderUtility.HexToColor(colorMaterial.color);
              mColorLabel.text = colorMaterial.pic_name;
         }
         else
         {            
-            // The swatch is hidden but never shown again here, so a card reused for a later scheme
-            // with a colour keeps it hidden.
+            // The swatch is hidden here and shown again above when a card reused for a later
+            // scheme gets a colour.
             mColorMaterial.gameObject.SetActive(false);
         }
 
         MaterialItemModel textureMaterial = scheme.TextureMaterial;
         if (textureMaterial != null)
         {
+            mTextureMaterial.gameObject.SetActive(true);
             textureMaterial.GetThumbnail((Texture2D tex) =>
             {
                 if (tex == null)

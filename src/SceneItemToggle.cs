@@ -122,9 +122,10 @@ public class SceneItemToggle : MonoBehaviour {
 			mProgress = f;
 			DebugLog.Log ("DownloadScene  " + mProgress);
 			// A -1 progress value means the download failed; Uncached clears mIsLoading so a later
-			// click can retry.
+			// click can retry, and the label shows the scene name again.
 			if (mProgress == -1) {
 				PopupsManager.ShowToastShortTime("下载失败，找不到资源文件");
+				mSceneName.text = mRoomScene.GetSceneName ();
 				SetItemStatus(CachedStatus.Uncached);
 			}
 		});

@@ -185,6 +185,8 @@ public class ViewForgetPwd : ViewFrame.BaseView {
 		// after a successful reset.
 		while (mVcodeStatus) {
 			yield return new WaitForSeconds (1);
+			// A reset that succeeded during the wait has already stopped the countdown.
+			if (!mVcodeStatus) break;
 			mCurrentSecond += 1;
 			// For example, after 45 one-second ticks the label reads "15 秒".
 			int current = SECOND - mCurrentSecond;

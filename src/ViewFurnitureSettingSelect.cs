@@ -156,9 +156,9 @@ public class ViewFurnitureSettingSelect : BaseView
                 string yCode = y.code;
 
                 int xyResult = xCode.CompareTo(yCode);
-                // Equal codes never return 0 here, so the order between parts with the same code
-                // is not fixed.
-                return xyResult == 0 ? 1 : xyResult;
+                // Equal codes compare as equal; the order between parts with the same code is not
+                // fixed.
+                return xyResult;
             }));
 
             // Reversing turns the ascending code order into descending, so in each group the part
