@@ -39,6 +39,39 @@ public class RuleTests
         Assert.True(alert != null, "the alert is open");
         Assert.Equal(("提示", "网络错误", 2), (alert.Find("Title").GetComponent<UILabel>().text, alert.Find("Content").GetComponent<UILabel>().text, done));
     }
+
+    public class PlacedSingleton : Singleton<PlacedSingleton> { }
+
+    [Fact]
+    public void ASingletonPlacedInTheSceneIsFoundAndAfterItIsDestroyedMadeAgain()
+    {
+        PlacedSingleton placed = new GameObject("Placed").AddComponent<PlacedSingleton>();
+        Assert.Same(placed, PlacedSingleton.Instance);
+        UnityEngine.Object.Destroy(placed.gameObject);
+        StandIn.RunFrame(1 / 60f);
+        Assert.NotNull(PlacedSingleton.Instance);
+    }
+
+    [Fact]
+    public void TheFixedFurniturePopupShowsTheNameAndSizeOfTheFurnitureItIsGiven()
+    {
+        GameObject popup = UnityEngine.Object.Instantiate(StandIn.ParseLayout("ViewFixedFurnitureSelect : ViewFixedFurnitureSelect\n"
+            + "  LabelCabinet : ViewWidget UILabel\n  LabelSize : ViewWidget UILabel\n")[0]);
+        StandIn.RunFrame(1 / 60f);
+        popup.GetComponent<ViewFixedFurnitureSelect>().Furniture = new FurnitureItemModel { model_name = "现代电视柜", depth = "400", width = "1800", height = "600" };
+        Assert.Equal("现代电视柜", popup.transform.Find("LabelCabinet").GetComponent<UILabel>().text);
+        Assert.Equal("尺寸: 深 400mm x 宽 1800mm x 高 600mm ", popup.transform.Find("LabelSize").GetComponent<UILabel>().text);
+    }
+
+    [Fact]
+    public void ClearingTheHandlersOfAnAlertWithNoCancelButtonClearsItsYesButton()
+    {
+        GameObject alert = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Popups/AlertWithoutTitle"));
+        MessageBox box = alert.GetComponent<MessageBox>();
+        box.SureEvent = () => { };
+        box.LogoutBtnEven();
+        Assert.Null(UIEventListener.Get(alert.transform.Find("Yes").gameObject).onClick);
+    }
 }
 
 // Rules of the data calls (ModelManager, ModelInfo), in process: the endpoint list and the lists come from the files
