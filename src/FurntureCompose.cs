@@ -148,6 +148,8 @@ public class FurntureCompose : BaseView
                 GetFurnitureAllUnitFurniture(true, (List<FurnitureRecordScheme> result) => 
                 {
                     //计算单元家具号
+                    UnitNumDict.Clear();
+                    mCheckedFurnitureList.Clear();
                     int unitNum = 1;
                     foreach (var r in result)
                     {
@@ -158,9 +160,8 @@ public class FurntureCompose : BaseView
                                 f.IsAllowMove = r.IsAllowMove;
                                 f.UnitNumber = unitNum;
                                 f.UnitIndex = unitNum;
-                                // Dictionary.Add throws on a duplicate key, so UnitNumDict must be
-                                // empty before this runs; OnBlackButtonClick clears it when the
-                                // panel closes.
+                                // The numbering starts afresh each time the panel is filled,
+                                // so Dictionary.Add meets no key twice.
                                 UnitNumDict.Add(unitNum, f);
                                 mCheckedFurnitureList.Add(f);
                                 unitNum++;

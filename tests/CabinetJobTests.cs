@@ -128,9 +128,11 @@ public class CabinetJobTests : IDisposable
     [Fact]
     public void ComposeLaysTheNumberedUnitsOutInOrderAndHidesTheRestButAsksForAsManyAsThePieceHolds()
     {
-        AtTheCabinet().Do("click " + Settings + "BtnCompose");
+        // Both tabs opened: each reports back, and the panel is filled anew each time.
+        AtTheCabinet().Do("click PrefabTabUnit#2", "click " + Settings + "BtnCompose");
         string screen = player.ShowUntil(s => Shown("ViewFurntureComposeSettings")(s) && s.Contains("单元柜 C"), "the compose panel");
         Assert.Equal("单元柜 A, 单元柜 B, 单元柜 C", Labels(screen, "CheckedFurnitureContainer", "BtnCommit"));
+        Assert.DoesNotContain("Exception", player.Errors);
 
         // C and A let go of their numbers: one unit left where the TV cabinet holds two.
         player.Do("click PrefabUnitFurnitureItem#3", "click PrefabUnitFurnitureItem#1", "click " + Compose + "BtnCommit");
