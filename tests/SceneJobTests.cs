@@ -275,7 +275,8 @@ R1 : HideWholeFurnitureScheme {HideAreaTypeList=[GYG]}
         Singleton<PavingManager>.Instance.FurnitureModeDic.Clear();
     }
 
-    // A part of a group whose material is missing is left as it is, as a part outside a group is: the room opens.
+    // A part of a group whose material is missing is left as it is, as a part outside a group is, and a room with no
+    // skybox has no reflection areas: the room opens.
     [Fact]
     public void AGroupPartWithoutAMaterialDoesNotStopTheOpening()
     {
@@ -287,7 +288,6 @@ R2
         GDSG-02-A : MeshFilter {m_Mesh=(1,1,1)} Renderer
         GDSG-02-B : MeshFilter {m_Mesh=(1,1,1)} Renderer {sharedMaterial=b}
   Camera.Target
-    Skybox
   Main Camera : Camera");
         Assert.True(new RoomSceneItemModel { code = "R2", scene_name = "R" }.InitScene(room));
         Assert.Equal("AC/Lightmapped/Diffuse", room.transform.Find("R2/GDSG/GDSG-02/GDSG-02-B").GetComponent<Renderer>().sharedMaterial.shader.name);

@@ -196,7 +196,7 @@ namespace com.quavalia.fenmero
             }
 
             //2.查询反射区域
-            var areaRoot = GameUtility.FindChild(skyBox, Constants.sSkybox).transform;
+            var areaRoot = GameUtility.FindChild(skyBox, Constants.sSkybox);
             if (areaRoot == null)
             {
                 callback.Invoke(null);
@@ -205,7 +205,7 @@ namespace com.quavalia.fenmero
 
             //3.遍历筛选合法反射区域的Transform
             var areaList = new List<KeyValuePair<SceneReflectionAreaType, Transform>>();
-            foreach (Transform areaTrasform in areaRoot)
+            foreach (Transform areaTrasform in areaRoot.transform)
             {
                 // Only areas with at least one child are kept; empty ones are skipped.
                 if (areaTrasform.childCount > 0)
