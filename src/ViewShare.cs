@@ -268,6 +268,7 @@ public class ViewShare : BaseView
             if (panorama != null)
             {
                 _saveContainer.SetActive(false);
+                _creatingContainer.SetActive(false);
                 _shareContainer.SetActive(true);
                 // _panorama is set only here. The share buttons live in the share container, which
                 // is shown only on this path, so they run only after a panorama exists.
