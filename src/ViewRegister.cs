@@ -41,13 +41,13 @@ public class ViewRegister : BaseView
         mBtnComeback = GetWidget("BtnComeback");
         if (mBtnComeback != null)
         {
-            mBtnComeback.OnMouseClick += new ViewWidget.onMouseClick(OnComebackClick);
+            mBtnComeback.OnMouseClick += OnComebackClick;
         }
 
         mBtnLogin = GetWidget("BtnLogin");
         if (mBtnLogin != null)
         {
-            mBtnLogin.OnMouseClick += new ViewWidget.onMouseClick(OnLoginClick);
+            mBtnLogin.OnMouseClick += OnLoginClick;
         }
 
         // The login shortcut shows only for visitor sessions, because OnLoginClick does nothing
@@ -62,10 +62,10 @@ public class ViewRegister : BaseView
         }
 
         //Find UIInput
-        mComfirmPasswordInput = GameUtility.FindChild<UIInput>(base.transform, "ComfirmPasswordInput");
-        mPasswordInput = GameUtility.FindChild<UIInput>(base.transform, "PasswordInput");
-        mVCodeInput = GameUtility.FindChild<UIInput>(base.transform, "VCodeInput");
-        mMobileInput = GameUtility.FindChild<UIInput>(base.transform, "MobileInput");
+        mComfirmPasswordInput = GameUtility.FindChild<UIInput>(transform, "ComfirmPasswordInput");
+        mPasswordInput = GameUtility.FindChild<UIInput>(transform, "PasswordInput");
+        mVCodeInput = GameUtility.FindChild<UIInput>(transform, "VCodeInput");
+        mMobileInput = GameUtility.FindChild<UIInput>(transform, "MobileInput");
 
 
         //Get Vcode
@@ -99,7 +99,7 @@ public class ViewRegister : BaseView
     {
         string mobileStr = mMobileInput.value;
         Regex mobileRegex = new Regex(@"^((13[0-9])|(14[5|7])|(15([0-3]|[5-9]))|(18[0,5-9]))\d{8}$");
-        if (!(mobileRegex.IsMatch(mobileStr)) || mobileStr.Length != 11)
+        if (!mobileRegex.IsMatch(mobileStr) || mobileStr.Length != 11)
         {
             PopupsManager.ShowAlert("手机号码有误，请重新输入", "知道了", () =>
             {
@@ -110,10 +110,10 @@ public class ViewRegister : BaseView
         PopupsManager.ShowLoading("努力加载中...");
         // The code type is sent as the lower-case enum name, so renaming REGISTER changes the
         // value sent to the server.
-        ModelManager.GetIdentifyingCode(mobileStr, IdentifyingCodeType.REGISTER.ToString().ToLower(), delegate(IdentifyingCodeItemModel itemMode)
+        ModelManager.GetIdentifyingCode(mobileStr, IdentifyingCodeType.REGISTER.ToString().ToLower(), delegate(IdentifyingCodeItemModel itemModel)
         {
             PopupsManager.CloseLoading();
-            if (itemMode != null)
+            if (itemModel != null)
             {
                 PopupsManager.ShowToastShortTime("获取成功，系统正在发送验证码，请稍后!");
                 // The countdown starts only after the server accepts the request. A failed request
@@ -144,7 +144,7 @@ public class ViewRegister : BaseView
         string vcode = mVCodeInput.value;
 
         Regex mobileRegex = new Regex(@"^((13[0-9])|(14[5|7])|(15([0-3]|[5-9]))|(18[0,5-9]))\d{8}$");
-        if (!(mobileRegex.IsMatch(mobile)) || mobile.Length != 11)
+        if (!mobileRegex.IsMatch(mobile) || mobile.Length != 11)
         {
             PopupsManager.ShowAlert("手机号码有误，请重新输入", "知道了", () =>
             {
@@ -153,8 +153,8 @@ public class ViewRegister : BaseView
             return;
         }
 
-        Regex regex1 = new Regex("^[A-Za-z0-9]+$");
-        if (!(regex1.IsMatch(pwd)) || pwd.Length <= 6 || pwd.Length >= 16)
+        Regex pwdRegex = new Regex("^[A-Za-z0-9]+$");
+        if (!pwdRegex.IsMatch(pwd) || pwd.Length <= 6 || pwd.Length >= 16)
         {
             PopupsManager.ShowAlert("密码有误,请重新输入", "知道了", () =>
             {
@@ -163,7 +163,7 @@ public class ViewRegister : BaseView
             return;
         }
 
-        if (!(pwd.Equals(comfirmPwd)))
+        if (!pwd.Equals(comfirmPwd))
         {
             PopupsManager.ShowAlert("密码不一致,请重新输入", "知道了", () =>
             {
