@@ -88,9 +88,9 @@ public class ViewForgetPwd : ViewFrame.BaseView {
 		}
 		PopupsManager.ShowLoading("努力加载中...");
 		// The request type is sent as the lowercased enum name.
-		ModelManager.GetIdentifyingCode(mobile, IdentifyingCodeType.FORGET.ToString().ToLower(), (IdentifyingCodeItemModel itemMode)=>{
+		ModelManager.GetIdentifyingCode(mobile, IdentifyingCodeType.FORGET.ToString().ToLower(), (IdentifyingCodeItemModel itemModel)=>{
 			PopupsManager.CloseLoading();
-			if (itemMode != null) {
+			if (itemModel != null) {
 				PopupsManager.ShowToastShortTime("获取成功，系统正在发送验证码，请稍后!");
 				// The countdown starts only when the request returns a non-null model. A failed
 				// request leaves the button usable.
