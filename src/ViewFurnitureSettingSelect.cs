@@ -136,30 +136,29 @@ public class ViewFurnitureSettingSelect : BaseView
 
         List<FurnitureTabItem> furnitureTabItemList = new List<FurnitureTabItem>();
 
-        string powerpanId = AppConfig.CurrentRoomSceneInstance.id;
+        string sceneId = AppConfig.CurrentRoomSceneInstance.id;
         // The list arrives in a callback, so tabs are built only once it fires, and a second
         // assignment before then can leave both result sets building tabs.
-        ModelManager.GetFurnitureListById(powerpanId, mCurParentFurnitureItemModel.id, (List<FurnitureItemModel> furnitureList) => 
+        ModelManager.GetFurnitureListById(sceneId, mCurParentFurnitureItemModel.id, (List<FurnitureItemModel> furnitureList) => 
         {
             //过滤地产家具
-            furnitureList = furnitureList.FindAll(new Predicate<FurnitureItemModel>((FurnitureItemModel item) => 
+            furnitureList = furnitureList.FindAll((FurnitureItemModel item) => 
             {
                 // Keeps only LOCAL or UNIT parts compared as lower-case text, and leaves out codes
                 // starting "GMB-", "GMK-" or "GM-", which belong to the door panel.
                 return (item.model_type.type.Equals(FurnitureType.LOCAL.ToString().ToLower()) || item.model_type.type.Equals(FurnitureType.UNIT.ToString().ToLower()))
                 && !item.code.StartsWith("GMB-") && !item.code.StartsWith("GMK-") && !item.code.StartsWith("GM-");
-            }));
+            });
             //排序
-            furnitureList.Sort(new Comparison<FurnitureItemModel>((FurnitureItemModel x, FurnitureItemModel y) => 
+            furnitureList.Sort((FurnitureItemModel x, FurnitureItemModel y) => 
             {
                 string xCode = x.code;
                 string yCode = y.code;
 
-                int xyResult = xCode.CompareTo(yCode);
                 // Equal codes compare as equal; the order between parts with the same code is not
                 // fixed.
-                return xyResult;
-            }));
+                return xCode.CompareTo(yCode);
+            });
 
             // Reversing turns the ascending code order into descending, so in each group the part
             // with the highest code comes first.
@@ -180,9 +179,9 @@ public class ViewFurnitureSettingSelect : BaseView
                     }
                     else
                     {
-                        List<FurnitureItemModel> items1 = new List<FurnitureItemModel>();
-                        items1.Add(itemModel);
-                        groupFurnitureDict[itemModel.group_id] = items1;
+                        List<FurnitureItemModel> items = new List<FurnitureItemModel>();
+                        items.Add(itemModel);
+                        groupFurnitureDict[itemModel.group_id] = items;
                     }
                 }
             }
@@ -251,7 +250,7 @@ public class ViewFurnitureSettingSelect : BaseView
 						OnFurnitureTabToggleClick(tabToggle);
 					}
 				}
-			}, null);
+			});
 
         // Tabs were added as children at runtime, so the table is told to lay them out again.
         mTabTable.repositionNow = true;
@@ -410,7 +409,7 @@ public class ViewFurnitureSettingSelect : BaseView
     /// </summary>
     private void OnCloseWindow()
     {
-        ViewManager.Instance.CloseView(ID, null);
+        ViewManager.Instance.CloseView(ID);
     }
 
     /// <summary>
