@@ -138,10 +138,10 @@ public class ViewGMFurnitureSettingSelect : BaseView
         // "GM-", the reverse of the cabinet panel's filter.
         ModelManager.GetFurnitureListByParentFurnitureAndFurnitureType(FurnitureType.LOCAL, mCurParentFurnitureItemModel, (List<FurnitureItemModel> furnitureList) => 
         {
-            furnitureList = furnitureList.FindAll(new System.Predicate<FurnitureItemModel>((FurnitureItemModel itemModel)=> 
+            furnitureList = furnitureList.FindAll((FurnitureItemModel itemModel)=> 
             {
                 return itemModel.code.StartsWith("GMB-") || itemModel.code.StartsWith("GMK-") || itemModel.code.StartsWith("GM-");
-            }));
+            });
             Dictionary<string, List<FurnitureItemModel>> groupFurnitureDict = new Dictionary<string, List<FurnitureItemModel>>();
             // Parts are not sorted and no group id is skipped, so every part lands in a tab, in
             // the order the lookup returned them.
@@ -203,7 +203,7 @@ public class ViewGMFurnitureSettingSelect : BaseView
                         OnFurnitureTabToggleClick(tabToggle);
                     }
                 }
-            }, null);
+            });
 
         mTabTable.repositionNow = true;
         mTabTable.enabled = true;
@@ -284,7 +284,7 @@ public class ViewGMFurnitureSettingSelect : BaseView
     /// </summary>
     private void OnCloseWindow()
     {
-        ViewManager.Instance.CloseView(ID, null);
+        ViewManager.Instance.CloseView(ID);
     }
 
     /// <summary>
