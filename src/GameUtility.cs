@@ -76,7 +76,7 @@ public class GameUtility : MonoBehaviour
     /// </summary>
     public static GameObject CreatItem(GameObject parent, GameObject prefab)
     {
-        GameObject obj = GameObject.Instantiate(prefab) as GameObject;
+        GameObject obj = GameObject.Instantiate(prefab);
 
         obj.name = prefab.name;
         if (obj != null)
@@ -92,7 +92,7 @@ public class GameUtility : MonoBehaviour
     }
     public static GameObject CreatItem(GameObject parent, GameObject prefab, Vector3 pos, Vector3 scale)
     {
-        GameObject obj = GameObject.Instantiate(prefab) as GameObject;
+        GameObject obj = GameObject.Instantiate(prefab);
 
         obj.name = prefab.name;
         if (obj != null)
@@ -112,7 +112,7 @@ public class GameUtility : MonoBehaviour
     /// </summary>
     public static GameObject CreatItemInWorld(GameObject parent, GameObject prefab, Vector3 pos)
     {
-        GameObject obj = GameObject.Instantiate(prefab) as GameObject;
+        GameObject obj = GameObject.Instantiate(prefab);
 
         obj.name = prefab.name;
         if (obj != null)
@@ -170,7 +170,7 @@ public class GameUtility : MonoBehaviour
                 {
                     // New items are appended as the last children, so on the next call GetChild(i)
                     // still lines up with data index i.
-                    GameObject item = GameUtility.CreatItem(parentTrans.gameObject, prefab)as GameObject;
+                    GameObject item = GameUtility.CreatItem(parentTrans.gameObject, prefab);
                     if (initializePrefab != null)
                     {
                         initializePrefab(item, i);
@@ -336,9 +336,9 @@ public class GameUtility : MonoBehaviour
 
         if (list.Length > 0)
         {
-            List<UIPanel> list2 = new List<UIPanel>(list);
-            list2.Sort(new GameUtility.CompareSubPanels());
-            return list2;
+            List<UIPanel> sortedList = new List<UIPanel>(list);
+            sortedList.Sort(new CompareSubPanels());
+            return sortedList;
         }
         return null;
     }

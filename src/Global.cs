@@ -87,7 +87,7 @@ public class Global
             {
                 // Resources.Load returns null when the asset is missing, so in that case every
                 // read tries again.
-                _thumbnail = Resources.Load<Texture2D>("Default/DefaultThumbnail")  as Texture2D;
+                _thumbnail = Resources.Load<Texture2D>("Default/DefaultThumbnail");
             }
             return _thumbnail;
         }
