@@ -99,12 +99,12 @@ public class GMCabinetContainer : MonoBehaviour
     {
         GameObject GMTextureContainer = GameUtility.FindChild(this.transform, "GMTextureContainer");
         GameObject GMKTextureContainerObj = GameUtility.FindChild(GMTextureContainer.transform, "GMKTextureContainer");
-        if (GMKTextureContainerObj != null && GMKTextureContainerObj != null)
+        if (GMKTextureContainerObj != null)
         {
             mGMKTextureTable = GMKTextureContainerObj.GetComponentInChildren<UITable>();
         }
         GameObject GMBTextureContainerObj = GameUtility.FindChild(GMTextureContainer.transform, "GMBTextureContainer");
-        if (GMBTextureContainerObj != null && GMBTextureContainerObj != null)
+        if (GMBTextureContainerObj != null)
         {
             mGMBTextureTable = GMBTextureContainerObj.GetComponentInChildren<UITable>();
         }
@@ -140,7 +140,7 @@ public class GMCabinetContainer : MonoBehaviour
     /// </summary>
     private void InitializeGMFurnitureItemPrefab(List<FurnitureItemModel> furnitureList)
     {
-        int Index = furnitureList.Count;
+        int count = furnitureList.Count;
         string path = ViewResourceDefine.ItemDir + ViewResourceDefine.itemPath[ItemID.GMFurniturnItem];
         GameObject prefab = Resources.Load<GameObject>(path);
         Action<GameObject, int> onInitItem = (GameObject obj, int index) =>
@@ -156,7 +156,7 @@ public class GMCabinetContainer : MonoBehaviour
                 item.ToggleValue = true;
             }
         };
-        GameUtility.InstantiatePrefabList(Index, mGMFurnitureTable.transform, prefab, onInitItem);
+        GameUtility.InstantiatePrefabList(count, mGMFurnitureTable.transform, prefab, onInitItem);
         mGMFurnitureTable.repositionNow = true;
     }
 
@@ -166,13 +166,12 @@ public class GMCabinetContainer : MonoBehaviour
     /// <param name="furniture"></param>
     private void OnGMFurnitureItemClick(FurnitureItemModel furniture)
     {
-        FurnitureItemModel gmFurniture = furniture;
-        mGMFurnitureOperateScheme.GMFurnitureItemModel = gmFurniture;
+        mGMFurnitureOperateScheme.GMFurnitureItemModel = furniture;
         // A GM cabinet with no matching GMK or GMB part keeps the previous part textures and part
         // schemes unchanged.
-        if (gmDict.ContainsKey(gmFurniture))
+        if (gmDict.ContainsKey(furniture))
         {
-            List<FurnitureItemModel> furnitureList = gmDict[gmFurniture];
+            List<FurnitureItemModel> furnitureList = gmDict[furniture];
             // Old swatches are destroyed before the new parts add theirs, so the two tables show
             // only the picked cabinet.
             GameUtility.DestroyList(mGMKTextureTable.GetChildList());
@@ -235,7 +234,7 @@ public class GMCabinetContainer : MonoBehaviour
         {
             GetMaterialItemModelListByTypeAndMaterialGroupId(MaterialType.TEXTURE, furniture, (List<MaterialItemModel> materialList) =>
             {
-                int Index = materialList.Count;
+                int count = materialList.Count;
                 string path = ViewResourceDefine.ItemDir + ViewResourceDefine.itemPath[ItemID.GMTextureItem];
                 GameObject prefab = Resources.Load<GameObject>(path);
                 Action<GameObject, int> onInitItem = (GameObject obj, int index) =>
@@ -247,7 +246,7 @@ public class GMCabinetContainer : MonoBehaviour
                 };
                 // Runs inside the material callback, so the swatches appear whenever the material
                 // list comes back.
-                GameUtility.InstantiatePrefabList(Index, mGMKTextureTable.transform, prefab, onInitItem);
+                GameUtility.InstantiatePrefabList(count, mGMKTextureTable.transform, prefab, onInitItem);
                 mGMKTextureTable.repositionNow = true;
             });
         }
@@ -263,7 +262,7 @@ public class GMCabinetContainer : MonoBehaviour
         {
             GetMaterialItemModelListByTypeAndMaterialGroupId(MaterialType.TEXTURE, furniture, (List<MaterialItemModel> materialList) =>
             {
-                int Index = materialList.Count;
+                int count = materialList.Count;
                 string path = ViewResourceDefine.ItemDir + ViewResourceDefine.itemPath[ItemID.GMTextureItem];
                 GameObject prefab = Resources.Load<GameObject>(path);
                 Action<GameObject, int> onInitItem = (GameObject obj, int index) =>
@@ -273,7 +272,7 @@ public class GMCabinetContainer : MonoBehaviour
                     item.Material = materialList[index];
                     item.OnMouseClick = this.OnGMBTextureItemClick;
                 };
-                GameUtility.InstantiatePrefabList(Index, mGMBTextureTable.transform, prefab, onInitItem);
+                GameUtility.InstantiatePrefabList(count, mGMBTextureTable.transform, prefab, onInitItem);
                 mGMBTextureTable.repositionNow = true;
             });
         }

@@ -115,7 +115,7 @@ public class LocalCabinetContainer : MonoBehaviour
     /// <param name="furnitureList">条目数组</param>
     private void InitializeFurnitureItemPrefab(List<FurnitureItemModel> furnitureList)
     {
-        int Index = furnitureList.Count;
+        int count = furnitureList.Count;
         string path = ViewResourceDefine.ItemDir + ViewResourceDefine.itemPath[ItemID.FurnitureItem];
         GameObject prefab = Resources.Load<GameObject>(path);
         Action<GameObject, int> onInitItem = (GameObject obj, int index) =>
@@ -131,7 +131,7 @@ public class LocalCabinetContainer : MonoBehaviour
                 OnFurnitureItemToggleClick(item.Furniture);
             }
         };
-        GameUtility.InstantiatePrefabList(Index, mUnitFurnitureTable.transform, prefab, onInitItem);
+        GameUtility.InstantiatePrefabList(count, mUnitFurnitureTable.transform, prefab, onInitItem);
         mUnitFurnitureTable.repositionNow = true;
         mUnitFurnitureTable.enabled = true;
 
@@ -154,7 +154,7 @@ public class LocalCabinetContainer : MonoBehaviour
         {
             GetMaterialItemModelListByTypeAndMaterialGroupId(MaterialType.TEXTURE, furniture, (List<MaterialItemModel> materialList) =>
             {
-                int Index = materialList.Count;
+                int count = materialList.Count;
                 string path = ViewResourceDefine.ItemDir + ViewResourceDefine.itemPath[ItemID.FurnitureTextureItem];
                 GameObject prefab = Resources.Load<GameObject>(path);
                 Action<GameObject, int> onInitItem = (GameObject obj, int index) =>
@@ -163,7 +163,7 @@ public class LocalCabinetContainer : MonoBehaviour
                     item.Material = materialList[index];
                     item.OnMouseClick = this.OnTextureItemClick;
                 };
-                GameUtility.InstantiatePrefabList(Index, mTextureTable.transform, prefab, onInitItem);
+                GameUtility.InstantiatePrefabList(count, mTextureTable.transform, prefab, onInitItem);
                 mTextureTable.repositionNow = true;
                 // The table is enabled explicitly after filling, so a table disabled in the scene
                 // still lays out.
