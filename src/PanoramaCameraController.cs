@@ -84,15 +84,15 @@ public class PanoramaCameraController : MonoBehaviour
         if (!Target)
         {
             GameObject go = new GameObject("Camera Target");
-            Transform transform = go.transform;
-            transform.position = base.transform.position +
-                                 (base.transform.forward * Distance);
-            transform.SetParent(base.transform);
-            transform.localPosition = Vector3.zero;
-            transform.localRotation = Quaternion.identity;
-            transform.localScale = Vector3.one;
+            Transform targetTransform = go.transform;
+            targetTransform.position = transform.position +
+                                 (transform.forward * Distance);
+            targetTransform.SetParent(transform);
+            targetTransform.localPosition = Vector3.zero;
+            targetTransform.localRotation = Quaternion.identity;
+            targetTransform.localScale = Vector3.one;
 
-            Target = transform;
+            Target = targetTransform;
         }
 
         // Seeds current and desired rotation from the present orientation so the first LateUpdate
