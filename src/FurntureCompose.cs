@@ -144,7 +144,6 @@ public class FurntureCompose : BaseView
                     InitializeFurnitureItemPrefab(new List<FurnitureItemModel>());
                     return;
                 }
-				List<FurnitureItemModel> list = new List<FurnitureItemModel>();
                 GetFurnitureAllUnitFurniture(true, (List<FurnitureRecordScheme> result) => 
                 {
                     //计算单元家具号

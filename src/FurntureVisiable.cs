@@ -73,7 +73,6 @@ public class FurntureVisiable : BaseView
 		if (mBlackBg != null) {
 			mBlackBg.OnMouseClick = OnBlackButtonClick;
 		}
-		GameObject container = GameUtility.FindChild(transform, "Container");
 		mVisiableTable = transform.GetComponentInChildren<UITable>();
 		GameObject viewContainer = GameUtility.FindChild(transform, "ViewContainer");
 		mViewAlphaTween = viewContainer.GetComponent<TweenAlpha>();
@@ -164,7 +163,6 @@ public class FurntureVisiable : BaseView
 				// All children are taken, active or not, so hidden units stay listed and can be
 				// shown again.
 				List<FurnitureRecordScheme> furnitureRecordSchemeList = GetFurnitureRecordSchemeList(false);
-				int unitNum = 1;
                 foreach (var f in furnitureRecordSchemeList)
                 {
                     foreach (var t in furnitureList)

@@ -78,7 +78,6 @@ public class GMFurnitureItemToggle : MonoBehaviour {
 	private void InitFurniture(FurnitureItemModel furniture){
         if (furniture == null)
             return;
-        string code = furniture.code;
         // Scene-default furniture (is_scene_default == 1) never needs downloading, so it never
         // shows the download label.
         if (furniture.is_scene_default!=1 && !furniture.IsDownloaded()&&!mIsLoading) {
