@@ -10,8 +10,8 @@ namespace com.quavalia.fenmero
             {
                 // Uses the display's resolution, not the window size. 16:9 gives about 1.78 and
                 // counts as wide, while 16:10 gives 1.6 and does not.
-                float num = ((float)Screen.currentResolution.width) / ((float)Screen.currentResolution.height);
-                return (num >= 1.7f);
+                float aspectRatio = ((float)Screen.currentResolution.width) / ((float)Screen.currentResolution.height);
+                return (aspectRatio >= 1.7f);
             }
         }
 
@@ -46,7 +46,7 @@ namespace com.quavalia.fenmero
                 int width;
                 if (IsWideScreen)
                 {
-                    width = (height * 0x10) / 9;
+                    width = (height * 16) / 9;
                 }
                 else
                 {
