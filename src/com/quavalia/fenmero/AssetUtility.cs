@@ -99,12 +99,12 @@ namespace com.quavalia.fenmero
             {
                 // An empty file left by an earlier attempt is deleted so it is not later taken for
                 // a cached copy.
-                FileInfo mFileInfo = new FileInfo(localPath);
+                FileInfo fileInfo = new FileInfo(localPath);
 
                 //删除文件0字节文件
-                if (mFileInfo.Exists && mFileInfo.Length < 1)
+                if (fileInfo.Exists && fileInfo.Length < 1)
                 {
-                    mFileInfo.Delete();
+                    fileInfo.Delete();
                 }
 
                 if (e.Error == null && e.Result != null && (e.Result.Length > 0))
@@ -364,7 +364,6 @@ namespace com.quavalia.fenmero
             string fileName = string.Empty;
 
             string ossStr = "?imageView2/0/w/";
-            int ossLen = ossStr.Length;
             if (url.Contains (ossStr)) 
 			{
 				//如果url包含“？imageview2/0/w/”oss云存储的图片压缩格式
@@ -372,10 +371,10 @@ namespace com.quavalia.fenmero
 				int lastIndex = url.LastIndexOf ("/");
 				string noSizeUrl = url.Substring (0,ossIndex);
 				string noExt = System.IO.Path.GetFileNameWithoutExtension(noSizeUrl);
-				string noDir = System.IO.Path.GetExtension (noSizeUrl);
+				string extension = System.IO.Path.GetExtension (noSizeUrl);
 				// The width is all that follows the last "/", whatever its number of digits.
 				string sizeStr = url.Substring (lastIndex + 1);
-				fileName = noExt + '_' + sizeStr + noDir;
+				fileName = noExt + '_' + sizeStr + extension;
 			} 
             else 
 			{
