@@ -14,18 +14,18 @@ namespace com.quavalia.fenmero
         /// </summary>
         static GlobelResourceDefine()
         {
-            Dictionary<int, string> cuMap = new Dictionary<int, string>();
-            cuMap.Add(1, "一");
-            cuMap.Add(2, "二");
-            cuMap.Add(3, "三");
-            cuMap.Add(4, "四");
-            cuMap.Add(5, "五");
-            cuMap.Add(6, "六");
-            cuMap.Add(7, "七");
-            cuMap.Add(8, "八");
-            cuMap.Add(9, "九");
-            cuMap.Add(10, "十");
-            numberDict = cuMap;
+            Dictionary<int, string> numerals = new Dictionary<int, string>();
+            numerals.Add(1, "一");
+            numerals.Add(2, "二");
+            numerals.Add(3, "三");
+            numerals.Add(4, "四");
+            numerals.Add(5, "五");
+            numerals.Add(6, "六");
+            numerals.Add(7, "七");
+            numerals.Add(8, "八");
+            numerals.Add(9, "九");
+            numerals.Add(10, "十");
+            numberDict = numerals;
         }
     }
 }
