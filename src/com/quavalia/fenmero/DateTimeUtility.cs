@@ -31,9 +31,7 @@ namespace com.quavalia.fenmero
 
             TimeSpan ts = new TimeSpan(timeStampLong);
             // The epoch is shifted to local time, so the result is local.
-            DateTime dt = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1)).Add(ts);
-
-            return dt;
+            return TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1)).Add(ts);
         }
 
         /// <summary>
