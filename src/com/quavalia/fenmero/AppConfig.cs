@@ -1,4 +1,3 @@
-using com.quavalia.fenmero;
 using Lean;
 using System;
 using System.IO;
@@ -607,7 +606,7 @@ namespace com.quavalia.fenmero
             kiOSBuildCode = 112;
             //////////////////////////////////////////////////////////////////////////////////////////
 
-            DebugLog.EnableLog =kIsEnableTest? true : false;
+            DebugLog.EnableLog = kIsEnableTest;
             // The viewing-mode camera starts with auto-rotate on. vSync is switched off before the
             // 60 fps target is set, because Unity ignores a target frame rate while vSyncCount is
             // nonzero.
