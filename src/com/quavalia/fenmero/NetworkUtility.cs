@@ -2,7 +2,6 @@ namespace com.quavalia.fenmero
 {
     using System;
     using System.Collections;
-    using System.Runtime.CompilerServices;
     using UnityEngine;
 
     public sealed class NetworkUtility
