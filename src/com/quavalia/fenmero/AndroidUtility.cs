@@ -37,10 +37,10 @@ namespace com.quavalia.fenmero
         public static void SaveToGallery(Texture2D tex2D)
         {
             byte[] bytes = tex2D.EncodeToJPG(100);
-            string url = AppConfig.ScreenshotDirectory + DateTimeUtility.ConvertToTimeStamp(DateTime.Now) + ".jpg";
+            string path = AppConfig.ScreenshotDirectory + DateTimeUtility.ConvertToTimeStamp(DateTime.Now) + ".jpg";
 
-            File.WriteAllBytes(url, bytes);
-            _CallActivity("SaveToGallery", url);
+            File.WriteAllBytes(path, bytes);
+            _CallActivity("SaveToGallery", path);
         }
 
         private static void _CallActivity(string methodName, params object[] args)

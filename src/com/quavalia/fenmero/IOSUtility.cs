@@ -22,9 +22,9 @@ namespace com.quavalia.fenmero
         public static void SaveToGallery(Texture2D tex2D, string fileName = "FENMERO")
         {
             byte[] bytes = tex2D.EncodeToJPG(100);
-            string url = AppConfig.ScreenshotDirectory + fileName + ".jpg";
+            string path = AppConfig.ScreenshotDirectory + fileName + ".jpg";
 
-            File.WriteAllBytes(url, bytes);
+            File.WriteAllBytes(path, bytes);
         }
     }
 }
