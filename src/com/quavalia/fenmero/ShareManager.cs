@@ -26,7 +26,7 @@ namespace com.quavalia.fenmero
 			// on Awake having run first.
 			_shareSDK = this.gameObject.AddComponent<ShareSDK>();
 			//初始化分享组件
-			_shareSDK.shareHandler = new ShareSDK.EventHandler(_ShareResultHandler);
+			_shareSDK.shareHandler = _ShareResultHandler;
 		}
 
 		#region Share
