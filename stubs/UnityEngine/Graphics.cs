@@ -245,7 +245,7 @@ namespace UnityEngine
         int pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
         int pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
         float TanHalf { get { return (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2); } }
-        float Aspect { get { return pixelWidth / (float)pixelHeight; } }
+        float aspect { get { return pixelWidth / (float)pixelHeight; } }
 
         // Half the view's height at distance z along the view direction.
         float HalfHeight(float z) { return orthographic ? orthographicSize : z * TanHalf; }
@@ -254,13 +254,13 @@ namespace UnityEngine
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             Vector3 v = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-            float sx = v.x / (HalfHeight(v.z) * Aspect), sy = v.y / HalfHeight(v.z);
+            float sx = v.x / (HalfHeight(v.z) * aspect), sy = v.y / HalfHeight(v.z);
             return new Vector3((sx + 1) / 2 * pixelWidth, (sy + 1) / 2 * pixelHeight, v.z);
         }
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
             float sx = position.x / pixelWidth * 2 - 1, sy = position.y / pixelHeight * 2 - 1;
-            Vector3 v = new Vector3(sx * HalfHeight(position.z) * Aspect, sy * HalfHeight(position.z), position.z);
+            Vector3 v = new Vector3(sx * HalfHeight(position.z) * aspect, sy * HalfHeight(position.z), position.z);
             return transform.position + transform.rotation * v;
         }
         public Ray ScreenPointToRay(Vector3 position)
