@@ -63,8 +63,8 @@ namespace com.quavalia.fenmero {
 				callback(tex2D);
 				return;
 			}
-			AssetUtility.LoadImageImmediate(localDir, assetNameOrURL, (Texture2D tex2D1)=> {
-				_AddToCache(keyName, tex2D1, callback);
+			AssetUtility.LoadImageImmediate(localDir, assetNameOrURL, (Texture2D loadedTex2D)=> {
+				_AddToCache(keyName, loadedTex2D, callback);
 			});
 		}
 

@@ -171,8 +171,8 @@ namespace com.quavalia.fenmero {
 						break;
 				}
 				var url = Path.Combine(remoteDir, assetNameOrURL).Replace("\\", "/");// 注意 Path.Combine 和 Unity 中路径分隔符的兼容问题
-				AssetUtility.LoadImageImmediate(localDir, url, (tex2D1)=> {
-					_AddToCache(assetType, keyName, tex2D1, callback);
+				AssetUtility.LoadImageImmediate(localDir, url, (tex2D)=> {
+					_AddToCache(assetType, keyName, tex2D, callback);
 				});
 			});
 		}
