@@ -37,8 +37,7 @@ namespace com.quavalia.fenmero {
 			return DateTimeUtility.ConvertToUniversalTime(create_time);
 		}
 		public void GetThumbnail(Action<Texture2D> callback) {
-			var url = GetThumbnailUrl();
-			AssetUtility.LoadImageImmediate(GetCacheDir(), url, callback);
+			AssetUtility.LoadImageImmediate(GetCacheDir(), GetThumbnailUrl(), callback);
 		}
 		/// <summary>
 		/// Counts as downloaded only when exactly 7 files exist: the thumbnail plus six faces. An
@@ -65,8 +64,7 @@ namespace com.quavalia.fenmero {
 			}
 		}
 		private string GetThumbnailUrl() {
-			var img_path = thumbnail_url;
-			return img_path;
+			return thumbnail_url;
 		}
 
 		public void ShareToWeChat() {
@@ -140,10 +138,10 @@ namespace com.quavalia.fenmero {
 				onProgress(value);
 			}
 		}
-		public void Open(Action<float> onPregress = null) {
+		public void Open(Action<float> onProgress = null) {
 		}
 
-		public void Close(Action<float> onPregress = null) {
+		public void Close(Action<float> onProgress = null) {
 		}
 	}
 }
