@@ -498,7 +498,7 @@ namespace com.quavalia.fenmero
 		/// reply with a non-empty url counts as created; without a login (none saved, or it
 		/// failed) nothing is sent and it fails as any other failure does.
 		/// </summary>
-		public static void OnPanoramaAdded(string[] productIDs, string sceneId, string name, string thumbnialBase64, string frontBase64, string backBase64, string leftBase64, string rightBase64, string upBase64, string downBase64, Action<KeyValuePair<bool, PanoramaAddResponseModel>> callback)
+		public static void OnPanoramaAdded(string[] productIDs, string sceneId, string name, string thumbnailBase64, string frontBase64, string backBase64, string leftBase64, string rightBase64, string upBase64, string downBase64, Action<KeyValuePair<bool, PanoramaAddResponseModel>> callback)
         {
             _Post(
                 delegate (InterfacesResponseModel interfaces, TokenResponseModel token) {
@@ -511,7 +511,7 @@ namespace com.quavalia.fenmero
                         }
                         return;
                     }
-                    PanoramaAddRequestModel request = new PanoramaAddRequestModel(token, productIDs, sceneId, name, thumbnialBase64, frontBase64, backBase64, leftBase64, rightBase64, upBase64, downBase64);
+                    PanoramaAddRequestModel request = new PanoramaAddRequestModel(token, productIDs, sceneId, name, thumbnailBase64, frontBase64, backBase64, leftBase64, rightBase64, upBase64, downBase64);
 					_Request<PanoramaAddRequestModel, PanoramaAddResponseModel>(interfaces.body.panorama_add, request, delegate (KeyValuePair<bool, PanoramaAddResponseModel> kvp)
                     {
 						if (kvp.Key && kvp.Value != null && kvp.Value.body != null && !String.IsNullOrEmpty(kvp.Value.body.url))

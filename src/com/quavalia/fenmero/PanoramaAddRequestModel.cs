@@ -32,10 +32,10 @@ namespace com.quavalia.fenmero {
 		public string	company_id	;
 
 		public PanoramaAddRequestModel(TokenResponseModel token, string[] modelIDs, string sceneID, string name
-			, string thumbnialBase64, string frontBase64, string backBase64, string leftBase64, string rightBase64, string upBase64, string downBase64) {
+			, string thumbnailBase64, string frontBase64, string backBase64, string leftBase64, string rightBase64, string upBase64, string downBase64) {
 			scene_id = sceneID;
 			this.name = name;
-			thumbnail = thumbnialBase64;
+			thumbnail = thumbnailBase64;
 			front = frontBase64;
 			back = backBase64;
 			left = leftBase64;
