@@ -14,10 +14,9 @@ namespace com.quavalia.fenmero {
         /// Sends platform as the only parameter.
         /// </summary>
         public override List<KeyValuePair<string, string>> GetParams() {
-			var list = new List<KeyValuePair<string, string>> {
+			return new List<KeyValuePair<string, string>> {
 				new KeyValuePair<string, string>("platform", platform)
 			};
-			return list;
 		}
 	}
 }

@@ -19,11 +19,10 @@ namespace com.quavalia.fenmero {
 		}
 
 		public override List<KeyValuePair<string, string>> GetParams() {
-			var list = new List<KeyValuePair<string, string>> {
+			return new List<KeyValuePair<string, string>> {
 				new KeyValuePair<string, string>("scene_id", scene_id),
 				new KeyValuePair<string, string>("user_id", user_id)
 			};
-			return list;
 		}
 	}
 }
