@@ -28,16 +28,15 @@ namespace com.quavalia.fenmero
 
 		public PavingAreaType GetPavingAreaType()
 		{
-			string str = code;
+			string areaCode = code;
 			// A code without a dash has one appended, e.g. "A1" becomes "A1-", before lookup; a
 			// null code throws here.
 			if (!code.Contains("-"))
 			{
-				str = code + "-";
+				areaCode = code + "-";
 			}
 
-			PavingAreaType type = PavingAreaUtility.GetPavingAreaType(str);
-			return type;
+			return PavingAreaUtility.GetPavingAreaType(areaCode);
 		}
 
 		public void GetThumbnail(Action<Texture2D> callback)
