@@ -37,8 +37,7 @@ namespace com.quavalia.fenmero {
 		/// </summary>
 		public HotspotItemModel(HotspotType hotspotType, Vector3 worldPos) {
 			id = -1;
-			int ht = (int)hotspotType;
-			type = ht;
+			type = (int)hotspotType;
 			name = "未命名";
 			// Coordinates are kept as strings formatted with the current culture, so a reader must
 			// parse them with the same culture.
@@ -55,7 +54,7 @@ namespace com.quavalia.fenmero {
 		public HotspotType GetHotspotType() {
 			// Only type 0 counts as navigation; every other value, unknown ones included, is
 			// treated as furniture.
-			if (type == 0) {
+			if (type == (int)HotspotType.Navigation) {
 				return HotspotType.Navigation;
 			}
 			return HotspotType.Furniture;
