@@ -220,9 +220,9 @@ namespace com.quavalia.fenmero
 					return;
 				}
 				//从本地加载
-				AssetUtility.LoadAssetBundleImmediate(AppConfig.FurnitureAssetDirectory, kvp.Value.body.model_asset, asset_name, code.ToLower(), (tex) =>
+				AssetUtility.LoadAssetBundleImmediate(AppConfig.FurnitureAssetDirectory, kvp.Value.body.model_asset, asset_name, code.ToLower(), (asset) =>
 				{
-					if (tex == null)
+					if (asset == null)
 					{
 						if (callback != null)
 						{
@@ -230,7 +230,7 @@ namespace com.quavalia.fenmero
 						}
 						return;
 					}
-					GameObject obj = GameObject.Instantiate(tex) as GameObject;
+					GameObject obj = GameObject.Instantiate(asset) as GameObject;
 					if (callback != null)
 					{
 						// The new instance is placed under the current room scene before the
