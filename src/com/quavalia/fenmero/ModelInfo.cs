@@ -410,7 +410,7 @@ namespace com.quavalia.fenmero
 							_roomScene.Value.body.Sort(
 								delegate (RoomSceneItemModel x, RoomSceneItemModel y) {
 									int value = x.order.CompareTo(y.order);
-									value = value == 0.0f ? x.update_time.CompareTo(y.update_time) : value;
+									value = value == 0 ? x.update_time.CompareTo(y.update_time) : value;
 									return value;
 								});
 							_roomScene.Value.body.Reverse();
