@@ -618,7 +618,7 @@ namespace com.quavalia.fenmero
 
                 if (!string.IsNullOrEmpty(styleId) && styleId != "-1")
                 {
-                    data = data.FindAll(item => item.scene_style_id == styleId.ToString());
+                    data = data.FindAll(item => item.scene_style_id == styleId);
                 }
 
                 data.Sort((x, y) =>
