@@ -781,7 +781,7 @@ namespace com.quavalia.fenmero
                     int currentVersionBuildCode = 100;
 
                     #if UNITY_IOS
-                    currentVersionBuildCode = AppConfig.kIosBuildCode;
+                    currentVersionBuildCode = AppConfig.kiOSBuildCode;
 
                     #elif  UNITY_ANDROID
                      currentVersionBuildCode = AppConfig.kAndroidBuildCode;
