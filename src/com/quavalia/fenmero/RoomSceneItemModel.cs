@@ -368,11 +368,9 @@ namespace com.quavalia.fenmero
             {
                 // The per-scene .jpg and .json share a base name built from the scene id; both are
                 // deleted before the in-memory state is reset.
-                string name = AppConfig.ClientRoomSceneDataDirectory + this.id;
-                string path = name + ".jpg";
-                string path2 = name + ".json";
-                FileUtility.Delete(path);
-                FileUtility.Delete(path2);
+                string basePath = AppConfig.ClientRoomSceneDataDirectory + this.id;
+                FileUtility.Delete(basePath + ".jpg");
+                FileUtility.Delete(basePath + ".json");
                 PavingAreaUtility.Reset();
                 RoomSceneInfo.Clean();
             }, null);
