@@ -728,16 +728,16 @@ namespace com.quavalia.fenmero
                                     DebugLog.Log("===============   = " + GMName);
                                 }
                                 Renderer[] renderers = subChild.GetComponentsInChildren<Renderer>();
-                                foreach (Renderer renderer1 in renderers)
+                                foreach (Renderer descendantRenderer in renderers)
                                 {
-                                    if (renderer1.transform.name != subChild.name)
+                                    if (descendantRenderer.transform.name != subChild.name)
                                     {
-                                        Material materialShare1 = renderer1.sharedMaterial;
-                                        materialShare1.shader = Shader.Find("AC/Lightmapped/Diffuse");
-                                        this.SetLightIntensity(materialShare1);
-                                        if (!Singleton<PavingManager>.Instance.FurnitureModeDic.ContainsKey(renderer1.transform.name))
+                                        Material descendantMaterial = descendantRenderer.sharedMaterial;
+                                        descendantMaterial.shader = Shader.Find("AC/Lightmapped/Diffuse");
+                                        this.SetLightIntensity(descendantMaterial);
+                                        if (!Singleton<PavingManager>.Instance.FurnitureModeDic.ContainsKey(descendantRenderer.transform.name))
                                         {
-                                            Singleton<PavingManager>.Instance.FurnitureModeDic.Add(renderer1.transform.name, renderer1.transform);
+                                            Singleton<PavingManager>.Instance.FurnitureModeDic.Add(descendantRenderer.transform.name, descendantRenderer.transform);
                                         }
                                     }
                                 }
@@ -752,19 +752,19 @@ namespace com.quavalia.fenmero
                             var subRenderer = subChild.GetComponent<Renderer>();
                             if (subRenderer != null)
                             {
-                                Material materialShare2 = subChild.GetComponent<Renderer>().sharedMaterial;
-                                FurnituresSlaveRecordScheme recordScheme1 = subChild.GetComponent<FurnituresSlaveRecordScheme>();
+                                Material subMaterial = subChild.GetComponent<Renderer>().sharedMaterial;
+                                FurnituresSlaveRecordScheme slaveRecordScheme = subChild.GetComponent<FurnituresSlaveRecordScheme>();
                                 // Slave parts marked GLASS get the transparent shader; every other
                                 // part stays lightmapped.
-                                if (recordScheme1 != null && recordScheme1.furnitureMaterialType == FurnitureMaterialType.GLASS)
+                                if (slaveRecordScheme != null && slaveRecordScheme.furnitureMaterialType == FurnitureMaterialType.GLASS)
                                 {
-                                    materialShare2.shader = Shader.Find("AC/Transparent/Diffuse");
+                                    subMaterial.shader = Shader.Find("AC/Transparent/Diffuse");
                                 }
                                 else
                                 {
-                                    materialShare2.shader = Shader.Find("AC/Lightmapped/Diffuse");
+                                    subMaterial.shader = Shader.Find("AC/Lightmapped/Diffuse");
                                 }
-                                this.SetLightIntensity(materialShare2);
+                                this.SetLightIntensity(subMaterial);
                             }
                         }
                     }
@@ -819,16 +819,16 @@ namespace com.quavalia.fenmero
                             DebugLog.Log("===============  GM = " + GMName);
                         }
                         Renderer[] renderers = child.GetComponentsInChildren<Renderer>();
-                        foreach (Renderer renderer1 in renderers)
+                        foreach (Renderer descendantRenderer in renderers)
                         {
-                            if (renderer1.transform.name != child.name)
+                            if (descendantRenderer.transform.name != child.name)
                             {
-                                Material materialShare1 = renderer1.sharedMaterial;
-                                materialShare1.shader = Shader.Find("AC/Lightmapped/Diffuse");
-                                this.SetLightIntensity(materialShare1);
-                                if (!Singleton<PavingManager>.Instance.FurnitureModeDic.ContainsKey(renderer1.transform.name))
+                                Material descendantMaterial = descendantRenderer.sharedMaterial;
+                                descendantMaterial.shader = Shader.Find("AC/Lightmapped/Diffuse");
+                                this.SetLightIntensity(descendantMaterial);
+                                if (!Singleton<PavingManager>.Instance.FurnitureModeDic.ContainsKey(descendantRenderer.transform.name))
                                 {
-                                    Singleton<PavingManager>.Instance.FurnitureModeDic.Add(renderer1.transform.name, renderer1.transform);
+                                    Singleton<PavingManager>.Instance.FurnitureModeDic.Add(descendantRenderer.transform.name, descendantRenderer.transform);
                                 }
                             }
                         }
