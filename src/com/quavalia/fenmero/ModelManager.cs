@@ -618,7 +618,7 @@ namespace com.quavalia.fenmero
 
                 if (!string.IsNullOrEmpty(styleId) && styleId != "-1")
                 {
-                    data = data.FindAll(item => item.scene_style_id == styleId.ToString());
+                    data = data.FindAll(item => item.scene_style_id == styleId);
                 }
 
                 data.Sort((x, y) =>
@@ -781,7 +781,7 @@ namespace com.quavalia.fenmero
                     int currentVersionBuildCode = 100;
 
                     #if UNITY_IOS
-                    currentVersionBuildCode = AppConfig.kIosBuildCode;
+                    currentVersionBuildCode = AppConfig.kiOSBuildCode;
 
                     #elif  UNITY_ANDROID
                      currentVersionBuildCode = AppConfig.kAndroidBuildCode;
