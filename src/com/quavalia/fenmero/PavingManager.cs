@@ -3,7 +3,6 @@ namespace com.quavalia.fenmero
     using System;
     using System.Collections.Generic;
     using UnityEngine;
-    using System.Collections;
     using System.Text.RegularExpressions;
     using UnityEngine.UI;
 
@@ -398,11 +397,8 @@ namespace com.quavalia.fenmero
                     // Only direct children are visited. A child named "ignore" (in any case) is
                     // skipped. A child with no renderer but with a FurnitureRecordScheme has its
                     // own direct children textured instead, one level deeper only.
-                    IEnumerator ienumerator = furnitureRoot.GetEnumerator();
-                    while (ienumerator.MoveNext())
+                    foreach (Transform t in furnitureRoot)
                     {
-                        Transform t = (Transform)ienumerator.Current;
-
                         if (t.name.ToLower() == "ignore")
                         {
                             continue;
@@ -418,15 +414,12 @@ namespace com.quavalia.fenmero
                             FurnitureRecordScheme rs = t.GetComponent<FurnitureRecordScheme>();
                             if (rs != null)
                             {
-                                IEnumerator ienumerator2 = t.GetEnumerator();
-                                while (ienumerator2.MoveNext())
+                                foreach (Transform grandchild in t)
                                 {
-                                    Transform tf2 = (Transform)ienumerator2.Current;
-
-                                    Renderer renderer2 = tf2.GetComponent<Renderer>();
-                                    if (renderer2 != null)
+                                    Renderer grandchildRenderer = grandchild.GetComponent<Renderer>();
+                                    if (grandchildRenderer != null)
                                     {
-                                        PavingFurnitureRenderer(tf2, renderer2, scheme, mainTexInfo);
+                                        PavingFurnitureRenderer(grandchild, grandchildRenderer, scheme, mainTexInfo);
                                     }
 
                                 }
