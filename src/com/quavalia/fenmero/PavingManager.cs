@@ -76,7 +76,7 @@ namespace com.quavalia.fenmero
         {
             // Adds a copy of the given object under the parent's GameObject. The returned object
             // is not used further.
-            GameObject tempGo = GameUtility.CreatItem(parentTransform.gameObject, furnitureRecordScheme.gameObject);
+            GameUtility.CreatItem(parentTransform.gameObject, furnitureRecordScheme);
         }
 
         /// <summary>
@@ -363,8 +363,7 @@ namespace com.quavalia.fenmero
                     return;
                 }
 
-                Transform tf = furnitureMesh;
-                if (tf == null)
+                if (furnitureMesh == null)
                 {
                     callback();
                     return;
@@ -811,8 +810,7 @@ namespace com.quavalia.fenmero
 
                 recordList = recordList.FindAll((item) =>
                 {
-                    bool isActive = true;
-                    return item.gameObject.activeInHierarchy == isActive;
+                    return item.gameObject.activeInHierarchy;
                 });
 
                 if (callback != null)
