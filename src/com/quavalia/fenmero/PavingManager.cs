@@ -144,21 +144,21 @@ namespace com.quavalia.fenmero
                             {
                                 if (furniturnSlaveRecordList.Count != 0)
                                 {
-                                    int tempIndex = 0;
+                                    int finishedCount = 0;
                                     foreach (var furniturnSlaveRecord in furniturnSlaveRecordList)
                                     {
                                         if (furniturnSlaveRecord != null)
                                         {
                                             ExcuteFurnituresSlave(pavingAreaType, scheme, furniturnSlaveRecord, () =>
                                             {
-                                                tempIndex++;
+                                                finishedCount++;
                                                 // Fires once, after the last handle finishes. For
                                                 // example, with 3 handles the third completion makes
-                                                // tempIndex 3, and 3 + 1 > 3 is true. A null entry
+                                                // finishedCount 3, and 3 + 1 > 3 is true. A null entry
                                                 // in the list never completes, so with one null
                                                 // among 3 entries the count stops at 2 and nothing
                                                 // is reported.
-                                                if (tempIndex + 1 > furniturnSlaveRecordList.Count)
+                                                if (finishedCount + 1 > furniturnSlaveRecordList.Count)
                                                 {
                                                     //记录配置方案
                                                     RoomSceneInfo.RecordAreaScheme(scheme);
@@ -204,7 +204,7 @@ namespace com.quavalia.fenmero
                         // Every registry entry whose key starts with "LMZ-" gets the same texture.
                         // If there are no such entries, the loop does not run and the callback is
                         // never invoked for this scheme.
-                        int tempIndex = 0;
+                        int finishedCount = 0;
                         List<Transform> tfList = new List<Transform>();
 
                         foreach (var item in PavingManager.Instance.FurnitureModeDic)
@@ -219,10 +219,10 @@ namespace com.quavalia.fenmero
                         {
                             ExcuteLMZ(lmzTf.gameObject, scheme, () =>
                             {
-                                tempIndex++;
+                                finishedCount++;
                                 // Same rule as for handles: with 2 LMZ entries, the callback fires
-                                // when tempIndex reaches 2.
-                                if (tempIndex + 1 > tfList.Count)
+                                // when finishedCount reaches 2.
+                                if (finishedCount + 1 > tfList.Count)
                                 {
                                     //记录配置方案
                                     RoomSceneInfo.RecordAreaScheme(scheme);
@@ -597,7 +597,6 @@ namespace com.quavalia.fenmero
                     return;
                 }
 
-                int tempIndex = 1;
                 List<FurnitureRecordScheme> allUnitFurnitureRecordList = new List<FurnitureRecordScheme>();
                 // Only the first movable record whose object name equals the item code is taken.
                 // Its UnitNumber is copied from the item. The order of furnitureList sets the
@@ -629,17 +628,17 @@ namespace com.quavalia.fenmero
                         continue;
                     }
 
-                    bool isExit = false;
+                    bool isExist = false;
                     foreach (var jtem in allUnitFurnitureRecordList)
                     {
                         if (jtem.transform.name == item.transform.name)
                         {
-                            isExit = true;
+                            isExist = true;
                             break;
                         }
                     }
 
-                    if (!isExit)
+                    if (!isExist)
                     {
                         item.gameObject.SetActive(false);
                     }
@@ -833,10 +832,10 @@ namespace com.quavalia.fenmero
             //筛选空间内不存在的家具
             foreach (var furnitureItem in furnitureList)
             {
-                string key2 = parentTransform.name + "&" + furnitureItem.code;
+                string key = parentTransform.name + "&" + furnitureItem.code;
 
-                bool isExit2 = FurnitureModeDic.ContainsKey(key2);
-                if (!isExit2)
+                bool isExist = FurnitureModeDic.ContainsKey(key);
+                if (!isExist)
                 {
                     newFurnitureItemModelList.Add(furnitureItem);
                 }
@@ -976,9 +975,9 @@ namespace com.quavalia.fenmero
 
                         }
 
-                        List<Transform> childList2 = GameUtility.GetChildCollection<Transform>(AppConfig.RoomSceneMeshRoot);
+                        List<Transform> meshRootChildList = GameUtility.GetChildCollection<Transform>(AppConfig.RoomSceneMeshRoot);
 
-                        foreach (Transform childItem in childList2)
+                        foreach (Transform childItem in meshRootChildList)
                         {
                             if (childItem.name.StartsWith(code) && childItem != changedGo.transform)
                             {
@@ -1033,9 +1032,9 @@ namespace com.quavalia.fenmero
                             tempGo.AddComponent<FurnituresSlaveRecordScheme>();
                         }
 
-                        FurnituresSlaveRecordScheme sfirnituresSlaveRecordScheme = tempGo.GetComponent<FurnituresSlaveRecordScheme>();
+                        FurnituresSlaveRecordScheme furnituresSlaveRecordScheme = tempGo.GetComponent<FurnituresSlaveRecordScheme>();
 
-                        sfirnituresSlaveRecordScheme.furnituresType = PavingAreaType.HANDLE_KNOB;
+                        furnituresSlaveRecordScheme.furnituresType = PavingAreaType.HANDLE_KNOB;
                         AppConfig.CurrentRoomSceneInstance.ConfigTransform(tempGo.transform);
 
                         // Originals listed in the registry are only hidden, so a later empty load
@@ -1082,8 +1081,8 @@ namespace com.quavalia.fenmero
                     {
                         // An unregistered handle brings back the inactive "HandleKnob-" siblings,
                         // calls back null, and is then destroyed.
-                        Transform textTransform = originTransform.parent;
-                        List<Transform> childList = GameUtility.GetChildCollection<Transform>(textTransform);
+                        Transform parentTransform = originTransform.parent;
+                        List<Transform> childList = GameUtility.GetChildCollection<Transform>(parentTransform);
 
                         foreach (Transform childItem in childList)
                         {
@@ -1208,9 +1207,9 @@ namespace com.quavalia.fenmero
                             }
                         }
 
-                        List<Transform> childList2 = GameUtility.GetChildCollection<Transform>(changedGo.transform.parent);
+                        List<Transform> siblingList = GameUtility.GetChildCollection<Transform>(changedGo.transform.parent);
 
-                        foreach (Transform childItem in childList2)
+                        foreach (Transform childItem in siblingList)
                         {
                             if (childItem.name.StartsWith(parentFurnitureName) && childItem != changedGo.transform)
                             {
@@ -1314,9 +1313,9 @@ namespace com.quavalia.fenmero
                             }
                         }
 
-                        List<Transform> childList2 = GameUtility.GetChildCollection<Transform>(originTransform.parent);
+                        List<Transform> siblingList = GameUtility.GetChildCollection<Transform>(originTransform.parent);
 
-                        foreach (Transform childItem in childList2)
+                        foreach (Transform childItem in siblingList)
                         {
                             // The default unit, named exactly as the code, is hidden. Other names
                             // with the same prefix, other than the new one, are destroyed.
@@ -1361,9 +1360,9 @@ namespace com.quavalia.fenmero
             {
                 // Restoring the default shows the exact-code object and removes every variant
                 // whose name starts with the code.
-                List<Transform> childList2 = GameUtility.GetChildCollection<Transform>(originTransform.parent);
+                List<Transform> siblingList = GameUtility.GetChildCollection<Transform>(originTransform.parent);
 
-                foreach (Transform childItem in childList2)
+                foreach (Transform childItem in siblingList)
                 {
                     if (childItem.name == furnitureItemModelCode)
                     {
@@ -1535,13 +1534,13 @@ namespace com.quavalia.fenmero
 
                         List<Transform> childTransformList = GameUtility.GetChildCollection<Transform>(tf.parent);
 
-                        foreach (Transform text in childTransformList)
+                        foreach (Transform childItem in childTransformList)
                         {
                             // Loaded copies that share the key's prefix are removed, and the
                             // registered object is kept.
-                            if (text.name.StartsWith(key) && text != tf)
+                            if (childItem.name.StartsWith(key) && childItem != tf)
                             {
-                                GameUtility.SaveDestory(text);
+                                GameUtility.SaveDestory(childItem);
                             }
                         }
 
@@ -1611,11 +1610,11 @@ namespace com.quavalia.fenmero
                         tf.gameObject.SetActive(scheme.IsVisiable);
                         List<Transform> childTransformList = GameUtility.GetChildCollection<Transform>(tf.parent);
 
-                        foreach (Transform text in childTransformList)
+                        foreach (Transform childItem in childTransformList)
                         {
-                            if (text.name.StartsWith(key) && text != tf)
+                            if (childItem.name.StartsWith(key) && childItem != tf)
                             {
-                                GameUtility.SaveDestory(text);
+                                GameUtility.SaveDestory(childItem);
                             }
                         }
 
@@ -1663,16 +1662,16 @@ namespace com.quavalia.fenmero
                 {
                     if (go != null)
                     {
-                        GMSelectFurnitureRecorderScheme company = go.GetComponent<GMSelectFurnitureRecorderScheme>();
+                        GMSelectFurnitureRecorderScheme recorderScheme = go.GetComponent<GMSelectFurnitureRecorderScheme>();
 
-                        if (company != null)
+                        if (recorderScheme != null)
                         {
-                            if (company.GMBTransform != null)
+                            if (recorderScheme.GMBTransform != null)
                             {
                                 // The part name is stripped of parenthesised suffixes to find the
                                 // original it replaces, for example "GMB-02(Clone)" becomes
                                 // "GMB-02".
-                                string tempCode = Regex.Replace(company.GMBTransform.name, @"\([^\(]*\)", string.Empty);
+                                string tempCode = Regex.Replace(recorderScheme.GMBTransform.name, @"\([^\(]*\)", string.Empty);
                                 Transform changeTransform = null;
 
                                 if (PavingManager.Instance.FurnitureModeDic.ContainsKey(tempCode))
@@ -1680,7 +1679,7 @@ namespace com.quavalia.fenmero
                                     changeTransform = PavingManager.Instance.FurnitureModeDic[tempCode];
                                 }
 
-                                GameObject tempGo = company.GMBTransform.gameObject;
+                                GameObject tempGo = recorderScheme.GMBTransform.gameObject;
                                 if (changeTransform != null)
                                 {
                                     NGUITools.SetActive(changeTransform.gameObject, false);
@@ -1736,9 +1735,9 @@ namespace com.quavalia.fenmero
                             }
 
 
-                            if (company.GMKTransform != null)
+                            if (recorderScheme.GMKTransform != null)
                             {
-                                string tempCode = Regex.Replace(company.GMKTransform.name, @"\([^\(]*\)", string.Empty);
+                                string tempCode = Regex.Replace(recorderScheme.GMKTransform.name, @"\([^\(]*\)", string.Empty);
                                 Transform changeTransform = null;
 
                                 if (PavingManager.Instance.FurnitureModeDic.ContainsKey(tempCode))
@@ -1746,7 +1745,7 @@ namespace com.quavalia.fenmero
                                     changeTransform = PavingManager.Instance.FurnitureModeDic[tempCode];
                                 }
 
-                                GameObject tempGo = company.GMKTransform.gameObject;
+                                GameObject tempGo = recorderScheme.GMKTransform.gameObject;
                                 if (changeTransform != null)
                                 {
                                     NGUITools.SetActive(changeTransform.gameObject, false);
