@@ -35,7 +35,7 @@ namespace com.quavalia.fenmero
 		/// This is the factor that turns degrees into radians for Mathf.Sin and Mathf.Cos. For
 		/// example, 90 * PI / 180 = PI / 2.
 		/// </summary>
-		private static float _rotate = Mathf.PI / 180;
+		private static float _degreesToRadians = Mathf.PI / 180;
 
 		#region 着色器属性值设置
 
@@ -114,7 +114,7 @@ namespace com.quavalia.fenmero
 			float adjustedRotation;
 			// Example: a red angle of 30 and a global angle of 60 give 90 degrees, which writes
 			// sin 1 and cos 0.
-			adjustedRotation = _rotate * (GetRedRotation (mat) + GetGlobalRotation (mat));
+			adjustedRotation = _degreesToRadians * (GetRedRotation (mat) + GetGlobalRotation (mat));
 			if (mat.HasProperty ("_RedRotationSin")) {
 				mat.SetFloat ("_RedRotationSin", Mathf.Sin (adjustedRotation));
 			}
@@ -135,7 +135,7 @@ namespace com.quavalia.fenmero
 		private static void SetBlueRotation (Material mat)
 		{
 			float adjustedRotation;
-			adjustedRotation = _rotate * (GetBlueRotation (mat) + GetGlobalRotation (mat));
+			adjustedRotation = _degreesToRadians * (GetBlueRotation (mat) + GetGlobalRotation (mat));
 			if (mat.HasProperty ("_BlueRotationSin")) {
 				mat.SetFloat ("_BlueRotationSin", Mathf.Sin (adjustedRotation));
 			}
@@ -156,7 +156,7 @@ namespace com.quavalia.fenmero
 		private static void SetGreenRotation (Material mat)
 		{
 			float adjustedRotation;
-			adjustedRotation = _rotate * (GetGreenRotation (mat) + GetGlobalRotation (mat));
+			adjustedRotation = _degreesToRadians * (GetGreenRotation (mat) + GetGlobalRotation (mat));
 			if (mat.HasProperty ("_GreenRotationSin")) {
 				mat.SetFloat ("_GreenRotationSin", Mathf.Sin (adjustedRotation));
 			}
@@ -177,7 +177,7 @@ namespace com.quavalia.fenmero
 		private static void SetBlackRotation (Material mat)
 		{
 			float adjustedRotation;
-			adjustedRotation = _rotate * (GetBlackRotation (mat) + GetGlobalRotation (mat));
+			adjustedRotation = _degreesToRadians * (GetBlackRotation (mat) + GetGlobalRotation (mat));
 			if (mat.HasProperty ("_BlackRotationSin")) {
 				mat.SetFloat ("_BlackRotationSin", Mathf.Sin (adjustedRotation));
 			}
@@ -189,7 +189,7 @@ namespace com.quavalia.fenmero
 		private static void SetMaskRotation (Material mat)
 		{
 			float adjustedRotation;
-			adjustedRotation = _rotate * (GetMaskRotation (mat) + GetGlobalRotation (mat));
+			adjustedRotation = _degreesToRadians * (GetMaskRotation (mat) + GetGlobalRotation (mat));
 			if (mat.HasProperty ("_MaskRotationSin")) {
 				mat.SetFloat ("_MaskRotationSin", Mathf.Sin (adjustedRotation));
 			}
@@ -231,8 +231,8 @@ namespace com.quavalia.fenmero
 		Vector2 texScale = mat.GetTextureScale (_cMaskTex);
 		// This is the inverse of SetGlobalScale and reads only the x tiling. For example, 5.05
 		// gives (5.05 - 0.1) / 9.9 = 0.5, which maps back to 0.5.
-		float num = (texScale.x - 0.1f) / 9.9f;
-		return Mathf.Lerp (1.0f, 0.0f, num);
+		float tilingFraction = (texScale.x - 0.1f) / 9.9f;
+		return Mathf.Lerp (1.0f, 0.0f, tilingFraction);
 	}
 
 	public static float GetGlobalScaleWithoutLerp (Material mat)
@@ -532,8 +532,7 @@ namespace com.quavalia.fenmero
 
 			// sharedMaterial is the material shared by every renderer that uses it. Changes made
 			// through the returned value affect all of them, not just this object.
-			Material mat = renderer.sharedMaterial;
-			return mat;
+			return renderer.sharedMaterial;
 		}
 		#endregion
 
@@ -770,9 +769,7 @@ namespace com.quavalia.fenmero
 			Vector2 scaleUV = mat.GetTextureScale (propertyName);
 
 			// Example: offset (0.2, 0), tiling (2, 2) and delta (0.1, 0) give (0.4, 0).
-			Vector2 delta = uv + new Vector2( deltaUV.x * scaleUV.x, deltaUV.y * scaleUV.y);
-
-			return delta;
+			return uv + new Vector2( deltaUV.x * scaleUV.x, deltaUV.y * scaleUV.y);
 		}
 		#endregion
 
@@ -782,8 +779,7 @@ namespace com.quavalia.fenmero
 			// Converting to Color32 clamps each channel to 0..255. The output is always #RRGGBBAA,
 			// so opaque red is #FF0000FF.
 			Color32 color32 = color;
-			string hex = string.Format("#{0:X2}{1:X2}{2:X2}{3:X2}", color32.r, color32.g, color32.b, color32.a);
-			return hex;
+			return string.Format("#{0:X2}{1:X2}{2:X2}{3:X2}", color32.r, color32.g, color32.b, color32.a);
 		}
 		
 		public static Color HexToColor(string hex)
