@@ -18,7 +18,7 @@ namespace com.quavalia.fenmero
 				// Only colliders on the "UI" layer hit through the current NGUI camera count;
 				// widgets without a collider are never returned.
 				RaycastHit? hitInfo = GetRaycastHit(UICamera.currentCamera, "UI");
-				if (hitInfo.HasValue && hitInfo.HasValue)
+				if (hitInfo.HasValue)
 				{
 					return hitInfo.Value.collider.transform;
 				}

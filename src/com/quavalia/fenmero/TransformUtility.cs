@@ -72,7 +72,7 @@ namespace com.quavalia.fenmero
 				return false;
 			}
 
-			Transform showGameTransform = meshRoot.Find(gameName.ToString());
+			Transform showGameTransform = meshRoot.Find(gameName);
 			if(showGameTransform != null && showGameTransform.gameObject.activeInHierarchy)
 			{
 				return true;
