@@ -145,14 +145,12 @@ namespace com.quavalia.fenmero
 					if (!string.IsNullOrEmpty (mFurnitureItemModel.width)) {
 							w = float.Parse (mFurnitureItemModel.width);
 					}
-					Texture mainTex = null;
 					if (mTextureMaterial != null) {
 							// Callback fires only when GetThumbnail hands back a texture. The
 							// white tint leaves that texture's colours unchanged.
 							mTextureMaterial.GetThumbnail ((Texture2D tex) => {
-									mainTex = tex;
 									if (callback != null) {
-											callback (new TextureInfo (mainTex, Color.white, w, h)); 
+											callback (new TextureInfo (tex, Color.white, w, h)); 
 									}
 							});
 					} else if (callback != null) {
