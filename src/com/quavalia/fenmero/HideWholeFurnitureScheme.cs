@@ -18,8 +18,8 @@ namespace com.quavalia.fenmero
 		public bool IsHideArea (string strArea)
 		{
 			strArea += "-";
-			PavingAreaType tempPavingAreaType = PavingAreaUtility.GetPavingAreaType (strArea);
-			if (HideAreaTypeList.Contains (tempPavingAreaType)) {
+			PavingAreaType pavingAreaType = PavingAreaUtility.GetPavingAreaType (strArea);
+			if (HideAreaTypeList.Contains (pavingAreaType)) {
 				return true;
 			}
 			return false;

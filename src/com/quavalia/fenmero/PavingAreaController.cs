@@ -218,12 +218,12 @@ namespace com.quavalia.fenmero
                     // changes by (-0.01, -0.02).
                     float deltaX = deltaScale * currentOffset.x;
                     float deltaY = deltaScale * currentOffset.y;
-                    float temp = currentScale + deltaScale;
+                    float newScale = currentScale + deltaScale;
                     // An out-of-range step is dropped, not clamped, so the scale can stop short of
                     // 0.1 or 1.
-                    if (temp >= _minScale && temp <= _maxScale)
+                    if (newScale >= _minScale && newScale <= _maxScale)
                     {
-                        ShaderUtility.SetGlobalScaleWithoutLerp(mat, temp);
+                        ShaderUtility.SetGlobalScaleWithoutLerp(mat, newScale);
                         ShaderUtility.SetGlobalOffset(mat, new Vector2(deltaX, deltaY));
                     }
                     }

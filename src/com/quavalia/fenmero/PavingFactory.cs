@@ -62,7 +62,7 @@ namespace com.quavalia.fenmero
             // size falls back to 1.
             float xTiling = texInfo.Size.x == 0 ? 1 : _TILING_FACTOR / texInfo.Size.x;
             float yTiling = texInfo.Size.y == 0 ? 1 : _TILING_FACTOR / texInfo.Size.y;
-            Vector2 tex = _ExchangeTiling(mat, xTiling, yTiling, texInfo.Rotation);
+            Vector2 tiling = _ExchangeTiling(mat, xTiling, yTiling, texInfo.Rotation);
 
             if (texInfo.Texture != null)
             {
@@ -70,7 +70,7 @@ namespace com.quavalia.fenmero
             }
             // A zero Scale means use the computed tiling, so a scale of (0, 0) cannot be
             // requested.
-            ShaderUtility.SetMainScale(mat, texInfo.Scale == default(Vector2) ? tex : texInfo.Scale);
+            ShaderUtility.SetMainScale(mat, texInfo.Scale == default(Vector2) ? tiling : texInfo.Scale);
             ShaderUtility.SetMainOffset(mat, texInfo.Offset);
             // Black counts as no color, so pure black is never applied and the previous color
             // stays.
@@ -95,9 +95,9 @@ namespace com.quavalia.fenmero
             // texture.
             float xTiling = texInfo.Size.x == 0 ? 1 : _TILING_FACTOR / texInfo.Size.x;
             float yTiling = texInfo.Size.y == 0 ? 1 : _TILING_FACTOR / texInfo.Size.y;
-            Vector2 tex = _ExchangeTiling(mat, xTiling, yTiling, texInfo.Rotation);
+            Vector2 tiling = _ExchangeTiling(mat, xTiling, yTiling, texInfo.Rotation);
             ShaderUtility.SetRedTexture(mat, texInfo.Texture);
-            ShaderUtility.SetRedScale(mat, texInfo.Scale == default(Vector2) ? tex : texInfo.Scale);
+            ShaderUtility.SetRedScale(mat, texInfo.Scale == default(Vector2) ? tiling : texInfo.Scale);
             ShaderUtility.SetRedOffset(mat, texInfo.Offset);
             ShaderUtility.SetRedRotation(mat, texInfo.Rotation);
         }
@@ -115,9 +115,9 @@ namespace com.quavalia.fenmero
             // Tiling comes from this channel's own size and is swapped, with 90 degrees added,
             // when its orientation differs from the main texture's.
             ExchangeInfo info = _DataExchange(mainTexInfo, texInfo);
-            Vector2 tex = _ExchangeTiling(mat, info.Tiling.x, info.Tiling.y, texInfo.Rotation);
+            Vector2 tiling = _ExchangeTiling(mat, info.Tiling.x, info.Tiling.y, texInfo.Rotation);
             ShaderUtility.SetGreenTexture(mat, texInfo.Texture);
-            ShaderUtility.SetGreenScale(mat, texInfo.Scale == default(Vector2) ? tex : texInfo.Scale);
+            ShaderUtility.SetGreenScale(mat, texInfo.Scale == default(Vector2) ? tiling : texInfo.Scale);
             ShaderUtility.SetGreenOffset(mat, texInfo.Offset);
             ShaderUtility.SetGreenRotation(mat, texInfo.Rotation + info.DeltaRotation);
         }
@@ -132,9 +132,9 @@ namespace com.quavalia.fenmero
                 return;
             }
             ExchangeInfo info = _DataExchange(mainTexInfo, texInfo);
-            Vector2 tex = _ExchangeTiling(mat, info.Tiling.x, info.Tiling.y, texInfo.Rotation);
+            Vector2 tiling = _ExchangeTiling(mat, info.Tiling.x, info.Tiling.y, texInfo.Rotation);
             ShaderUtility.SetBlueTexture(mat, texInfo.Texture);
-            ShaderUtility.SetBlueScale(mat, texInfo.Scale == default(Vector2) ? tex : texInfo.Scale);
+            ShaderUtility.SetBlueScale(mat, texInfo.Scale == default(Vector2) ? tiling : texInfo.Scale);
             ShaderUtility.SetBlueOffset(mat, texInfo.Offset);
             ShaderUtility.SetBlueRotation(mat, texInfo.Rotation + info.DeltaRotation);
         }
@@ -151,9 +151,9 @@ namespace com.quavalia.fenmero
                 return;
             }
             ExchangeInfo info = _DataExchange(mainTexInfo, texInfo);
-            Vector2 tex = _ExchangeTiling(mat, info.Tiling.x, info.Tiling.y, texInfo.Rotation);
+            Vector2 tiling = _ExchangeTiling(mat, info.Tiling.x, info.Tiling.y, texInfo.Rotation);
             ShaderUtility.SetBlackTexture(mat, texInfo.Texture);
-            ShaderUtility.SetBlackScale(mat, texInfo.Scale == default(Vector2) ? tex : texInfo.Scale);
+            ShaderUtility.SetBlackScale(mat, texInfo.Scale == default(Vector2) ? tiling : texInfo.Scale);
             ShaderUtility.SetBlackOffset(mat, texInfo.Offset);
             ShaderUtility.SetBlackRotation(mat, texInfo.Rotation + info.DeltaRotation);
         }
@@ -170,8 +170,8 @@ namespace com.quavalia.fenmero
                 return;
             }
             ExchangeInfo info = _DataExchange(mainTexInfo, texInfo);
-            Vector2 tex = _ExchangeTiling(mat, info.Tiling.x, info.Tiling.y, texInfo.Rotation);
-            ShaderUtility.SetMaskScale(mat, texInfo.Scale == default(Vector2) ? tex : texInfo.Scale);
+            Vector2 tiling = _ExchangeTiling(mat, info.Tiling.x, info.Tiling.y, texInfo.Rotation);
+            ShaderUtility.SetMaskScale(mat, texInfo.Scale == default(Vector2) ? tiling : texInfo.Scale);
             ShaderUtility.SetMaskOffset(mat, texInfo.Offset);
             // A portrait main texture (width < height) turns the mask by another 90 degrees.
             ShaderUtility.SetMaskRotation(mat, mainTexInfo.Size.x < mainTexInfo.Size.y ? texInfo.Rotation + 90 : texInfo.Rotation);
