@@ -77,24 +77,24 @@ namespace com.quavalia.fenmero
                 {
                     foreach (Transform item in tran)
                     {
-                        var tempList = new List<FurnituresSlaveRecordScheme>(item.GetComponentsInChildren<FurnituresSlaveRecordScheme>(true));
-                        foreach (var temp in tempList)
+                        var slaveRecordList = new List<FurnituresSlaveRecordScheme>(item.GetComponentsInChildren<FurnituresSlaveRecordScheme>(true));
+                        foreach (var slaveRecord in slaveRecordList)
                         {
-                            if (pavingAreaType == temp.furnituresType)
+                            if (pavingAreaType == slaveRecord.furnituresType)
                             {
-                                list.Add(temp);
+                                list.Add(slaveRecord);
                             }
                         }
                     }
                 }
                 else
                 {
-                    var tempList = GameUtility.GetChildCollection<FurnituresSlaveRecordScheme>(tran);
-                    foreach (var temp in tempList)
+                    var slaveRecordList = GameUtility.GetChildCollection<FurnituresSlaveRecordScheme>(tran);
+                    foreach (var slaveRecord in slaveRecordList)
                     {
-                        if (pavingAreaType == temp.furnituresType)
+                        if (pavingAreaType == slaveRecord.furnituresType)
                         {
-                            list.Add(temp);
+                            list.Add(slaveRecord);
                         }
                     }
                 }
@@ -120,7 +120,7 @@ namespace com.quavalia.fenmero
             List<SceneAreaItemModel> list = new List<SceneAreaItemModel>();
             SceneAreaItemModel furnitureItem = null;
             // The requested type's name is compared with each area's type name.
-            string tempType = type.ToString();
+            string typeName = type.ToString();
             foreach (Transform transform in planRoomRoot)
             {
                 if (transform.childCount > 0
@@ -129,9 +129,9 @@ namespace com.quavalia.fenmero
                         && transform.gameObject.activeSelf)
                 {
                     var scheme = transform.GetComponent<FurnitureRecordTypeScheme>();
-                    if (scheme != null && scheme.PavingAreaType.ToString().Equals(tempType))
+                    if (scheme != null && scheme.PavingAreaType.ToString().Equals(typeName))
                     {
-                        DebugLog.Log("=========transform.name = " + transform.name + "  " + tempType);
+                        DebugLog.Log("=========transform.name = " + transform.name + "  " + typeName);
                         furnitureItem = new SceneAreaItemModel(transform.name, scheme.FurnitureCode, transform, type);
                         list.Add(furnitureItem);
                     }
@@ -164,12 +164,12 @@ namespace com.quavalia.fenmero
                     }
                     // The match key is FurnitureCode, or the area type's name when the code is
                     // empty. The model still receives the raw FurnitureCode. The last match wins.
-                    var temp = scheme.FurnitureCode;
+                    var matchKey = scheme.FurnitureCode;
                     if (string.IsNullOrEmpty(scheme.FurnitureCode))
                     {
-                        temp = scheme.PavingAreaType.ToString();
+                        matchKey = scheme.PavingAreaType.ToString();
                     }
-                    if (scheme != null && temp == code)
+                    if (scheme != null && matchKey == code)
                     {
                         DebugLog.Log("=========transform.name = " + transform.name + "  " + code);
                         furnitureItem = new SceneAreaItemModel(transform.name, scheme.FurnitureCode, transform, scheme.PavingAreaType);
