@@ -188,15 +188,15 @@ namespace com.quavalia.fenmero
         public static void GetSkyBoxAreaTranformList(Action<List<KeyValuePair<SceneReflectionAreaType, Transform>>> callback)
         {
             //1.判断父级非空
-            var skyBox = AppConfig.RoomSceneMeshRoot.parent;
-            if (skyBox == null || skyBox.childCount <= 0)
+            var meshRootParent = AppConfig.RoomSceneMeshRoot.parent;
+            if (meshRootParent == null || meshRootParent.childCount <= 0)
             {
                 callback.Invoke(null);
                 return;
             }
 
             //2.查询反射区域
-            var areaRoot = GameUtility.FindChild(skyBox, Constants.sSkybox);
+            var areaRoot = GameUtility.FindChild(meshRootParent, Constants.sSkybox);
             if (areaRoot == null)
             {
                 callback.Invoke(null);
