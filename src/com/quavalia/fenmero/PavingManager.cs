@@ -646,7 +646,7 @@ namespace com.quavalia.fenmero
 
                 ViewFurnitureSettingSelect.Instance.AddUnitFurnitureSortStatusDict(parentFurnitureItemModel.code);
 
-                float tempx = 0f;
+                float halfWidth = 0f;
                 // The data uses "X", "Y" or "Z" for the axes and "+" for the positive direction.
                 // Any other move_position leaves parentPosition at 0 and no axis of the position
                 // is changed.
@@ -702,7 +702,7 @@ namespace com.quavalia.fenmero
                         // 0.4 = 0.7, and the row ends at 1.0. With "-" the results are -0.2 and
                         // -0.7.
                         if (i == 0)
-                        { tempx = max / 2f; if (moveDirection == "+") { f = parentPosition + tempx; } else { f = parentPosition - tempx; } }
+                        { halfWidth = max / 2f; if (moveDirection == "+") { f = parentPosition + halfWidth; } else { f = parentPosition - halfWidth; } }
                         else
                         {
                             if (moveDirection == "+") { f = parentPosition + (max / 2f + addx); } else { f = parentPosition - (max / 2f + addx); }
@@ -742,7 +742,7 @@ namespace com.quavalia.fenmero
                         Vector3 vector = record.transform.localPosition;
                         float f;
                         if (i == 0)
-                        { tempx = max / 2f; if (moveDirection == "+") { f = parentPosition + tempx; } else { f = parentPosition - tempx; } }
+                        { halfWidth = max / 2f; if (moveDirection == "+") { f = parentPosition + halfWidth; } else { f = parentPosition - halfWidth; } }
                         else
                         {
                             if (moveDirection == "+") { f = parentPosition + (max / 2f + addx); } else { f = parentPosition - (max / 2f + addx); }
@@ -774,9 +774,9 @@ namespace com.quavalia.fenmero
                 // therefore never changes the bounds read for the units after it.
                 for (int i = 0; i < allUnitFurnitureRecordList.Count; i++)
                 {
-                    Vector3 tempvector = vectorList[i];
-                    DebugLog.Log("v ***** " + string.Format("{0:F5}", tempvector.x));
-                    ExchangeFurnitureModel(allUnitFurnitureRecordList[i], tempvector, null);
+                    Vector3 position = vectorList[i];
+                    DebugLog.Log("v ***** " + string.Format("{0:F5}", position.x));
+                    ExchangeFurnitureModel(allUnitFurnitureRecordList[i], position, null);
                 }
 
                 callback();
