@@ -3,7 +3,6 @@ namespace com.quavalia.fenmero
     using System;
     using System.Collections.Generic;
     using UnityEngine;
-    using System.Collections;
     using System.Text.RegularExpressions;
     using UnityEngine.UI;
 
@@ -77,7 +76,7 @@ namespace com.quavalia.fenmero
         {
             // Adds a copy of the given object under the parent's GameObject. The returned object
             // is not used further.
-            GameObject tempGo = GameUtility.CreatItem(parentTransform.gameObject, furnitureRecordScheme.gameObject);
+            GameUtility.CreatItem(parentTransform.gameObject, furnitureRecordScheme);
         }
 
         /// <summary>
@@ -145,21 +144,21 @@ namespace com.quavalia.fenmero
                             {
                                 if (furniturnSlaveRecordList.Count != 0)
                                 {
-                                    int tempIndex = 0;
+                                    int finishedCount = 0;
                                     foreach (var furniturnSlaveRecord in furniturnSlaveRecordList)
                                     {
                                         if (furniturnSlaveRecord != null)
                                         {
                                             ExcuteFurnituresSlave(pavingAreaType, scheme, furniturnSlaveRecord, () =>
                                             {
-                                                tempIndex++;
+                                                finishedCount++;
                                                 // Fires once, after the last handle finishes. For
                                                 // example, with 3 handles the third completion makes
-                                                // tempIndex 3, and 3 + 1 > 3 is true. A null entry
+                                                // finishedCount 3, and 3 + 1 > 3 is true. A null entry
                                                 // in the list never completes, so with one null
                                                 // among 3 entries the count stops at 2 and nothing
                                                 // is reported.
-                                                if (tempIndex + 1 > furniturnSlaveRecordList.Count)
+                                                if (finishedCount + 1 > furniturnSlaveRecordList.Count)
                                                 {
                                                     //记录配置方案
                                                     RoomSceneInfo.RecordAreaScheme(scheme);
@@ -205,7 +204,7 @@ namespace com.quavalia.fenmero
                         // Every registry entry whose key starts with "LMZ-" gets the same texture.
                         // If there are no such entries, the loop does not run and the callback is
                         // never invoked for this scheme.
-                        int tempIndex = 0;
+                        int finishedCount = 0;
                         List<Transform> tfList = new List<Transform>();
 
                         foreach (var item in PavingManager.Instance.FurnitureModeDic)
@@ -220,10 +219,10 @@ namespace com.quavalia.fenmero
                         {
                             ExcuteLMZ(lmzTf.gameObject, scheme, () =>
                             {
-                                tempIndex++;
+                                finishedCount++;
                                 // Same rule as for handles: with 2 LMZ entries, the callback fires
-                                // when tempIndex reaches 2.
-                                if (tempIndex + 1 > tfList.Count)
+                                // when finishedCount reaches 2.
+                                if (finishedCount + 1 > tfList.Count)
                                 {
                                     //记录配置方案
                                     RoomSceneInfo.RecordAreaScheme(scheme);
@@ -364,8 +363,7 @@ namespace com.quavalia.fenmero
                     return;
                 }
 
-                Transform tf = furnitureMesh;
-                if (tf == null)
+                if (furnitureMesh == null)
                 {
                     callback();
                     return;
@@ -398,11 +396,8 @@ namespace com.quavalia.fenmero
                     // Only direct children are visited. A child named "ignore" (in any case) is
                     // skipped. A child with no renderer but with a FurnitureRecordScheme has its
                     // own direct children textured instead, one level deeper only.
-                    IEnumerator ienumerator = furnitureRoot.GetEnumerator();
-                    while (ienumerator.MoveNext())
+                    foreach (Transform t in furnitureRoot)
                     {
-                        Transform t = (Transform)ienumerator.Current;
-
                         if (t.name.ToLower() == "ignore")
                         {
                             continue;
@@ -418,15 +413,12 @@ namespace com.quavalia.fenmero
                             FurnitureRecordScheme rs = t.GetComponent<FurnitureRecordScheme>();
                             if (rs != null)
                             {
-                                IEnumerator ienumerator2 = t.GetEnumerator();
-                                while (ienumerator2.MoveNext())
+                                foreach (Transform grandchild in t)
                                 {
-                                    Transform tf2 = (Transform)ienumerator2.Current;
-
-                                    Renderer renderer2 = tf2.GetComponent<Renderer>();
-                                    if (renderer2 != null)
+                                    Renderer grandchildRenderer = grandchild.GetComponent<Renderer>();
+                                    if (grandchildRenderer != null)
                                     {
-                                        PavingFurnitureRenderer(tf2, renderer2, scheme, mainTexInfo);
+                                        PavingFurnitureRenderer(grandchild, grandchildRenderer, scheme, mainTexInfo);
                                     }
 
                                 }
@@ -605,7 +597,6 @@ namespace com.quavalia.fenmero
                     return;
                 }
 
-                int tempIndex = 1;
                 List<FurnitureRecordScheme> allUnitFurnitureRecordList = new List<FurnitureRecordScheme>();
                 // Only the first movable record whose object name equals the item code is taken.
                 // Its UnitNumber is copied from the item. The order of furnitureList sets the
@@ -637,17 +628,17 @@ namespace com.quavalia.fenmero
                         continue;
                     }
 
-                    bool isExit = false;
+                    bool isExist = false;
                     foreach (var jtem in allUnitFurnitureRecordList)
                     {
                         if (jtem.transform.name == item.transform.name)
                         {
-                            isExit = true;
+                            isExist = true;
                             break;
                         }
                     }
 
-                    if (!isExit)
+                    if (!isExist)
                     {
                         item.gameObject.SetActive(false);
                     }
@@ -655,7 +646,7 @@ namespace com.quavalia.fenmero
 
                 ViewFurnitureSettingSelect.Instance.AddUnitFurnitureSortStatusDict(parentFurnitureItemModel.code);
 
-                float tempx = 0f;
+                float halfWidth = 0f;
                 // The data uses "X", "Y" or "Z" for the axes and "+" for the positive direction.
                 // Any other move_position leaves parentPosition at 0 and no axis of the position
                 // is changed.
@@ -711,7 +702,7 @@ namespace com.quavalia.fenmero
                         // 0.4 = 0.7, and the row ends at 1.0. With "-" the results are -0.2 and
                         // -0.7.
                         if (i == 0)
-                        { tempx = max / 2f; if (moveDirection == "+") { f = parentPosition + tempx; } else { f = parentPosition - tempx; } }
+                        { halfWidth = max / 2f; if (moveDirection == "+") { f = parentPosition + halfWidth; } else { f = parentPosition - halfWidth; } }
                         else
                         {
                             if (moveDirection == "+") { f = parentPosition + (max / 2f + addx); } else { f = parentPosition - (max / 2f + addx); }
@@ -751,7 +742,7 @@ namespace com.quavalia.fenmero
                         Vector3 vector = record.transform.localPosition;
                         float f;
                         if (i == 0)
-                        { tempx = max / 2f; if (moveDirection == "+") { f = parentPosition + tempx; } else { f = parentPosition - tempx; } }
+                        { halfWidth = max / 2f; if (moveDirection == "+") { f = parentPosition + halfWidth; } else { f = parentPosition - halfWidth; } }
                         else
                         {
                             if (moveDirection == "+") { f = parentPosition + (max / 2f + addx); } else { f = parentPosition - (max / 2f + addx); }
@@ -783,9 +774,9 @@ namespace com.quavalia.fenmero
                 // therefore never changes the bounds read for the units after it.
                 for (int i = 0; i < allUnitFurnitureRecordList.Count; i++)
                 {
-                    Vector3 tempvector = vectorList[i];
-                    DebugLog.Log("v ***** " + string.Format("{0:F5}", tempvector.x));
-                    ExchangeFurnitureModel(allUnitFurnitureRecordList[i], tempvector, null);
+                    Vector3 position = vectorList[i];
+                    DebugLog.Log("v ***** " + string.Format("{0:F5}", position.x));
+                    ExchangeFurnitureModel(allUnitFurnitureRecordList[i], position, null);
                 }
 
                 callback();
@@ -818,8 +809,7 @@ namespace com.quavalia.fenmero
 
                 recordList = recordList.FindAll((item) =>
                 {
-                    bool isActive = true;
-                    return item.gameObject.activeInHierarchy == isActive;
+                    return item.gameObject.activeInHierarchy;
                 });
 
                 if (callback != null)
@@ -842,10 +832,10 @@ namespace com.quavalia.fenmero
             //筛选空间内不存在的家具
             foreach (var furnitureItem in furnitureList)
             {
-                string key2 = parentTransform.name + "&" + furnitureItem.code;
+                string key = parentTransform.name + "&" + furnitureItem.code;
 
-                bool isExit2 = FurnitureModeDic.ContainsKey(key2);
-                if (!isExit2)
+                bool isExist = FurnitureModeDic.ContainsKey(key);
+                if (!isExist)
                 {
                     newFurnitureItemModelList.Add(furnitureItem);
                 }
@@ -985,9 +975,9 @@ namespace com.quavalia.fenmero
 
                         }
 
-                        List<Transform> childList2 = GameUtility.GetChildCollection<Transform>(AppConfig.RoomSceneMeshRoot);
+                        List<Transform> meshRootChildList = GameUtility.GetChildCollection<Transform>(AppConfig.RoomSceneMeshRoot);
 
-                        foreach (Transform childItem in childList2)
+                        foreach (Transform childItem in meshRootChildList)
                         {
                             if (childItem.name.StartsWith(code) && childItem != changedGo.transform)
                             {
@@ -1042,9 +1032,9 @@ namespace com.quavalia.fenmero
                             tempGo.AddComponent<FurnituresSlaveRecordScheme>();
                         }
 
-                        FurnituresSlaveRecordScheme sfirnituresSlaveRecordScheme = tempGo.GetComponent<FurnituresSlaveRecordScheme>();
+                        FurnituresSlaveRecordScheme furnituresSlaveRecordScheme = tempGo.GetComponent<FurnituresSlaveRecordScheme>();
 
-                        sfirnituresSlaveRecordScheme.furnituresType = PavingAreaType.HANDLE_KNOB;
+                        furnituresSlaveRecordScheme.furnituresType = PavingAreaType.HANDLE_KNOB;
                         AppConfig.CurrentRoomSceneInstance.ConfigTransform(tempGo.transform);
 
                         // Originals listed in the registry are only hidden, so a later empty load
@@ -1091,8 +1081,8 @@ namespace com.quavalia.fenmero
                     {
                         // An unregistered handle brings back the inactive "HandleKnob-" siblings,
                         // calls back null, and is then destroyed.
-                        Transform textTransform = originTransform.parent;
-                        List<Transform> childList = GameUtility.GetChildCollection<Transform>(textTransform);
+                        Transform parentTransform = originTransform.parent;
+                        List<Transform> childList = GameUtility.GetChildCollection<Transform>(parentTransform);
 
                         foreach (Transform childItem in childList)
                         {
@@ -1217,9 +1207,9 @@ namespace com.quavalia.fenmero
                             }
                         }
 
-                        List<Transform> childList2 = GameUtility.GetChildCollection<Transform>(changedGo.transform.parent);
+                        List<Transform> siblingList = GameUtility.GetChildCollection<Transform>(changedGo.transform.parent);
 
-                        foreach (Transform childItem in childList2)
+                        foreach (Transform childItem in siblingList)
                         {
                             if (childItem.name.StartsWith(parentFurnitureName) && childItem != changedGo.transform)
                             {
@@ -1323,9 +1313,9 @@ namespace com.quavalia.fenmero
                             }
                         }
 
-                        List<Transform> childList2 = GameUtility.GetChildCollection<Transform>(originTransform.parent);
+                        List<Transform> siblingList = GameUtility.GetChildCollection<Transform>(originTransform.parent);
 
-                        foreach (Transform childItem in childList2)
+                        foreach (Transform childItem in siblingList)
                         {
                             // The default unit, named exactly as the code, is hidden. Other names
                             // with the same prefix, other than the new one, are destroyed.
@@ -1370,9 +1360,9 @@ namespace com.quavalia.fenmero
             {
                 // Restoring the default shows the exact-code object and removes every variant
                 // whose name starts with the code.
-                List<Transform> childList2 = GameUtility.GetChildCollection<Transform>(originTransform.parent);
+                List<Transform> siblingList = GameUtility.GetChildCollection<Transform>(originTransform.parent);
 
-                foreach (Transform childItem in childList2)
+                foreach (Transform childItem in siblingList)
                 {
                     if (childItem.name == furnitureItemModelCode)
                     {
@@ -1544,13 +1534,13 @@ namespace com.quavalia.fenmero
 
                         List<Transform> childTransformList = GameUtility.GetChildCollection<Transform>(tf.parent);
 
-                        foreach (Transform text in childTransformList)
+                        foreach (Transform childItem in childTransformList)
                         {
                             // Loaded copies that share the key's prefix are removed, and the
                             // registered object is kept.
-                            if (text.name.StartsWith(key) && text != tf)
+                            if (childItem.name.StartsWith(key) && childItem != tf)
                             {
-                                GameUtility.SaveDestory(text);
+                                GameUtility.SaveDestory(childItem);
                             }
                         }
 
@@ -1620,11 +1610,11 @@ namespace com.quavalia.fenmero
                         tf.gameObject.SetActive(scheme.IsVisiable);
                         List<Transform> childTransformList = GameUtility.GetChildCollection<Transform>(tf.parent);
 
-                        foreach (Transform text in childTransformList)
+                        foreach (Transform childItem in childTransformList)
                         {
-                            if (text.name.StartsWith(key) && text != tf)
+                            if (childItem.name.StartsWith(key) && childItem != tf)
                             {
-                                GameUtility.SaveDestory(text);
+                                GameUtility.SaveDestory(childItem);
                             }
                         }
 
@@ -1672,16 +1662,16 @@ namespace com.quavalia.fenmero
                 {
                     if (go != null)
                     {
-                        GMSelectFurnitureRecorderScheme company = go.GetComponent<GMSelectFurnitureRecorderScheme>();
+                        GMSelectFurnitureRecorderScheme recorderScheme = go.GetComponent<GMSelectFurnitureRecorderScheme>();
 
-                        if (company != null)
+                        if (recorderScheme != null)
                         {
-                            if (company.GMBTransform != null)
+                            if (recorderScheme.GMBTransform != null)
                             {
                                 // The part name is stripped of parenthesised suffixes to find the
                                 // original it replaces, for example "GMB-02(Clone)" becomes
                                 // "GMB-02".
-                                string tempCode = Regex.Replace(company.GMBTransform.name, @"\([^\(]*\)", string.Empty);
+                                string tempCode = Regex.Replace(recorderScheme.GMBTransform.name, @"\([^\(]*\)", string.Empty);
                                 Transform changeTransform = null;
 
                                 if (PavingManager.Instance.FurnitureModeDic.ContainsKey(tempCode))
@@ -1689,7 +1679,7 @@ namespace com.quavalia.fenmero
                                     changeTransform = PavingManager.Instance.FurnitureModeDic[tempCode];
                                 }
 
-                                GameObject tempGo = company.GMBTransform.gameObject;
+                                GameObject tempGo = recorderScheme.GMBTransform.gameObject;
                                 if (changeTransform != null)
                                 {
                                     NGUITools.SetActive(changeTransform.gameObject, false);
@@ -1745,9 +1735,9 @@ namespace com.quavalia.fenmero
                             }
 
 
-                            if (company.GMKTransform != null)
+                            if (recorderScheme.GMKTransform != null)
                             {
-                                string tempCode = Regex.Replace(company.GMKTransform.name, @"\([^\(]*\)", string.Empty);
+                                string tempCode = Regex.Replace(recorderScheme.GMKTransform.name, @"\([^\(]*\)", string.Empty);
                                 Transform changeTransform = null;
 
                                 if (PavingManager.Instance.FurnitureModeDic.ContainsKey(tempCode))
@@ -1755,7 +1745,7 @@ namespace com.quavalia.fenmero
                                     changeTransform = PavingManager.Instance.FurnitureModeDic[tempCode];
                                 }
 
-                                GameObject tempGo = company.GMKTransform.gameObject;
+                                GameObject tempGo = recorderScheme.GMKTransform.gameObject;
                                 if (changeTransform != null)
                                 {
                                     NGUITools.SetActive(changeTransform.gameObject, false);
