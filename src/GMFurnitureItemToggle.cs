@@ -80,7 +80,7 @@ public class GMFurnitureItemToggle : MonoBehaviour {
             return;
         // Scene-default furniture (is_scene_default == 1) never needs downloading, so it never
         // shows the download label.
-        if (furniture.is_scene_default!=1 && !furniture.IsDownloaded()&&!mIsLoading) {
+        if (furniture.is_scene_default != Constants.kYes && !furniture.IsDownloaded()&&!mIsLoading) {
 			mDownloadLabel.gameObject.SetActive (true);
 		}
 
@@ -102,7 +102,7 @@ public class GMFurnitureItemToggle : MonoBehaviour {
 
         // The same check as in InitFurniture; the click only passes through once the content is
         // available.
-        if (mFurnitureItemModel.is_scene_default!=1 && !mFurnitureItemModel.IsDownloaded ()) {
+        if (mFurnitureItemModel.is_scene_default != Constants.kYes && !mFurnitureItemModel.IsDownloaded ()) {
 			// mIsLoading blocks repeat clicks from starting a second download of the same item.
 			if (!mIsLoading) {
 				DownloadFurniture ();

@@ -304,7 +304,7 @@ namespace com.quavalia.fenmero
 					{
 						if (kvp.Key) {
 							kvp.Value.body = kvp.Value.body.FindAll(delegate(StyleTypeItemModel item) {
-								return item.visible == 1;
+								return item.visible == Constants.kYes;
 							});
 
 							kvp.Value.body.Sort(delegate (StyleTypeItemModel leftItem, StyleTypeItemModel rightItem) {
@@ -443,7 +443,7 @@ namespace com.quavalia.fenmero
 					{
 						if (kvp.Key) {
 							kvp.Value.body = kvp.Value.body.FindAll(delegate(RoomTypeItemModel item) {
-								return item.visible == 1;
+								return item.visible == Constants.kYes;
 							});
 
 							kvp.Value.body.Sort(delegate (RoomTypeItemModel leftItem, RoomTypeItemModel rightItem) {

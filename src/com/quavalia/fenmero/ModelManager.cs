@@ -792,7 +792,7 @@ namespace com.quavalia.fenmero
                         string content = "更新信息:\n\n      " + kvp.Value.body.desc.Replace("\\n", string.Empty) + "\n\n";
                         string url = kvp.Value.body.url;
 
-                        if (kvp.Value.body.force_update == 1)
+                        if (kvp.Value.body.force_update == Constants.kYes)
                         {
                             PopupsManager.ShowAlert("发现新版本", content, NGUIText.Alignment.Left, "立即更新", () =>
                             {

@@ -1252,7 +1252,7 @@ namespace com.quavalia.fenmero
             // name.
             GameObject skyParent = GameUtility.FindChild(AppConfig.SkyboxRoot, parentTransform.name.ToLower());
 
-            if (furnitureItemModel.is_scene_default == 0)
+            if (furnitureItemModel.is_scene_default == Constants.kNo)
             {
                 furnitureItemModel.GetFurnitureModel(go =>
                 {
@@ -1517,7 +1517,7 @@ namespace com.quavalia.fenmero
             FurnitureItemModel furnitureItemModel = scheme.GMFurnitureItemModel;
             // A value of 1 means restore the in-scene parts. Their registry keys use the raw item
             // code, not the stripped code.
-            if (furnitureItemModel.is_scene_default == 1)
+            if (furnitureItemModel.is_scene_default == Constants.kYes)
             {
                 if (scheme.GMBFurnitureOperateScheme != null && scheme.GMBFurnitureOperateScheme.FurnitureItemModel != null)
                 {
